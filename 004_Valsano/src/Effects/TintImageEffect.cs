@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+
+namespace Valsano.Effects
+{
+    public partial class TintImageEffect : RoutingEffect
+    {
+        /// <summary>
+        /// Tint is chosen once, when the effect is built, from the theme at that moment, so a later
+        /// theme change doesn't retint existing images.
+        /// </summary>
+        public TintImageEffect() : base("FenbeDex.TintImageEffect")
+        {
+            TintColour = Application.Current.RequestedTheme == OSAppTheme.Light ? Color.Black : Color.White;
+        }
+    }
+}

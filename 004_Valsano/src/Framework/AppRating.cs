@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+
+namespace Valsano.Framework
+{
+    /// <summary>
+    /// This forwards to the platform implementation registered with DependencyService. With none
+    /// registered, Get returns null and the call throws.
+    /// </summary>
+    public class AppRating : IAppRating
+    {
+        public void RateApp()
+        {
+            DependencyService.Get<IAppRating>().RateApp();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Valsano.Framework;
+
+/// <summary>
+/// Switches the screen between landscape and portrait.
+/// </summary>
+public interface IOrientationService
+{
+    void Landscape();
+    void Portrait();
+}

@@ -1,0 +1,21 @@
+using Valsano.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Valsano.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NotValsanoResultsView : ContentPage
+    {
+        /// <summary>
+        /// Page for one date's results; all bindings are compiled against
+        /// NotValsanoResultsViewModel.
+        /// </summary>
+        public NotValsanoResultsView()
+        {
+            // Must run first; it builds the XAML tree and its bindings.
+            InitializeComponent();
+        }
+    }
+}

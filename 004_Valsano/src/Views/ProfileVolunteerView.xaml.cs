@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Valsano.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProfileVolunteerView : ContentView
+    {
+        public ProfileVolunteerView()
+        {
+            // Builds the compiled XAML tree; bindings expect a ProfileVolunteerViewModel context.
+            InitializeComponent();
+        }
+    }
+}

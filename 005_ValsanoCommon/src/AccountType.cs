@@ -1,0 +1,11 @@
+namespace Valsano.Common
+{
+    /// <summary>
+    /// Selects which token fields a UserAccount reads.
+    /// </summary>
+    public enum AccountType
+    {
+        Guest,
+        Authenticated
+    }
+}

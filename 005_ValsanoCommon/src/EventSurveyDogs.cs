@@ -1,0 +1,13 @@
+namespace Valsano.Common
+{
+    /// <summary>
+    /// Survey answer where Unselected means no answer was given.
+    /// </summary>
+    public enum EventSurveyDogs
+    {
+        Unselected,
+        Yes,
+        No,
+        Unsure
+    }
+}

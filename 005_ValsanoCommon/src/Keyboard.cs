@@ -1,0 +1,12 @@
+namespace Valsano.Common
+{
+    /// <summary>
+    /// Keyboard kinds used for input fields.
+    /// </summary>
+    public enum Keyboard
+    {
+        Default,
+        Numeric,
+        Text
+    }
+}

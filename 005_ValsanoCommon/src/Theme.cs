@@ -1,0 +1,12 @@
+namespace Valsano.Common
+{
+    /// <summary>
+    /// Theme choice, where System is the default.
+    /// </summary>
+    public enum Theme
+    {
+        System,
+        Light,
+        Dark
+    }
+}

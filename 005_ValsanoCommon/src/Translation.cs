@@ -1,0 +1,7 @@
+namespace Valsano.Common
+{
+    public class Translation
+    {
+        public string Language { get; set; }
+    }
+}
