@@ -16,7 +16,7 @@ namespace Valsano.Website
 		{
 			var notValsanoEvent = new NotValsanoEvent
 			{
-				DateRange = $"Week to {DateParser.NextDayOfWeek(System.DayOfWeek.Sunday).ToDateAgo("dd MMMM yyyy")}"
+				DateRange = $"Week to {DateParser.NextDayOfWeek(System.DateTime.Now, System.DayOfWeek.Sunday).ToDateAgo("dd MMMM yyyy")}"
 			};
 			var notValsanoResults = new List<ValsanoResult>();
 

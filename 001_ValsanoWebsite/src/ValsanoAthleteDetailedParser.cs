@@ -82,7 +82,7 @@ namespace Valsano.Website
 						OverallPosition = ExtractNumericField(fields[3].Groups[1].Value),
 						Time = ExtractTextField(fields[4].Groups[1].Value).ParseTimeString(),
 						AgeGrade = ParsePercentage(ExtractTextField(fields[5].Groups[1].Value)),
-						EventType = shortName != null && shortName.Contains("junior") ? EventType.ValsanoJunior : EventType.Valsano,
+						EventType = shortName != null && shortName.Contains("junior") ? EventType.JuniorValsano : EventType.Valsano,
 						IsAssisted = fields[6].Groups[1].Value.Contains("Assisted")
 					};
 
@@ -112,7 +112,7 @@ namespace Valsano.Website
 						lastRuns[i].PB = true;
 						pb = lastRuns[i].Time;
 					}
-					else if (lastRuns[i].EventType == EventType.ValsanoJunior && lastRuns[i].Time < pbJ)
+					else if (lastRuns[i].EventType == EventType.JuniorValsano && lastRuns[i].Time < pbJ)
 					{
 						lastRuns[i].PB = true;
 						pbJ = lastRuns[i].Time;

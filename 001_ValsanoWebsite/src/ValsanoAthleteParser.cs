@@ -57,7 +57,7 @@ namespace Valsano.Website
 						OverallPosition = ExtractNumericField(fields[3].Groups[1].Value),
 						Time = ExtractTextField(fields[4].Groups[1].Value).ParseTimeString(),
 						AgeGrade = ParsePercentage(ExtractTextField(fields[5].Groups[1].Value)),
-						EventType = shortName != null && shortName.Contains("junior") ? EventType.ValsanoJunior : EventType.Valsano
+						EventType = shortName != null && shortName.Contains("junior") ? EventType.JuniorValsano : EventType.Valsano
 					};
 
 					// The URL, and with it the run number, comes from the date cell, which links
@@ -96,7 +96,7 @@ namespace Valsano.Website
 						BestOverallPosition = ExtractNumericField(fields[3].Groups[1].Value),
 						Time = RemoveHoursFromTime(ExtractTextField(fields[4].Groups[1].Value)).ParseTimeString(),
 						Name = ExtractEventName(fields[0].Groups[1].Value),
-						EventType = shortName != null && shortName.Contains("junior") ? EventType.ValsanoJunior : EventType.Valsano
+						EventType = shortName != null && shortName.Contains("junior") ? EventType.JuniorValsano : EventType.Valsano
 					});
 				}
 				catch

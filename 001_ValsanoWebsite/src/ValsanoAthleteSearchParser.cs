@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Valsano.Common;
 
@@ -21,8 +22,9 @@ namespace Valsano.Website
 				{
 					valsanonerLookups.Add(new ValsanonerLookup
 					{
-						Barcode = result.Id,
-						Name = result.Label.Substring(0, result.Label.LastIndexOf("(") - 1).Trim()
+						AthleteID = result.Id,
+						FirstName = result.Label.Substring(0, result.Label.LastIndexOf("(") - 1).Trim().Split(' ', 2)[0],
+						LastName = result.Label.Substring(0, result.Label.LastIndexOf("(") - 1).Trim().Split(' ', 2).ElementAtOrDefault(1)
 					});
 				}
 			}

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Valsano.Common;
 
@@ -14,7 +15,8 @@ namespace Valsano.Website
 
 			return new ValsanonerLookup
 			{
-				Name = nameMatch.Groups[1].Value
+				FirstName = nameMatch.Groups[1].Value.Split(' ', 2)[0],
+				LastName = nameMatch.Groups[1].Value.Split(' ', 2).ElementAtOrDefault(1)
 			};
 		}
 	}

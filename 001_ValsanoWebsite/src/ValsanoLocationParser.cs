@@ -35,10 +35,9 @@ namespace Valsano.Website
 						Id = feature.Id,
 						Name = feature.Properties.EventName,
 						ShortName = feature.Properties.EventShortName,
-						Latitude = feature.Geometry.Coordinates[1],
-						Longitude = feature.Geometry.Coordinates[0],
-						Unavailable = feature.Properties.Unavailable,
-						ValsanoType = feature.Properties.SeriesId == 2 ? EventType.Junior : EventType.Standard,
+						Position = new Position { Latitude = feature.Geometry.Coordinates[1], Longitude = feature.Geometry.Coordinates[0] },
+						Status = feature.Properties.Unavailable ? LocationStatus.Private : LocationStatus.Live,
+						ValsanoType = feature.Properties.SeriesId == 2 ? EventType.JuniorValsano : EventType.Valsano,
 						ValsanoCountry = countries[feature.Properties.CountryCode]
 					});
 				}

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace Valsano.Api
+namespace Valsano.Core.Api
 {
     /// <summary>
     /// The HTTP seam for ValsanoApi; headers must be non-null, since each one is copied onto the

@@ -1,9 +1,11 @@
 using Valsano.Common;
+using Valsano.Core.Models.Requests;
+using Valsano.Core.Models.Responses;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace Valsano.Api
+namespace Valsano.Core.Api
 {
     /// <summary>
     /// Every method returns a response object rather than throwing; a failure shows up as a default
@@ -14,17 +16,17 @@ namespace Valsano.Api
         Task<ValsanoApiResponse<IList<NewsItem>>> GetNewsItems();
         Task<ValsanoApiResponse<NewsItem>> GetLatestNewsItem();
 
-        Task<ValsanoApiResponse<IList<Review>>> GetReviews(int valsanoId, string userId, int offset, string orderBy, int limit);
+        Task<ValsanoApiResponse<IList<Review>>> GetReviews(int valsanoId, string userId, string orderBy, int limit = 10, string cursor = null);
         Task<ValsanoApiResponse<Review>> GetReview(int valsanoId, string userId);
-        Task<ValsanoApiResponse<object>> PostReview(Review review, string accessToken);
-        Task<ValsanoApiResponse<object>> UpdateReview(Review review, string accessToken);
-        Task<ValsanoApiResponse<object>> DeleteReview(Review review, string accessToken);
-        Task<ValsanoApiResponse<object>> LikeReview(int valsanoId, string reviewUserId, string userId, string accessToken);
+        Task<ValsanoApiResponse<object>> CreateReview(Review review);
+        Task<ValsanoApiResponse<object>> UpdateReview(Review review);
+        Task<ValsanoApiResponse<object>> DeleteReview(Review review);
+        Task<ValsanoApiResponse<object>> LikeReview(int valsanoId, string reviewUserId, string userId);
 
-        Task<ValsanoApiResponse<string>> CreateUser(string username);
-        Task<ValsanoApiResponse<string>> UpdateUser(string userId, string username, string accessToken);
+        Task<ValsanoApiResponse<string>> CreateUser(CreateUserRequest request);
+        Task<ValsanoApiResponse<string>> UpdateUser(string userId, UpdateUserRequest request);
 
-        Task<ValsanoApiResponse<EventData>> GetEvent(int eventId, bool isJunior);
+        Task<ValsanoApiResponse<EventData>> GetEvent(int eventId, bool isJunior = false, string locale = null);
         /// <summary>
         /// Same as the two-argument form with no start date.
         /// </summary>
@@ -37,6 +39,33 @@ namespace Valsano.Api
         /// </summary>
         Task<ValsanoApiResponse<ValsanoCancellations>> GetCancellations(DateTime lastUpdateDate);
         Task<ValsanoApiResponse<ValsanoStats>> GetStats(DateTime lastUpdateDate);
+        Task<ValsanoApiResponse<ValsanoStats<List<ValsanoEventStats>>>> GetEventStats(DateTime lastUpdateDate);
+        Task<ValsanoApiResponse<ValsanoStats<ValsanoGeneralStats>>> GetGeneralStats(DateTime lastUpdateDate);
+        Task<ValsanoApiResponse<AppSupporters>> GetSupporters(DateTime lastUpdateDate);
+
+        Task<ValsanoApiResponse<GetActivitiesResponse>> GetActivities(string barcode, DateTime startDate);
+        Task<ValsanoApiResponse<EventPlanner>> SyncEventPlanner(string userId, SyncEventPlannerRequest request);
+        Task<ValsanoApiResponse<IList<CustomChallenge>>> GetSubscribedChallenges(string userId);
+        Task<ValsanoApiResponse<IList<CustomChallenge>>> GetChallenges(string userId, string cursor, int limit, string orderBy, string search);
+        Task<ValsanoApiResponse<CustomChallenge>> GetChallenge(string challengeId, string userId);
+        Task<ValsanoApiResponse<CreateChallengeResponse>> CreateChallenge(CreateUpdateChallengeRequest request);
+        Task<ValsanoApiResponse<UpdateChallengeResponse>> UpdateChallenge(string challengeId, CreateUpdateChallengeRequest request);
+        Task<ValsanoApiResponse<object>> DeleteChallenge(string challengeId, string userId);
+        Task<ValsanoApiResponse<object>> SubscribeToChallenge(string challengeId, string challengeUserId, SubscribeToChallengeRequest request);
+        Task<ValsanoApiResponse<object>> UnsubscribeFromChallenge(string challengeId, string challengeUserId, string userId);
+        Task<ValsanoApiResponse<IList<League>>> GetLeagues(bool includeRecent, int limit, string cursor);
+        Task<ValsanoApiResponse<League>> GetLeague(string code);
+        Task<ValsanoApiResponse<League>> CreateLeague(CreateLeagueRequest request);
+        Task<ValsanoApiResponse<League>> JoinLeague(JoinLeagueRequest request, string code);
+        Task<ValsanoApiResponse<object>> LeaveLeague(string code, string userId);
+        Task<ValsanoApiResponse<IList<ValsanonerLookup>>> SearchAthletes(string searchTerm);
+        Task<ValsanoApiResponse<IList<ClubLookup>>> SearchGroups(string name);
+        Task<ValsanoApiResponse<IList<AgeGradeSummary>>> GetAgeGradeRecordsForEvent(int eventId);
+        Task<ValsanoApiResponse<IList<AgeCategoryRecord>>> GetAgeCategoryRecordsForEvent(int eventId);
+        Task<ValsanoApiResponse<IList<AthleteResult>>> GetFastestAthletesForEvent(int eventId, string filter);
+        Task<ValsanoApiResponse<IList<AthleteResult>>> GetClubResultsForEvent(int eventId, string groupId);
+        Task<ValsanoApiResponse<object>> CreateEventSurvey(CreateEventSurveyRequest request, int eventId);
+        Task<ValsanoApiResponse<object>> ReportItem(ReportReviewRequest request);
 
         /// <summary>
         /// Fetches any absolute url and returns its body as text.

@@ -5,7 +5,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace Valsano.Api
+namespace Valsano.Core.Api
 {
     /// <summary>
     /// A thin wrapper that copies the given headers onto each request and sends it through one

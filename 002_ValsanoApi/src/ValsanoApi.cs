@@ -1,5 +1,8 @@
 using Newtonsoft.Json;
 using Valsano.Common;
+using Valsano.Core.Managers;
+using Valsano.Core.Models.Requests;
+using Valsano.Core.Models.Responses;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,7 +12,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace Valsano.Api
+namespace Valsano.Core.Api
 {
     /// <summary>
     /// Wraps every service call so that it never throws: any failure, including a transport error,
@@ -23,12 +26,14 @@ namespace Valsano.Api
         /// responses.
         /// </summary>
         private readonly IRestClient _restClient;
+        private readonly IValsanoUserManager _valsanoUserManager;
         private const string ApiBaseUrl = "https://functions-host.example/api";
         private const string BlobStorageBaseUrl = "https://storage-host.example";
 
-        public ValsanoApi(IRestClient restClient)
+        public ValsanoApi(IRestClient restClient, IValsanoUserManager valsanoUserManager)
         {
             _restClient = restClient;
+            _valsanoUserManager = valsanoUserManager;
         }
 
         public async Task<ValsanoApiResponse<IList<NewsItem>>> GetNewsItems()
@@ -67,7 +72,7 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<IList<Review>>> GetReviews(int valsanoId, string userId, int offset, string orderBy, int limit)
+        public async Task<ValsanoApiResponse<IList<Review>>> GetReviews(int valsanoId, string userId, string orderBy, int limit = 10, string cursor = null)
         {
             try
             {
@@ -78,11 +83,11 @@ namespace Valsano.Api
                 // always join with '&'.
                 if (valsanoId != 0)
                 {
-                    url = $"{url}/{valsanoId}?offset={offset}&orderBy={orderBy}";
+                    url = $"{url}/{valsanoId}?orderBy={orderBy}";
                 }
                 else
                 {
-                    url = $"{url}?offset={offset}&orderBy={orderBy}";
+                    url = $"{url}?orderBy={orderBy}";
                 }
 
                 if (!string.IsNullOrWhiteSpace(userId))
@@ -90,7 +95,12 @@ namespace Valsano.Api
                     url = $"{url}&userId={userId}";
                 }
 
-                // limit is always added last, after the optional userId part.
+                if (!string.IsNullOrWhiteSpace(cursor))
+                {
+                    url = $"{url}&cursor={Uri.EscapeDataString(cursor)}";
+                }
+
+                // limit is always added last, after the optional userId and cursor parts.
                 url = $"{url}&limit={limit}";
 
                 var response = await _restClient.Get(url, new Dictionary<string, string>());
@@ -123,7 +133,7 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<object>> PostReview(Review review, string accessToken)
+        public async Task<ValsanoApiResponse<object>> CreateReview(Review review)
         {
             try
             {
@@ -161,10 +171,7 @@ namespace Valsano.Api
                         );
                 }
 
-                Dictionary<string, string> headers = new Dictionary<string, string>
-                {
-                    {"Authorization", accessToken}
-                };
+                Dictionary<string, string> headers = AuthorisedHeaders();
 
                 var response = await _restClient.Post(url, content, headers);
 
@@ -178,7 +185,7 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<object>> UpdateReview(Review review, string accessToken)
+        public async Task<ValsanoApiResponse<object>> UpdateReview(Review review)
         {
             try
             {
@@ -221,10 +228,7 @@ namespace Valsano.Api
                         );
                 }
 
-                Dictionary<string, string> headers = new Dictionary<string, string>
-                {
-                    {"Authorization", accessToken}
-                };
+                Dictionary<string, string> headers = AuthorisedHeaders();
 
                 var response = await _restClient.Put(url, content, headers);
 
@@ -239,16 +243,13 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<object>> DeleteReview(Review review, string accessToken)
+        public async Task<ValsanoApiResponse<object>> DeleteReview(Review review)
         {
             try
             {
                 var url = $"{ApiBaseUrl}/reviews/{review.ValsanoId}/{review.UserId}";
 
-                Dictionary<string, string> headers = new Dictionary<string, string>
-                {
-                    {"Authorization", accessToken}
-                };
+                Dictionary<string, string> headers = AuthorisedHeaders();
 
                 var response = await _restClient.Delete(url, headers);
 
@@ -262,16 +263,13 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<object>> LikeReview(int valsanoId, string reviewUserId, string userId, string accessToken)
+        public async Task<ValsanoApiResponse<object>> LikeReview(int valsanoId, string reviewUserId, string userId)
         {
             try
             {
                 var url = $"{ApiBaseUrl}/reviews/{valsanoId}/{reviewUserId}/like/{userId}";
 
-                Dictionary<string, string> headers = new Dictionary<string, string>
-                {
-                    {"Authorization", accessToken}
-                };
+                Dictionary<string, string> headers = AuthorisedHeaders();
 
                 // A like sends no body; RestClient skips null content.
                 var response = await _restClient.Put(url, null, headers);
@@ -289,16 +287,13 @@ namespace Valsano.Api
         /// <summary>
         /// Creating a user needs no Authorization header, unlike UpdateUser.
         /// </summary>
-        public async Task<ValsanoApiResponse<string>> CreateUser(string username)
+        public async Task<ValsanoApiResponse<string>> CreateUser(CreateUserRequest request)
         {
             try
             {
                 var url = $"{ApiBaseUrl}/users";
 
-                var json = JsonConvert.SerializeObject(new
-                {
-                    Username = username
-                });
+                var json = JsonConvert.SerializeObject(request);
 
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
@@ -314,23 +309,17 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<string>> UpdateUser(string userId, string username, string accessToken)
+        public async Task<ValsanoApiResponse<string>> UpdateUser(string userId, UpdateUserRequest request)
         {
             try
             {
                 var url = $"{ApiBaseUrl}/users/{userId}";
 
-                var json = JsonConvert.SerializeObject(new
-                {
-                    Username = username
-                });
+                var json = JsonConvert.SerializeObject(request);
 
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                Dictionary<string, string> headers = new Dictionary<string, string>
-                {
-                    {"Authorization", accessToken}
-                };
+                Dictionary<string, string> headers = AuthorisedHeaders();
 
                 var response = await _restClient.Put(url, content, headers);
 
@@ -344,11 +333,11 @@ namespace Valsano.Api
             }
         }
 
-        public async Task<ValsanoApiResponse<EventData>> GetEvent(int eventId, bool isJunior)
+        public async Task<ValsanoApiResponse<EventData>> GetEvent(int eventId, bool isJunior = false, string locale = null)
         {
             try
             {
-                var url = $"{ApiBaseUrl}/events/{eventId}?isJunior={isJunior}";
+                var url = $"{ApiBaseUrl}/events/{eventId}?isJunior={isJunior}" + (locale != null ? $"&locale={locale}" : string.Empty);
 
                 var response = await _restClient.Get(url, new Dictionary<string, string>());
 
@@ -494,6 +483,561 @@ namespace Valsano.Api
             }
         }
 
+        public async Task<ValsanoApiResponse<GetActivitiesResponse>> GetActivities(string barcode, DateTime startDate)
+        {
+            try
+            {
+                // DateTime.MinValue asks for every activity; otherwise a date such as 5 June 2023
+                // adds "/20230605" and only activities from that date on come back.
+                var startDateUrlPart = startDate != DateTime.MinValue
+                    ? $"/{startDate:yyyyMMdd}"
+                    : string.Empty;
+
+                var url = $"{ApiBaseUrl}/athletes/{barcode}/activities{startDateUrlPart}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<GetActivitiesResponse>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<GetActivitiesResponse>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<EventPlanner>> SyncEventPlanner(string userId, SyncEventPlannerRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/users/{userId}/planner";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Put(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<EventPlanner>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<EventPlanner>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<CustomChallenge>>> GetSubscribedChallenges(string userId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/users/{userId}/challenges";
+
+                var response = await _restClient.Get(url, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<CustomChallenge>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<CustomChallenge>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<CustomChallenge>>> GetChallenges(string userId, string cursor, int limit, string orderBy, string search)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges?userId={userId}&limit={limit}&orderBy={orderBy}";
+
+                // The cursor and the search text are only sent when there is one.
+                if (!string.IsNullOrWhiteSpace(cursor))
+                {
+                    url = $"{url}&cursor={Uri.EscapeDataString(cursor)}";
+                }
+
+                if (!string.IsNullOrWhiteSpace(search))
+                {
+                    url = $"{url}&search={Uri.EscapeDataString(search)}";
+                }
+
+                var response = await _restClient.Get(url, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<CustomChallenge>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<CustomChallenge>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<CustomChallenge>> GetChallenge(string challengeId, string userId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges/{userId}/{challengeId}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<CustomChallenge>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<CustomChallenge>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<CreateChallengeResponse>> CreateChallenge(CreateUpdateChallengeRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<CreateChallengeResponse>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<CreateChallengeResponse>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<UpdateChallengeResponse>> UpdateChallenge(string challengeId, CreateUpdateChallengeRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges/{request.UserId}/{challengeId}";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Put(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<UpdateChallengeResponse>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<UpdateChallengeResponse>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> DeleteChallenge(string challengeId, string userId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges/{userId}/{challengeId}";
+
+                var response = await _restClient.Delete(url, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> SubscribeToChallenge(string challengeId, string challengeUserId, SubscribeToChallengeRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges/{challengeUserId}/{challengeId}/subscribers";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> UnsubscribeFromChallenge(string challengeId, string challengeUserId, string userId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/challenges/{challengeUserId}/{challengeId}/subscribers/{userId}";
+
+                var response = await _restClient.Delete(url, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<League>>> GetLeagues(bool includeRecent, int limit, string cursor)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/leagues?includeRecent={includeRecent}&limit={limit}";
+
+                if (!string.IsNullOrWhiteSpace(cursor))
+                {
+                    url = $"{url}&cursor={Uri.EscapeDataString(cursor)}";
+                }
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<League>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<League>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<League>> GetLeague(string code)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/leagues/{code}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<League>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<League>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<League>> CreateLeague(CreateLeagueRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/leagues";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<League>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<League>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<League>> JoinLeague(JoinLeagueRequest request, string code)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/leagues/{code}/players";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<League>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<League>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> LeaveLeague(string code, string userId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/leagues/{code}/players/{userId}";
+
+                var response = await _restClient.Delete(url, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<ValsanonerLookup>>> SearchAthletes(string searchTerm)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/athletes?search={Uri.EscapeDataString(searchTerm)}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<ValsanonerLookup>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<ValsanonerLookup>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<ClubLookup>>> SearchGroups(string name)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/groups?search={Uri.EscapeDataString(name)}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<ClubLookup>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<ClubLookup>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<AgeGradeSummary>>> GetAgeGradeRecordsForEvent(int eventId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/events/{eventId}/records/agegrade";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<AgeGradeSummary>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<AgeGradeSummary>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<AgeCategoryRecord>>> GetAgeCategoryRecordsForEvent(int eventId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/events/{eventId}/records/agecategory";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<AgeCategoryRecord>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<AgeCategoryRecord>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<AthleteResult>>> GetFastestAthletesForEvent(int eventId, string filter)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/events/{eventId}/fastest";
+
+                // No filter lists the fastest athletes of every age and gender.
+                if (!string.IsNullOrWhiteSpace(filter))
+                {
+                    url = $"{url}?filter={Uri.EscapeDataString(filter)}";
+                }
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<AthleteResult>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<AthleteResult>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<IList<AthleteResult>>> GetClubResultsForEvent(int eventId, string groupId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/events/{eventId}/groups/{groupId}";
+
+                var response = await _restClient.Get(url, new Dictionary<string, string>());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<IList<AthleteResult>>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<IList<AthleteResult>>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> CreateEventSurvey(CreateEventSurveyRequest request, int eventId)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/events/{eventId}/surveys";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        public async Task<ValsanoApiResponse<object>> ReportItem(ReportReviewRequest request)
+        {
+            try
+            {
+                var url = $"{ApiBaseUrl}/reports";
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                var response = await _restClient.Post(url, content, AuthorisedHeaders());
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return Deserialise<ValsanoApiResponse<object>>(json);
+            }
+            catch
+            {
+                return new ValsanoApiResponse<object>();
+            }
+        }
+
+        /// <summary>
+        /// Works like GetStats, in the shape that the location manager keeps.
+        /// </summary>
+        public async Task<ValsanoApiResponse<ValsanoStats<List<ValsanoEventStats>>>> GetEventStats(DateTime lastUpdateDate)
+        {
+            var response = await GetStats(lastUpdateDate);
+
+            return new ValsanoApiResponse<ValsanoStats<List<ValsanoEventStats>>>
+            {
+                Success = response.Success,
+                NotModified = response.NotModified,
+                Data = response.Data == null ? null : new ValsanoStats<List<ValsanoEventStats>>
+                {
+                    Stats = response.Data.EventStats,
+                    LastRefreshDate = response.Data.LastRefreshDate,
+                    LastRefreshAttemptDate = response.Data.LastRefreshAttemptDate
+                }
+            };
+        }
+
+        /// <summary>
+        /// A static file like the stats: a 304 gives NotModified, otherwise the body is stamped
+        /// with fresh UTC refresh dates.
+        /// </summary>
+        public async Task<ValsanoApiResponse<ValsanoStats<ValsanoGeneralStats>>> GetGeneralStats(DateTime lastUpdateDate)
+        {
+            try
+            {
+                var url = $"{BlobStorageBaseUrl}/static/generalStats.json";
+
+                var response = await _restClient.Get(url, IfModifiedSinceHeaders(lastUpdateDate));
+
+                if (response.StatusCode == HttpStatusCode.NotModified)
+                {
+                    return new ValsanoApiResponse<ValsanoStats<ValsanoGeneralStats>>
+                    {
+                        NotModified = true
+                    };
+                }
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return new ValsanoApiResponse<ValsanoStats<ValsanoGeneralStats>>
+                {
+                    Success = true,
+                    Data = new ValsanoStats<ValsanoGeneralStats>
+                    {
+                        Stats = Deserialise<ValsanoGeneralStats>(json),
+                        LastRefreshDate = DateTime.UtcNow,
+                        LastRefreshAttemptDate = DateTime.UtcNow
+                    }
+                };
+            }
+            catch
+            {
+                return new ValsanoApiResponse<ValsanoStats<ValsanoGeneralStats>>();
+            }
+        }
+
+        /// <summary>
+        /// A static file like the stats, holding the bare list of supporters.
+        /// </summary>
+        public async Task<ValsanoApiResponse<AppSupporters>> GetSupporters(DateTime lastUpdateDate)
+        {
+            try
+            {
+                var url = $"{BlobStorageBaseUrl}/static/supporters.json";
+
+                var response = await _restClient.Get(url, IfModifiedSinceHeaders(lastUpdateDate));
+
+                if (response.StatusCode == HttpStatusCode.NotModified)
+                {
+                    return new ValsanoApiResponse<AppSupporters>
+                    {
+                        NotModified = true
+                    };
+                }
+
+                var json = await response.Content.ReadAsStringAsync();
+
+                return new ValsanoApiResponse<AppSupporters>
+                {
+                    Success = true,
+                    Data = new AppSupporters
+                    {
+                        Supporters = Deserialise<List<AppSupporter>>(json),
+                        LastRefreshDate = DateTime.UtcNow,
+                        LastRefreshAttemptDate = DateTime.UtcNow
+                    }
+                };
+            }
+            catch
+            {
+                return new ValsanoApiResponse<AppSupporters>();
+            }
+        }
+
         /// <summary>
         /// Returns the raw body text without deserialising it, so it succeeds for any response that
         /// can be read, whatever its status code.
@@ -517,6 +1061,25 @@ namespace Valsano.Api
             {
                 return new ValsanoApiResponse<string>();
             }
+        }
+
+        /// <summary>
+        /// The signed-in user's access token, for the calls that change what a user owns.
+        /// </summary>
+        private Dictionary<string, string> AuthorisedHeaders()
+        {
+            return new Dictionary<string, string>
+            {
+                {"Authorization", _valsanoUserManager.AuthenticatedUser?.GetAccessToken()}
+            };
+        }
+
+        private Dictionary<string, string> IfModifiedSinceHeaders(DateTime lastUpdateDate)
+        {
+            return new Dictionary<string, string>
+            {
+                {"If-Modified-Since", lastUpdateDate.ToString("ddd, dd MMM yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " GMT" }
+            };
         }
 
         /// <summary>

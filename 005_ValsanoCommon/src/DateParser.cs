@@ -32,7 +32,7 @@ namespace Valsano.Common
         /// Returns DateTime.MinValue instead of throwing when the text does not fit the format,
         /// including null input.
         /// </summary>
-        public static DateTime ParseDateString(string date, string format)
+        public static DateTime ParseDateString(this string date, string format)
         {
             try
             {
@@ -67,7 +67,7 @@ namespace Valsano.Common
         /// MinValue stands for an unknown date; otherwise the date is compared to the local day for
         /// Today and Yesterday.
         /// </summary>
-        public static string ToDateAgo(DateTime date, string format = "dd MMMM yyyy")
+        public static string ToDateAgo(this DateTime date, string format = "dd MMMM yyyy")
         {
             if (date == DateTime.MinValue)
             {

@@ -13,7 +13,7 @@ namespace Valsano.Common
         /// <summary>
         /// Accepts "m:ss" or "h:mm:ss"; returns zero for null, malformed input or seconds over 59.
         /// </summary>
-        public static TimeSpan ParseTimeString(string time)
+        public static TimeSpan ParseTimeString(this string time)
         {
             try
             {
@@ -56,7 +56,7 @@ namespace Valsano.Common
             }
         }
 
-        public static string CalculateAndFormatPace(TimeSpan time, bool junior)
+        public static string CalculateAndFormatPace(TimeSpan time, bool junior = false)
         {
             return FormatPace(CalculatePace(time, junior));
         }

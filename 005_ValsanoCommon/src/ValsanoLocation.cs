@@ -22,7 +22,7 @@ namespace Valsano.Common
         public IList<ValsanoCancellation> Cancellations { get; set; }
         public ValsanoEventStats Stats { get; set; }
 
-        public bool Unavailable { get => Status != LocationStatus.Available; }
+        public bool Unavailable { get => Status != LocationStatus.Live; }
         public CancellationType CancellationType { get => CalculateCancellationType(); }
         /// <summary>
         /// A defunct venue never reports a cancellation. Otherwise any cancellation dated today or

@@ -38,6 +38,7 @@ namespace Valsano.Common
         public bool IsFirstTimer { get; set; }
 
         public string Name { get; set; }
+        public string BaseUrl { get; set; }
 
         public int RunNumber { get; set; }
         

@@ -1,7 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Valsano.Common;
-using Valsano.Core.Api.Interfaces;
+using Valsano.Core.Api;
 using Valsano.Core.Models.Requests;
 using Valsano.Core.Models.Responses;
 using System.Net;

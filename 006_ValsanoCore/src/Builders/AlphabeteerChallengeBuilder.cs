@@ -35,7 +35,7 @@ namespace Valsano.Core.Builders
                 ValsanoChallengeItem challengeItem = new()
                 {
                     Left = letter,
-                    ItemType = ChallengeItemType.ValsanoNameStartsWith,
+                    ItemType = ChallengeItemType.NameStartsWith,
                     Value = letter
                 };
                 if (groupedValsanos.TryGetValue(letter, out var valsanos))

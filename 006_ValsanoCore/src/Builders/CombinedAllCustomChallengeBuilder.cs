@@ -2,6 +2,7 @@ using Microsoft.AppCenter.Crashes;
 using Valsano.Common;
 using Valsano.Core.Managers;
 using Valsano.Core.Models;
+using ValsanoLocation = Valsano.Common.ValsanoLocation;
 
 namespace Valsano.Core.Builders
 {
@@ -25,17 +26,17 @@ namespace Valsano.Core.Builders
 
                 // Each filter below is left empty when the challenge has no items of its type, and
                 // an empty filter lets every location through.
-                var numberoflaps = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.Laps; });
+                var numberoflaps = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.NumberOfLaps; });
 
-                var nameStartsWith = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.ValsanoNameStartsWith; });
-                var nameIsIn = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.ValsanoNameIsIn; });
-                var nameEndsWith = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.ValsanoNameEndsWith; });
-                var nameContains = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.ValsanoNameContains; });
+                var nameStartsWith = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.NameStartsWith; });
+                var nameIsIn = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.NameIsIn; });
+                var nameEndsWith = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.NameEndsWith; });
+                var nameContains = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.NameContains; });
 
                 // A region value is "country" or "country-subregion"; "3-7" becomes (3, 7) and "3"
                 // becomes (3, 0), where 0 means any subregion. A value that is not an integer
                 // makes int.Parse throw.
-                var regions = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.ValsanoCountryId; }).Select(y =>
+                var regions = customChallenge.Items.Where(x => { return x.Type == ChallengeItemType.InRegion; }).Select(y =>
                 {
                     var subregionId = 0;
                     var regionandsubregion = y.Value.Split('-');
@@ -53,7 +54,7 @@ namespace Valsano.Core.Builders
                 {
                     // Only available locations of type ValsanoDigital are kept. Filters of the
                     // same type are ORed together, and the different types are ANDed.
-                    return !x.Value.Unavailable && x.Value.ValsanoType == EventType.ValsanoDigital &&
+                    return !x.Value.Unavailable && x.Value.ValsanoType == EventType.Valsano &&
                     (!numberoflaps.Any() || x.Value.Tags.Any(y => { return numberoflaps.Any(z => { return y.Id == "Laps-" + z.Value; }); })) &&
                     (!nameStartsWith.Any() || nameStartsWith.Any(y => { return x.Value.ShortName.StartsWith(y.Value, StringComparison.CurrentCultureIgnoreCase); }))
                     && (!nameIsIn.Any() || nameIsIn.Any(y => { return y.Value.Contains(x.Value.ShortName, StringComparison.CurrentCultureIgnoreCase); }))
@@ -78,7 +79,7 @@ namespace Valsano.Core.Builders
                     ValsanoChallengeItem challengeItem = new()
                     {
                         Left = match.Value.ShortName,
-                        ItemType = ChallengeItemType.ValsanoLocation,
+                        ItemType = ChallengeItemType.NameEquals,
                         Value = match.Value.ShortName
                     };
 

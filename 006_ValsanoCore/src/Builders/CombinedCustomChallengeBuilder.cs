@@ -8,7 +8,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Valsano.Core.Managers;
 using Valsano.Core.Util;
-using Valsano.Data.Interface;
+using Valsano.Data;
 
 namespace Valsano.Core.Builders
 {
@@ -79,8 +79,8 @@ namespace Valsano.Core.Builders
                     else if (item.Type == ChallengeItemType.VolunteerRole && !used.ContainsKey($"VR{item.Value}"))
                     {
                         used.Add($"VR{item.Value}", new HashSet<string>());
-                    } else if (item.Type == ChallengeItemType.OverallPosition ||
-                               item.Type == ChallengeItemType.OverallPositionLessThan)
+                    } else if (item.Type == ChallengeItemType.PositionEquals ||
+                               item.Type == ChallengeItemType.PositionAbove)
                     {
                         if (!used.ContainsKey($"POS{item.Value}"))
                         {
@@ -100,7 +100,7 @@ namespace Valsano.Core.Builders
 
                     // Compares day and month only, using invariant culture, so 25 December in any
                     // year matches "25/12".
-                    if (item.Type == ChallengeItemType.Date)
+                    if (item.Type == ChallengeItemType.DateEquals)
                     {
                         var ev = events.FirstOrDefault(x => x.EventDate.ToString("dd/MM", CultureInfo.InvariantCulture) == item.Value &&
                                                             !used[item.Value].Contains($"{x.EventName}{x.EventDate}"));
@@ -115,7 +115,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.RunNumber)
+                    else if (item.Type == ChallengeItemType.EventNumberEquals)
                     {
                             // Compares the run number as text, so the item value must be written
                             // exactly as the number prints, for example "250".
@@ -133,7 +133,7 @@ namespace Valsano.Core.Builders
                                 });
                             }
                     }
-                    else if (item.Type == ChallengeItemType.Country)
+                    else if (item.Type == ChallengeItemType.InRegion)
                     {
                         // The value is a country id, optionally followed by "-" and a region id.
                         // For example, "32-5" means country 32, region 5, and "32" alone means any
@@ -182,7 +182,7 @@ namespace Valsano.Core.Builders
                             }
                         }
                     }
-                    else if (item.Type == ChallengeItemType.EventName)
+                    else if (item.Type == ChallengeItemType.NameIsIn)
                     {
                         // The test runs the other way round from the other name types: the item
                         // value must contain the event's short name. Used short names are skipped,
@@ -203,7 +203,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.EventNameEndWith)
+                    else if (item.Type == ChallengeItemType.NameEndsWith)
                     {
                         var ev = eventsByName.FirstOrDefault(x => !used[item.Value].Contains(x.Key) &&  x.Key.EndsWith(item.Value, StringComparison.CurrentCultureIgnoreCase));
 
@@ -219,7 +219,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.EventNameExact)
+                    else if (item.Type == ChallengeItemType.NameEquals)
                     {
                         // Case-insensitive exact match on short name. The used-set stores dates,
                         // so repeated items for the same event need different run dates there.
@@ -262,7 +262,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.OverallTime)
+                    else if (item.Type == ChallengeItemType.TimeFasterThan)
                     {
                         // The limit is strict: a finish exactly equal to the parsed time does not
                         // count. The limit is parsed again for each candidate.
@@ -279,7 +279,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.EventNameContains)
+                    else if (item.Type == ChallengeItemType.NameContains)
                     {
                         var ev = eventsByName.FirstOrDefault(x => !used[item.Value].Contains(x.Key) && x.Key.Contains(item.Value, StringComparison.CurrentCultureIgnoreCase));
 
@@ -295,7 +295,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.EventNameBeginWith)
+                    else if (item.Type == ChallengeItemType.NameStartsWith)
                     {
                         var ev = eventsByName.FirstOrDefault(x => !used[item.Value].Contains(x.Key) && x.Key.StartsWith(item.Value, StringComparison.CurrentCultureIgnoreCase));
 
@@ -311,7 +311,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.TimeMatch)
+                    else if (item.Type == ChallengeItemType.TimeEquals)
                     {
                         // Each "*" stands for one digit. For example, "2*:00" matches 20:00
                         // through 29:00. Other characters are regex syntax, and the pattern is not
@@ -391,7 +391,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.OverallPosition)
+                    else if (item.Type == ChallengeItemType.PositionEquals)
                     {
                         // The result must be exactly this overall position, and the value must
                         // parse as an int.
@@ -413,7 +413,7 @@ namespace Valsano.Core.Builders
                             });
                         }
                     }
-                    else if (item.Type == ChallengeItemType.OverallPositionLessThan)
+                    else if (item.Type == ChallengeItemType.PositionAbove)
                     {
                         // The comparison is strict: a value of "10" accepts positions 1 to 9, not
                         // 10.

@@ -36,7 +36,7 @@ public class CompassClubChallengeBuilder : IValsanoChallengeBuilder
             ValsanoChallengeItem item = new()
             {
                 Left = point.Key,
-                ItemType = ChallengeItemType.Title,
+                ItemType = ChallengeItemType.NameContains,
                 Value = point.Key
             };
 

@@ -38,7 +38,7 @@ namespace Valsano.Core.Builders
 
             foreach (string letter in letters)
             {
-                var item = new ValsanoChallengeItem { Left = letter, ItemType = ChallengeItemType.ColouredMiddle, Value = letter };
+                var item = new ValsanoChallengeItem { Left = letter, ItemType = ChallengeItemType.NameStartsWith, Value = letter };
 
                 // A repeated letter needs a different event each time; "used" stops one event
                 // filling two rows.

@@ -30,7 +30,7 @@ public class PiratesChallengeBuilder : IValsanoChallengeBuilder
         // Always emits seven C slots so unfilled ones still display as gaps.
         for (var i = 0; i < 7; i++)
         {
-            var item = new ValsanoChallengeItem { Left = "C", ItemType = ChallengeItemType.Letter, Value = "C" };
+            var item = new ValsanoChallengeItem { Left = "C", ItemType = ChallengeItemType.NameStartsWith, Value = "C" };
             if (Cs.Count > i)
             {
                 item.Centre = $"{Cs[i].EventShortName}\n{Cs[i].EventDate:dd MMM yyyy}";
@@ -43,7 +43,7 @@ public class PiratesChallengeBuilder : IValsanoChallengeBuilder
         // A single R venue is enough, so the first match is taken without de-duplication.
         var R = challengeData.ValsanosAndVolunteers
             .FirstOrDefault(x => caseInsensitiveComparer.Equals(x.EventShortName.Substring(0, 1), "R"));
-        var itemR = new ValsanoChallengeItem { Left = "R", ItemType = ChallengeItemType.Letter, Value = "R" };
+        var itemR = new ValsanoChallengeItem { Left = "R", ItemType = ChallengeItemType.NameStartsWith, Value = "R" };
         if (R is not null)
         {
             itemR.Centre = $"{R.EventShortName}\n{R.EventDate:dd MMM yyyy}";

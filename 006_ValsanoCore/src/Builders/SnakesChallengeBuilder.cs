@@ -28,7 +28,7 @@ public class SnakesChallengeBuilder : IValsanoChallengeBuilder
         // Ten slots are always emitted so the display shows the unfilled gaps.
         for (var i = 0; i < 10; i++)
         {
-            var gap = new ValsanoChallengeItem() { Left = "S", ItemType = ChallengeItemType.Letter, Value = "S" };
+            var gap = new ValsanoChallengeItem() { Left = "S", ItemType = ChallengeItemType.NameStartsWith, Value = "S" };
             if (greaters.Count > i)
             {
                 gap.Centre = $"{greaters[i].EventShortName}\n{greaters[i].EventDate:dd MMM yyyy}";

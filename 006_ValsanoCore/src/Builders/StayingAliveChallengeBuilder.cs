@@ -26,7 +26,7 @@ public class StayingAliveChallengeBuilder : IValsanoChallengeBuilder
         var date = DateTime.MinValue;
         for (var i = 0; i < 3; i++)
         {
-            var bee = new ValsanoChallengeItem { Left = "B", ItemType = ChallengeItemType.Letter, Value = "B" };
+            var bee = new ValsanoChallengeItem { Left = "B", ItemType = ChallengeItemType.NameStartsWith, Value = "B" };
             if (Bees.Count > i)
             {
                 bee.Centre = $"{Bees[i].EventShortName}\n{Bees[i].EventDate:dd MMM yyyy}";
@@ -47,7 +47,7 @@ public class StayingAliveChallengeBuilder : IValsanoChallengeBuilder
         // Three G slots are always added; missing venues leave empty slots.
         for (var i = 0; i < 3; i++)
         {
-            var gee = new ValsanoChallengeItem() { Left = "G", ItemType = ChallengeItemType.Letter, Value = "G" };
+            var gee = new ValsanoChallengeItem() { Left = "G", ItemType = ChallengeItemType.NameStartsWith, Value = "G" };
             if (Gees.Count > i)
             {
                 gee.Centre = $"{Gees[i].EventShortName}\n{Gees[i].EventDate:dd MMM yyyy}";

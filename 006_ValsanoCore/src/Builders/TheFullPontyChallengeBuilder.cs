@@ -32,7 +32,7 @@ public class TheFullPontyChallengeBuilder : IValsanoChallengeBuilder
             var item = new ValsanoChallengeItem
             {
                 Left = valsano,
-                ItemType = ChallengeItemType.ValsanoBarcode,
+                ItemType = ChallengeItemType.NameEquals,
                 Value = valsano
             };
                 

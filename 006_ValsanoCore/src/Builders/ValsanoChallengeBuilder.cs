@@ -31,7 +31,7 @@ namespace Valsano.Core.Builders
 
             foreach (string letter in _letters)
             {
-                var item = new ValsanoChallengeItem { Left = letter, ItemType = ChallengeItemType.ColouredMiddle, Value = letter };
+                var item = new ValsanoChallengeItem { Left = letter, ItemType = ChallengeItemType.NameStartsWith, Value = letter };
 
                 if (all.TryGetValue(letter, out var events))
                 {

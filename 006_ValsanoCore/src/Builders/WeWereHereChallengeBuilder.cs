@@ -23,7 +23,7 @@ public class WeWereHereChallengeBuilder : IValsanoChallengeBuilder
         {
             var location = _valsanoLocationManager.GetLocation(x.EventName);
             // Venues without a known location are skipped rather than treated as closed.
-            return location != null && location.Status is LocationStatus.Closed or LocationStatus.Retired;
+            return location != null && location.Status is LocationStatus.Defunct;
         });
 
         if (alienEvents.Any())

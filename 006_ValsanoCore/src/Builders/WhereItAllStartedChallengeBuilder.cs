@@ -14,7 +14,7 @@ public class WhereItAllStartedChallengeBuilder : IValsanoChallengeBuilder
         var item = new ValsanoChallengeItem
         {
             Left = "Bushy Park",
-            ItemType = ChallengeItemType.ValsanoBarcode,
+            ItemType = ChallengeItemType.NameEquals,
             Value = "Bushy Park"
         };
         // Matches the event name "bushy" exactly; the first entry in list order is used.

@@ -57,8 +57,8 @@ namespace Valsano.Core.Factories
             };
             _customChallengeBuilderMap = new Dictionary<CustomChallengeType, IValsanoCustomChallengeBuilder>
             {
-                { CustomChallengeType.Combined, new CombinedCustomChallengeBuilder(_valsanoLocationManager) },
-                { CustomChallengeType.CombinedAll, new CombinedAllCustomChallengeBuilder(_valsanoLocationManager) }
+                { CustomChallengeType.Custom, new CombinedCustomChallengeBuilder(_valsanoLocationManager) },
+                { CustomChallengeType.CustomAll, new CombinedAllCustomChallengeBuilder(_valsanoLocationManager) }
             };
         }
 

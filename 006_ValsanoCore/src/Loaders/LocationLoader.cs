@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Valsano.Common;
 using Valsano.Core.Models;
 using ValsanoLocation = Valsano.Common.ValsanoLocation;
+using EventData = Valsano.Core.Models.EventData;
 
 namespace Valsano.Core.Loaders
 {
@@ -36,7 +37,7 @@ namespace Valsano.Core.Loaders
                         ShortName = valsano.ShortName,
                         Position = valsano.Position,
                         Status = valsano.Status,
-                        ValsanoType = valsano.Series == 2 ? EventType.WalkJog : EventType.Running,
+                        ValsanoType = valsano.Series == 2 ? EventType.JuniorValsano : EventType.Valsano,
                         Tags = new List<LocationTag>(valsano.Tags),
                         ValsanoCountry = country ?? unknownCountry,
                         SubRegion = region
@@ -65,7 +66,7 @@ namespace Valsano.Core.Loaders
                     {
                         // Once a country is active it stays active; later retired events cannot
                         // switch it off.
-                        country.IsActive = valsano.Status == LocationStatus.Active || valsano.Status == LocationStatus.Arriving;
+                        country.IsActive = valsano.Status == LocationStatus.Live || valsano.Status == LocationStatus.ComingSoon;
                     }
                 }
             }

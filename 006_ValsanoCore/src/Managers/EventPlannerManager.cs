@@ -113,7 +113,7 @@ namespace Valsano.Core.Managers
         public EventPlannerItem CreateItem(int eventId, EventDate date, string notes, PlannerItemStatus status, List<PlannerTag> tags)
         {
             // Excluded items need no location, so they are kept even when no event is chosen.
-            if (status == PlannerItemStatus.Excluded)
+            if (status == PlannerItemStatus.NotAttending)
             {
                 // not attending
                 return new EventPlannerItem
@@ -122,7 +122,7 @@ namespace Valsano.Core.Managers
                     Date = date.Date,
                     EventDate = date,
                     Notes = notes,
-                    Status = PlannerItemStatus.Excluded,
+                    Status = PlannerItemStatus.NotAttending,
                     SpecialEventName = date.SpecialEventName,
                     UpdatedDate = DateTime.UtcNow
                 };
@@ -136,16 +136,16 @@ namespace Valsano.Core.Managers
                 var (previousEvents, showEventNumberWarning) = GetPreviousEventsTotal(date.Date, _allDates, location);
                 var isCancelled = location.Cancellations.Any(x => x.Date == date.Date.Date);
 
-                var specialEventStatus = SpecialEventStatus.None;
+                var specialEventStatus = SpecialEventStatus.Unknown;
                 if (date.HasSpecialEvents)
                 {
                     if (isCancelled)
                     {
-                        specialEventStatus = SpecialEventStatus.Cancelled;
+                        specialEventStatus = SpecialEventStatus.Off;
                     }
                     else
                     {
-                        specialEventStatus = isCancelled ? SpecialEventStatus.Cancelled : (location.Stats.SpecialEvents.FirstOrDefault(x => x.Date.Date == date.Date.Date)?.Status ?? SpecialEventStatus.None);
+                        specialEventStatus = isCancelled ? SpecialEventStatus.Off : (location.Stats.SpecialEvents.FirstOrDefault(x => x.Date.Date == date.Date.Date)?.Status ?? SpecialEventStatus.Unknown);
                     }
                 }
 
@@ -170,7 +170,7 @@ namespace Valsano.Core.Managers
                     Notes = notes,
                     SpecialEventName = date.SpecialEventName,
                     ShowEventNumberWarning = showEventNumberWarning,
-                    Status = PlannerItemStatus.Included
+                    Status = PlannerItemStatus.Planned
                 };
                 // Saved tags keep only their labels; every user tag is given the same blue
                 // background.
@@ -266,7 +266,7 @@ namespace Valsano.Core.Managers
             var showEventNumberWarning = false;
 
             // junior events don't have special event numbers
-            if (location.ValsanoType == EventType.Junior)
+            if (location.ValsanoType == EventType.JuniorValsano)
             {
                 // Junior events only count Sundays before the given date; special event dates on
                 // other days are never counted for them.
@@ -306,16 +306,16 @@ namespace Valsano.Core.Managers
                 // countries' holidays share the same date list.
                 var hasSpecialEvent = date.SpecialEvents.Any(x => x == location.ValsanoCountry.Id);
 
-                var specialEventStatus = SpecialEventStatus.None;
+                var specialEventStatus = SpecialEventStatus.Unknown;
                 if (hasSpecialEvent)
                 {
                     if (isCancelled)
                     {
-                        specialEventStatus = SpecialEventStatus.Cancelled;
+                        specialEventStatus = SpecialEventStatus.Off;
                     }
                     else
                     {
-                        specialEventStatus = isCancelled ? SpecialEventStatus.Cancelled : (location.Stats.SpecialEvents.FirstOrDefault(x => x.Date == date.Date)?.Status ?? SpecialEventStatus.None);
+                        specialEventStatus = isCancelled ? SpecialEventStatus.Off : (location.Stats.SpecialEvents.FirstOrDefault(x => x.Date == date.Date)?.Status ?? SpecialEventStatus.Unknown);
                     }
                 }
 
@@ -332,7 +332,7 @@ namespace Valsano.Core.Managers
                 }
 
                 // if a special event's status is unknown, show a warning as we cant accurately calculate the run number
-                if (hasSpecialEvent && specialEventStatus == SpecialEventStatus.None)
+                if (hasSpecialEvent && specialEventStatus == SpecialEventStatus.Unknown)
                 {
                     showEventNumberWarning = true;
                 }

@@ -47,7 +47,7 @@ namespace Valsano.Core.Managers
             // Any load failure, such as a missing or malformed file, falls back to an empty feed.
             try
             {
-                return this.storage.LoadJson<FriendsFeed>(Filename.Feed);
+                return this.storage.LoadJson<FriendsFeed>(Filename.FriendsFeed);
             }
             catch
             {
@@ -129,7 +129,7 @@ namespace Valsano.Core.Managers
                     feed.LastUpdatedDate = DateTime.UtcNow;
                 }
             
-                this.storage.SaveJson(feed, Filename.Feed);
+                this.storage.SaveJson(feed, Filename.FriendsFeed);
                     
                 feedResponse.Data = feed.Items.SelectMany(x => x.Value)
                 .OrderByDescending(x => x.Date)
@@ -357,7 +357,7 @@ namespace Valsano.Core.Managers
                 Time = result.Time, 
                 AgeGrade = (float)Math.Round(result.AgeGrade, 2), 
                 AgeCategory = result.AgeCategory, 
-                EventType = result.Series == Series.ValsaNo ? EventType.ValsaNo : EventType.JuniorValsaNo,
+                EventType = result.Series == Series.Adult ? EventType.Valsano : EventType.JuniorValsano,
                 IsFirstTimer = result.IsFirstTimer, 
                 TotalAthletes = result.TotalAthletes, 
                 TotalVolunteers = result.TotalVolunteers

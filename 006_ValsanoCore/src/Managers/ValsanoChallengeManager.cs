@@ -255,7 +255,7 @@ namespace Valsano.Core.Managers
         private ChallengeData GetChallengeData(ValsanonerDetailed valsanonerDetailed)
         {
             var valsanos = valsanonerDetailed.AllValsanos
-                .Where(x => _valsanoSettingsManager.Settings.ChallengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior5k)
+                .Where(x => _valsanoSettingsManager.Settings.ChallengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano)
                 .Select(ChallengeEvent.FromValsano)
                 .Reverse()
                 .ToList();
@@ -315,7 +315,7 @@ namespace Valsano.Core.Managers
             try
             {
                 // A missing or unreadable file yields an empty list instead of throwing.
-                return _storage.LoadJson<List<CustomChallenge>>(Filename.CustomChallengesJson);
+                return _storage.LoadJson<List<CustomChallenge>>(Filename.CustomChallenges);
             }
             catch { }
 
@@ -326,7 +326,7 @@ namespace Valsano.Core.Managers
         {
             try
             {
-                _storage.SaveJson(CustomChallenges, Filename.CustomChallengesJson);
+                _storage.SaveJson(CustomChallenges, Filename.CustomChallenges);
             }
             catch { }
         }

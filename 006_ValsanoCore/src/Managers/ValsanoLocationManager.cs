@@ -582,7 +582,7 @@ namespace Valsano.Core.Managers
                             {
                                 valsanoLocation.Stats.SpecialEvents = valsanoLocation.ValsanoCountry.SpecialEvents.Select(x => new SpecialEvent()
                                 {
-                                    Status = SpecialEventStatus.Normal
+                                    Status = SpecialEventStatus.Unknown
                                 }).ToList();
                             }
                             else
@@ -597,14 +597,14 @@ namespace Valsano.Core.Managers
                                 {
                                     valsanoLocation.Stats.SpecialEvents.Insert(0, new SpecialEvent
                                     {
-                                        Status = SpecialEventStatus.Normal
+                                        Status = SpecialEventStatus.Unknown
                                     });
                                 }
                                 else
                                 {
                                     valsanoLocation.Stats.SpecialEvents.Add(new SpecialEvent
                                     {
-                                        Status = SpecialEventStatus.Normal
+                                        Status = SpecialEventStatus.Unknown
                                     });
                                 }
                             }
@@ -623,9 +623,9 @@ namespace Valsano.Core.Managers
                                 // The special event is more than 2 months away, so reset its status.
                                 if (DateTime.Now < valsanoLocation.Stats.SpecialEvents[i].Date.AddMonths(-2))
                                 {
-                                    valsanoLocation.Stats.SpecialEvents[i].Status = SpecialEventStatus.Normal;
+                                    valsanoLocation.Stats.SpecialEvents[i].Status = SpecialEventStatus.Unknown;
                                 }
-                                else if (valsanoLocation.ValsanoType == EventType.Park && valsanoLocation.Stats.SpecialEvents[i].Status == SpecialEventStatus.Cancelled)
+                                else if (valsanoLocation.ValsanoType == EventType.Valsano && valsanoLocation.Stats.SpecialEvents[i].Status == SpecialEventStatus.Off)
                                 {
                                     // A special event not held on a Saturday is added as a cancellation.
                                     if (valsanoLocation.Stats.SpecialEvents[i].Date.DayOfWeek != DayOfWeek.Saturday)
@@ -660,7 +660,7 @@ namespace Valsano.Core.Managers
         {
             try
             {
-                return _storage.Load<ValsanoCancellations>(Filename.ValsanoCancellations);
+                return _storage.Load<ValsanoCancellations>(Filename.Cancellations);
             }
             catch
             {
@@ -674,7 +674,7 @@ namespace Valsano.Core.Managers
         {
             try
             {
-                _storage.Save(_valsanoCancellations, Filename.ValsanoCancellations);
+                _storage.Save(_valsanoCancellations, Filename.Cancellations);
             }
             catch
             {
@@ -685,7 +685,7 @@ namespace Valsano.Core.Managers
         {
             try
             {
-                return _storage.Load<ValsanoStats<List<ValsanoEventStats>>>(Filename.ValsanoStats);
+                return _storage.Load<ValsanoStats<List<ValsanoEventStats>>>(Filename.Stats);
             }
             catch
             {
@@ -701,7 +701,7 @@ namespace Valsano.Core.Managers
         {
             try
             {
-                _storage.Save(_valsanoStats, Filename.ValsanoStats);
+                _storage.Save(_valsanoStats, Filename.Stats);
             }
             catch
             {

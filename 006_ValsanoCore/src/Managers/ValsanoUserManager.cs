@@ -107,7 +107,7 @@ namespace Valsano.Core.Managers
                         Username = username,
                         AccessToken = response.Data,
                         AccessTokenExpiry = jwtToken.ValidTo,
-                        AccountType = AccountType.None
+                        AccountType = AccountType.Guest
                     };
                     AuthenticatedUser = account;
                     await SaveAuthenticatedUser();
@@ -154,7 +154,7 @@ namespace Valsano.Core.Managers
         {
             // Only a Cognito account counts as signed in; an account from
             // CreateOrUpdateAuthenticatedUser is authorised but not signed in.
-            return UserIsAuthorised() && AuthenticatedUser.AccountType == AccountType.Cognito;
+            return UserIsAuthorised() && AuthenticatedUser.AccountType == AccountType.Authenticated;
         }
 
         public async Task RefreshTokens()
@@ -189,7 +189,7 @@ namespace Valsano.Core.Managers
             try
             {
                 var idTokenParsed = new JwtSecurityToken(idToken);
-                AuthenticatedUser.AccountType = AccountType.Cognito;
+                AuthenticatedUser.AccountType = AccountType.Authenticated;
                 AuthenticatedUser.Id = idTokenParsed.Subject;
                 // First throws if the id token lacks any of these claims; the catch then leaves
                 // the account partly updated and unsaved.
@@ -218,7 +218,7 @@ namespace Valsano.Core.Managers
                 _ciApi.SignOut(AuthenticatedUser.Id, AuthenticatedUser.Tokens.RefreshToken);
                 AuthenticatedUser.Id = string.Empty;
                 AuthenticatedUser.Tokens = null;
-                AuthenticatedUser.AccountType = AccountType.None;
+                AuthenticatedUser.AccountType = AccountType.Guest;
                 AuthenticatedUser.Email = string.Empty;
                 AuthenticatedUser.Username = string.Empty;
                 AuthenticatedUser.FirstName = string.Empty;

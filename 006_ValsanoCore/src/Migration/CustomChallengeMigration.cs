@@ -28,7 +28,7 @@ namespace Valsano.Core.Migration
                     return MigrateStartsWith(customChallenge);
                 case CustomChallengeType.Contains:
                     return MigrateContains(customChallenge);
-                case CustomChallengeType.EventNumber:
+                case CustomChallengeType.EventNumbers:
                     return MigrateEventNumbers(customChallenge);
                 case CustomChallengeType.FasterThan:
                     return MigrateFasterThan(customChallenge);
@@ -42,7 +42,7 @@ namespace Valsano.Core.Migration
                     return MigrateSpecificValsanosStartsWith(customChallenge);
                 case CustomChallengeType.SpecificValsanosContains:
                     return MigrateSpecificValsanosContains(customChallenge);
-                case CustomChallengeType.SpecificValsanosRegion:
+                case CustomChallengeType.Regions:
                     return MigrateRegions(customChallenge);
                 default:
                     return false;
@@ -55,14 +55,14 @@ namespace Valsano.Core.Migration
         /// </summary>
         private static bool MigrateSpecificValsanos(CustomChallenge customChallenge, IValsanoLocationManager valsanoLocationManager)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             // Where and Select both look the location up, so each kept item calls GetLocation
             // twice.
             customChallenge.Items = customChallenge.Items
                 .Where(x => valsanoLocationManager.GetLocation(x.Value) != null)
                 .Select(x =>
             {
-                x.Type = ChallengeItemType.SpecificValsano;
+                x.Type = ChallengeItemType.NameEquals;
                 // The id is replaced by the location's short name, which later item matching uses
                 // instead of the id.
                 x.Value = valsanoLocationManager.GetLocation(x.Value).ShortName;
@@ -77,10 +77,10 @@ namespace Valsano.Core.Migration
         /// </summary>
         private static bool MigrateStartsWith(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.StartsWith;
+                x.Type = ChallengeItemType.NameStartsWith;
                 return x;
             }).ToList();
             return true;
@@ -88,10 +88,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateContains(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.Contains;
+                x.Type = ChallengeItemType.NameContains;
                 return x;
             }).ToList();
             return true;
@@ -99,10 +99,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateEventNumbers(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.EventNumber;
+                x.Type = ChallengeItemType.EventNumberEquals;
                 return x;
             }).ToList();
             return true;
@@ -110,10 +110,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateFasterThan(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.FasterThan;
+                x.Type = ChallengeItemType.TimeFasterThan;
                 return x;
             }).ToList();
             return true;
@@ -121,10 +121,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateExactTimes(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.ExactTimes;
+                x.Type = ChallengeItemType.TimeEquals;
                 return x;
             }).ToList();
             return true;
@@ -132,10 +132,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateDates(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.Dates;
+                x.Type = ChallengeItemType.DateEquals;
                 return x;
             }).ToList();
             return true;
@@ -143,10 +143,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateValsanoPerRegion(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.Smorgasbord;
+            customChallenge.Type = CustomChallengeType.Custom;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.ValsanoPerRegion;
+                x.Type = ChallengeItemType.InRegion;
                 return x;
             }).ToList();
             return true;
@@ -156,10 +156,10 @@ namespace Valsano.Core.Migration
         {
             // Multi-event variants move to SpecificValsanosMulti rather than Smorgasbord, keeping
             // their grouping and retagging only the item type.
-            customChallenge.Type = CustomChallengeType.SpecificValsanosMulti;
+            customChallenge.Type = CustomChallengeType.CustomAll;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.StartsWith;
+                x.Type = ChallengeItemType.NameStartsWith;
                 return x;
             }).ToList();
             return true;
@@ -167,10 +167,10 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateSpecificValsanosContains(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.SpecificValsanosMulti;
+            customChallenge.Type = CustomChallengeType.CustomAll;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.Contains;
+                x.Type = ChallengeItemType.NameContains;
                 return x;
             }).ToList();
             return true;
@@ -181,10 +181,10 @@ namespace Valsano.Core.Migration
         /// </summary>
         private static bool MigrateRegions(CustomChallenge customChallenge)
         {
-            customChallenge.Type = CustomChallengeType.SpecificValsanosMulti;
+            customChallenge.Type = CustomChallengeType.CustomAll;
             customChallenge.Items = customChallenge.Items.Select(x =>
             {
-                x.Type = ChallengeItemType.ValsanoPerRegion;
+                x.Type = ChallengeItemType.InRegion;
                 return x;
             }).ToList();
             return true;

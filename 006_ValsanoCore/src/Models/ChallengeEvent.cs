@@ -83,7 +83,7 @@ namespace Valsano.Core.Models
             }
         }
 
-        private bool IsRun => EventType == EventType.ValsaNo || EventType == EventType.JuniorValsaNo;
+        private bool IsRun => EventType == EventType.Valsano || EventType == EventType.JuniorValsano;
 
 
         public void AddAchievement(Achievement achievement)

@@ -66,7 +66,7 @@ public static class LocationFilters
 
     public static LocationTag GetDistanceFilter(Position compare, double maxDistance, UnitsOfMeasure unitsOfMeasure)
     {
-        string unit = unitsOfMeasure == UnitsOfMeasure.Miles ? "miles" : "kilometres";
+        string unit = unitsOfMeasure == UnitsOfMeasure.Imperial ? "miles" : "kilometres";
         return new LocationTag
                {
                    Id = "Distance-",
@@ -84,7 +84,7 @@ public static class LocationFilters
                        // comparison below checks against maxDistance in the unit the caller
                        // picked.
                        double distanceInMiles = distanceInKilometers / 1.6093445;
-                       return unitsOfMeasure == UnitsOfMeasure.Miles ? distanceInMiles <= maxDistance : distanceInKilometers <= maxDistance;
+                       return unitsOfMeasure == UnitsOfMeasure.Imperial ? distanceInMiles <= maxDistance : distanceInKilometers <= maxDistance;
                    },
                };
     }

@@ -10,7 +10,7 @@ public static class ValsanoStatsCalculator
 
         // A single event and date counts once even if run and volunteered. The result is ordered
         // by descending count, which the loop below does not rely on.
-        var pCandidates = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior).Select(x => new { x.EventId, x.Date })
+        var pCandidates = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano).Select(x => new { x.EventId, x.Date })
             .Concat(valsanoner.VolunteerSummariesDetailed.Where(x => ((!x.IsJunior && challengeSettings.Include5kVolunteering) || (x.IsJunior && challengeSettings.IncludeJuniorVolunteering)) && x.EventShortName != "UNSET").Select(x => new { x.EventId, x.Date }))
             .DistinctBy(x => new { x.EventId, x.Date }).GroupBy(x => x.EventId).Select(x => new { Event = x.Key, Count = x.Count() }).OrderByDescending(x => x.Count);
 
@@ -50,7 +50,7 @@ public static class ValsanoStatsCalculator
 
     public static int CalculateRepeatIndex(ValsanonerDetailed valsanoner, ChallengeSettings challengeSettings)
     {
-        var orderedEvents = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior).Select(x => new { x.ShortName, x.Date })
+        var orderedEvents = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano).Select(x => new { x.ShortName, x.Date })
             .Concat(valsanoner.VolunteerSummariesDetailed.Where(x => ((!x.IsJunior && challengeSettings.Include5kVolunteering) || (x.IsJunior && challengeSettings.IncludeJuniorVolunteering)) && x.EventShortName != "UNSET").Select(x => new { ShortName = x.EventShortName, x.Date }))
             .OrderBy(x => x.Date);
 
@@ -78,7 +78,7 @@ public static class ValsanoStatsCalculator
 
     public static List<int> GetOrderedCompletedEventNumbers(ValsanonerDetailed valsanoner, ChallengeSettings challengeSettings)
     {
-        return valsanoner.AllValsanos.Where(x => (challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior) && x.RunNumber > 0).Select(x => x.RunNumber)
+        return valsanoner.AllValsanos.Where(x => (challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano) && x.RunNumber > 0).Select(x => x.RunNumber)
             .Concat(valsanoner.VolunteerSummariesDetailed.Where(x => (((!x.IsJunior && challengeSettings.Include5kVolunteering) || (x.IsJunior && challengeSettings.IncludeJuniorVolunteering)) && x.EventShortName != "UNSET") && x.RunNumber > 0).Select(x => x.RunNumber))
             .Distinct().OrderBy(x => x).ToList();
     }
@@ -159,7 +159,7 @@ public static class ValsanoStatsCalculator
             {
                 var minus = x.Value[0].Date.AddDays(-1);
                 var doubleMinus = x.Value[0].Date.AddDays(-2);
-                var allowZero = (!grouped.ContainsKey(minus) || !grouped[minus].Any(z => z.EventType == EventType.Tourist)) && (!grouped.ContainsKey(doubleMinus) || !grouped[doubleMinus].Any(z => z.EventType == EventType.Tourist));
+                var allowZero = (!grouped.ContainsKey(minus) || !grouped[minus].Any(z => z.EventType == EventType.Volunteer)) && (!grouped.ContainsKey(doubleMinus) || !grouped[doubleMinus].Any(z => z.EventType == EventType.Volunteer));
 
                 return allowZero;
             }
@@ -192,7 +192,7 @@ public static class ValsanoStatsCalculator
     /// </summary>
     public static (List<Event> Current, List<Event> Longest) CalculateTouristSteak(ValsanonerDetailed valsanoner, ChallengeSettings challengeSettings)
     {
-        var allEventsBasedOnChallengeFilters = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior).Select(x => Event.FromValsano(x))
+        var allEventsBasedOnChallengeFilters = valsanoner.AllValsanos.Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano).Select(x => Event.FromValsano(x))
             .Concat(valsanoner.VolunteerSummariesDetailed.Where(x => ((!x.IsJunior && challengeSettings.Include5kVolunteering) || (x.IsJunior && challengeSettings.IncludeJuniorVolunteering)) && x.EventShortName != "UNSET").Select(x => Event.FromVolunteer(x)))
             .GroupBy(x => new { x.Name, x.Date }).Select(x => x.First()).OrderBy(x => x.Date).ToList();
 
@@ -245,15 +245,15 @@ public static class ValsanoStatsCalculator
     /// </summary>
     public static ValsanonerRecentSummary? GetFastestValsano(IEnumerable<ValsanonerRecentSummary> items)
     {
-        var fastest = GetFastestValsano(items, EventType.Standard, false);
+        var fastest = GetFastestValsano(items, EventType.Valsano, false);
         if (fastest is not null)
             return fastest;
 
-        fastest = GetFastestValsano(items, EventType.Standard, true);
+        fastest = GetFastestValsano(items, EventType.Valsano, true);
         if (fastest is not null)
             return fastest;
 
-        return GetFastestValsano(items, EventType.Junior);
+        return GetFastestValsano(items, EventType.JuniorValsano);
     }
         
     public static ValsanonerRecentSummary? GetFastestValsano(IEnumerable<ValsanonerRecentSummary> items, EventType eventType)
