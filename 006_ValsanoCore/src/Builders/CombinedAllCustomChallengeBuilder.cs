@@ -52,7 +52,7 @@ namespace Valsano.Core.Builders
                 var matches = _valsanoLocationManager.Locations
                 .Where(x =>
                 {
-                    // Only available locations of type ValsanoDigital are kept. Filters of the
+                    // Only available locations of type Valsano are kept. Filters of the
                     // same type are ORed together, and the different types are ANDed.
                     return !x.Value.Unavailable && x.Value.ValsanoType == EventType.Valsano &&
                     (!numberoflaps.Any() || x.Value.Tags.Any(y => { return numberoflaps.Any(z => { return y.Id == "Laps-" + z.Value; }); })) &&

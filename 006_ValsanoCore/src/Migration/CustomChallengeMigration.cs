@@ -17,7 +17,7 @@ namespace Valsano.Core.Migration
         /// <returns>True if custom challenge was updated and requires saving</returns>
         public static bool MigrateChallenge(CustomChallenge customChallenge, IValsanoLocationManager valsanoLocationManager)
         {
-            // Each retired type maps to Smorgasbord or SpecificValsanosMulti, with every item
+            // Each retired type maps to Custom or CustomAll, with every item
             // retagged to the matching ChallengeItemType. Any other type, including already
             // migrated ones, returns false, so running this twice is harmless.
             switch (customChallenge.Type)
@@ -154,7 +154,7 @@ namespace Valsano.Core.Migration
 
         private static bool MigrateSpecificValsanosStartsWith(CustomChallenge customChallenge)
         {
-            // Multi-event variants move to SpecificValsanosMulti rather than Smorgasbord, keeping
+            // Multi-event variants move to CustomAll rather than Custom, keeping
             // their grouping and retagging only the item type.
             customChallenge.Type = CustomChallengeType.CustomAll;
             customChallenge.Items = customChallenge.Items.Select(x =>
@@ -177,7 +177,7 @@ namespace Valsano.Core.Migration
         }
 
         /// <summary>
-        /// The region variant maps to ValsanoPerRegion items under SpecificValsanosMulti.
+        /// The region variant maps to InRegion items under CustomAll.
         /// </summary>
         private static bool MigrateRegions(CustomChallenge customChallenge)
         {
