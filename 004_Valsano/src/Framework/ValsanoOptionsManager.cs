@@ -29,7 +29,7 @@ public class ValsanoOptionsManager : IValsanoOptionsManager
         var valsanoLocation = _valsanoLocationManager.GetLocation(name);
         // An unknown name and a suspended event are treated alike. Both show the same alert and
         // return an empty string, which no menu option equals.
-        if (valsanoLocation != null && valsanoLocation.Status != LocationStatus.Suspended)
+        if (valsanoLocation != null && valsanoLocation.Status != LocationStatus.Private)
         {
             return await ShowOptionsForValsano(valsanoLocation, additionalOptionsAbove, additionalOptionsBelow);
         }
@@ -40,7 +40,7 @@ public class ValsanoOptionsManager : IValsanoOptionsManager
     public async Task<string> ShowOptions(int id, IEnumerable<string>? additionalOptionsAbove = null, IEnumerable<string>? additionalOptionsBelow = null)
     {
         var valsanoLocation = _valsanoLocationManager.GetLocation(id);
-        if (valsanoLocation != null && valsanoLocation.Status != LocationStatus.Suspended)
+        if (valsanoLocation != null && valsanoLocation.Status != LocationStatus.Private)
         {
             return await ShowOptionsForValsano(valsanoLocation, additionalOptionsAbove, additionalOptionsBelow);
         }

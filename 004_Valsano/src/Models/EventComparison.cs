@@ -30,7 +30,7 @@ namespace Valsano.Models
         /// </summary>
         public static EventComparisonItem FromEvent(Event valsano, bool hasVolunteered)
         {
-            if(valsano.EventType == EventType.ValsanoEvent || valsano.EventType == EventType.Junior)
+            if(valsano.EventType == EventType.Valsano || valsano.EventType == EventType.JuniorValsano)
             {
                 return new EventComparisonItem
                 {

@@ -19,17 +19,17 @@ namespace Valsano.Selectors
         {
             var valsano = (Event)item;
 
-            if(valsano.EventType == EventType.ValsanoEvent || valsano.EventType == EventType.Junior)
+            if(valsano.EventType == EventType.Valsano || valsano.EventType == EventType.JuniorValsano)
             {
                 return Valsano;
             }
 
-            if(valsano.EventType == EventType.Other)
+            if(valsano.EventType == EventType.NotValsano)
             {
                 return NotValsano;
             }
 
-            if(valsano.EventType == EventType.Virtual)
+            if(valsano.EventType == EventType.Freedom)
             {
                 return Freedom;
             }

@@ -87,7 +87,7 @@ public class AgeGradeViewModel : Screen
         // negative grades are excluded. The result is shown newest first.
         PBs = Valsanoner
             .AllValsanos
-            .Where(x => (SelectedTabIndex == 0 ? x.EventType == EventType.Valsano : x.EventType == EventType.ParkWalk) && x.AgeGrade > 0)
+            .Where(x => (SelectedTabIndex == 0 ? x.EventType == EventType.Valsano : x.EventType == EventType.JuniorValsano) && x.AgeGrade > 0)
             .OrderBy(x => x.Date)
             .Aggregate(new List<ValsanonerRecentSummary>(), (accumulator, next) =>
             {

@@ -194,13 +194,13 @@ namespace Valsano.ViewModels
                 // so only the region filters are applied.
                 var items = selected.ItemType switch
                 {
-                    ChallengeItemType.Event => new List<LocationTag> { LocationFilters.GetExactNameFilter(new[] { selected.Value }) },
-                    ChallengeItemType.StartsWith => new List<LocationTag> { LocationFilters.GetStartsWithFilter(new[] { selected.Value }) },
-                    ChallengeItemType.EndsWith => new List<LocationTag> { LocationFilters.GetEndsWithFilter(new[] { selected.Value }) },
-                    ChallengeItemType.Contains => new List<LocationTag> { LocationFilters.GetContainsFilter(new[] { selected.Value }) },
-                    ChallengeItemType.InState => new List<LocationTag> { LocationFilters.GetIsInFilter(new[] { selected.Value }) },
-                    ChallengeItemType.EventNumber => new List<LocationTag> { LocationFilters.GetEventNumberFilter(new[] { int.Parse(selected.Value) }) },
-                    ChallengeItemType.Region => new List<LocationTag> { GetTagForRegion(selected.Value) },
+                    ChallengeItemType.NameEquals => new List<LocationTag> { LocationFilters.GetExactNameFilter(new[] { selected.Value }) },
+                    ChallengeItemType.NameStartsWith => new List<LocationTag> { LocationFilters.GetStartsWithFilter(new[] { selected.Value }) },
+                    ChallengeItemType.NameEndsWith => new List<LocationTag> { LocationFilters.GetEndsWithFilter(new[] { selected.Value }) },
+                    ChallengeItemType.NameContains => new List<LocationTag> { LocationFilters.GetContainsFilter(new[] { selected.Value }) },
+                    ChallengeItemType.NameIsIn => new List<LocationTag> { LocationFilters.GetIsInFilter(new[] { selected.Value }) },
+                    ChallengeItemType.EventNumberEquals => new List<LocationTag> { LocationFilters.GetEventNumberFilter(new[] { int.Parse(selected.Value) }) },
+                    ChallengeItemType.InRegion => new List<LocationTag> { GetTagForRegion(selected.Value) },
                     _ => new List<LocationTag> { }
                 };
 
@@ -229,31 +229,31 @@ namespace Valsano.ViewModels
                     selected.ItemType == x.ItemType);
 
                 var items = new List<LocationTag>();
-                if (selected.ItemType == ChallengeItemType.Event)
+                if (selected.ItemType == ChallengeItemType.NameEquals)
                 {
                     items.Add(LocationFilters.GetExactNameFilter(selectedChallengeItems.Select(x =>x.Value)));
                 }
-                if (selected.ItemType == ChallengeItemType.StartsWith)
+                if (selected.ItemType == ChallengeItemType.NameStartsWith)
                 {
                     items.Add(LocationFilters.GetStartsWithFilter(selectedChallengeItems.Select(x =>x.Value)));
                 }
-                if (selected.ItemType == ChallengeItemType.EndsWith)
+                if (selected.ItemType == ChallengeItemType.NameEndsWith)
                 {
                     items.Add(LocationFilters.GetEndsWithFilter(selectedChallengeItems.Select(x =>x.Value)));
                 }
-                if (selected.ItemType == ChallengeItemType.Contains)
+                if (selected.ItemType == ChallengeItemType.NameContains)
                 {
                     items.Add(LocationFilters.GetContainsFilter(selectedChallengeItems.Select(x =>x.Value)));
                 }
-                if (selected.ItemType == ChallengeItemType.InState)
+                if (selected.ItemType == ChallengeItemType.NameIsIn)
                 {
                     items.Add(LocationFilters.GetIsInFilter(selectedChallengeItems.Select(x =>x.Value)));
                 }
-                if (selected.ItemType == ChallengeItemType.EventNumber)
+                if (selected.ItemType == ChallengeItemType.EventNumberEquals)
                 {
                     items.Add(LocationFilters.GetEventNumberFilter(selectedChallengeItems.Select(x =>int.Parse(x.Value))));
                 }
-                if (selected.ItemType == ChallengeItemType.Region)
+                if (selected.ItemType == ChallengeItemType.InRegion)
                 {
                     // GetTagForRegion can return null, and unlike the region filter loops this
                     // adds the result unchecked, so null tags can reach the map arguments.

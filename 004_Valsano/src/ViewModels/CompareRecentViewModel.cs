@@ -175,13 +175,13 @@ public class CompareRecentViewModel : TabViewModel, IHandle<CompareUpdateMessage
                     var compareValsano = theirGroupedEvents.FirstOrDefault(x => x.Key.Location == teamEvents.Key.Location && x.Key.Date == teamEvents.Key.Date);
                     if (compareValsano != null)
                     {
-                        // A group may hold both a run and an EventType.Other entry. The run takes
+                        // A group may hold both a run and an EventType.Volunteer entry. The run takes
                         // priority for display, and the second argument records whether an Other
                         // entry was also present.
                         var yourValsano = teamEvents.FirstOrDefault(x => x.EventType == EventType.Valsano || x.EventType == EventType.JuniorValsano);
-                        var yourEvent = teamEvents.FirstOrDefault(x => x.EventType == EventType.Other);
+                        var yourEvent = teamEvents.FirstOrDefault(x => x.EventType == EventType.Volunteer);
                         var theirValsano = compareValsano.FirstOrDefault(x => x.EventType == EventType.Valsano || x.EventType == EventType.JuniorValsano);
-                        var theirEvent = compareValsano.FirstOrDefault(x => x.EventType == EventType.Other);
+                        var theirEvent = compareValsano.FirstOrDefault(x => x.EventType == EventType.Volunteer);
 
                         var runNo = 0;
 

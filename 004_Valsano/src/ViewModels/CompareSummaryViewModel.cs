@@ -310,8 +310,8 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                 list.Add(new SummaryComparison 
                 { 
                     Name = $"Total distance", 
-                    Yours = _settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Kilometers ? yourTotalDistance + "km" : Math.Round(yourTotalDistance / 1.609) + "mi", 
-                    Theirs = _settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Kilometers ? theirTotalDistance + "km" : Math.Round(theirTotalDistance / 1.609) + "mi"
+                    Yours = _settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Metric ? yourTotalDistance + "km" : Math.Round(yourTotalDistance / 1.609) + "mi", 
+                    Theirs = _settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Metric ? theirTotalDistance + "km" : Math.Round(theirTotalDistance / 1.609) + "mi"
                 });
 
                 // Average throws on an empty sequence, hence the Any guard. The average tick count

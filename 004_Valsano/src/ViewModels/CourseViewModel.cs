@@ -565,7 +565,7 @@ public class CourseViewModel : Screen
 
         // The not-started warning needs both the NotStarted status and no run number, so a
         // not-started event that already has a run number shows no warning.
-        ShowNotStartedWarning = Location.Status == LocationStatus.NotStarted && !Location.Stats.RunNumberAvailable;
+        ShowNotStartedWarning = Location.Status == LocationStatus.ComingSoon && !Location.Stats.RunNumberAvailable;
 
         SetFavouriteIcon();
         SetCancellations();

@@ -46,7 +46,7 @@ public class CustomChallengeHelpViewModel : Screen
     /// </summary>
     protected override Task OnActivateAsync(CancellationToken cancellationToken)
     {
-        if (ChallengeType == CustomChallengeType.Standard)
+        if (ChallengeType == CustomChallengeType.Custom)
         {
             Title = "Standard challenge";
             HelpText = "Add as many different items as you like to the challenge, they could be the same type or a mixture of different ones.";

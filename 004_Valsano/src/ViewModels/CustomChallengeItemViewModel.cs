@@ -128,27 +128,27 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
     {
         _helpTextMap = new Dictionary<ChallengeItemType, string>
         {
-            {ChallengeItemType.SpecificEvent, "Matches any event" },
+            {ChallengeItemType.AnyEvent, "Matches any event" },
             {ChallengeItemType.DateEquals, "Enter a date in format DD/MM"},
             {ChallengeItemType.EventNumberEquals, "Enter an event number"},
-            {ChallengeItemType.RegionIn, "Choose a country or region"},
-            {ChallengeItemType.EventNameContains, "Enter a value the event name should contain (casing is ignored)"},
-            {ChallengeItemType.EventNameEndsWith, "Enter a value the event name should end with (casing is ignored)"},
-            {ChallengeItemType.EventNameEquals, "Choose a specific event"},
-            {ChallengeItemType.EventNameIn, "Enter a value that the event name should be contained within (casing is ignored)"},
-            {ChallengeItemType.EventNameStartsWith, "Enter a value the event name should start with (casing is ignored)"},
+            {ChallengeItemType.InRegion, "Choose a country or region"},
+            {ChallengeItemType.NameContains, "Enter a value the event name should contain (casing is ignored)"},
+            {ChallengeItemType.NameEndsWith, "Enter a value the event name should end with (casing is ignored)"},
+            {ChallengeItemType.NameEquals, "Choose a specific event"},
+            {ChallengeItemType.NameIsIn, "Enter a value that the event name should be contained within (casing is ignored)"},
+            {ChallengeItemType.NameStartsWith, "Enter a value the event name should start with (casing is ignored)"},
             {ChallengeItemType.TimeEquals, "Enter a time in format MM:SS (use * to match any number e.g **:36)"},
-            {ChallengeItemType.TimeBetter, "Enter a time in format MM:SS"},
-            {ChallengeItemType.LapEquals, "Enter a number of laps or OutAndBack"},
+            {ChallengeItemType.TimeFasterThan, "Enter a time in format MM:SS"},
+            {ChallengeItemType.NumberOfLaps, "Enter a number of laps or OutAndBack"},
             {ChallengeItemType.VolunteerRole, "Choose a volunteer role" },
-            {ChallengeItemType.FinishPositionEquals, "Enter a position" },
-            {ChallengeItemType.FinishPositionAbove, "Enter a position" }
+            {ChallengeItemType.PositionEquals, "Enter a position" },
+            {ChallengeItemType.PositionAbove, "Enter a position" }
         };
 
         _selectionBasedTypes = new List<ChallengeItemType>
         {
-            ChallengeItemType.RegionIn,
-            ChallengeItemType.EventNameEquals,
+            ChallengeItemType.InRegion,
+            ChallengeItemType.NameEquals,
             ChallengeItemType.VolunteerRole
         };
 
@@ -166,16 +166,16 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
             return;
 
         ValueHelpText = _helpTextMap[SelectedChallengeType.Type];
-        ShowValueEntry = !_selectionBasedTypes.Contains(SelectedChallengeType.Type) && SelectedChallengeType.Type != ChallengeItemType.SpecificEvent;
+        ShowValueEntry = !_selectionBasedTypes.Contains(SelectedChallengeType.Type) && SelectedChallengeType.Type != ChallengeItemType.AnyEvent;
         ShowSelectionButton = _selectionBasedTypes.Contains(SelectedChallengeType.Type);
 
         // Value is set before Label so that SetLabel's copy is replaced by the explicit Label
         // below.
-        Value = SelectedChallengeType.Type == ChallengeItemType.SpecificEvent ? "Any Event" : string.Empty;
-        Label = SelectedChallengeType.Type == ChallengeItemType.SpecificEvent ? "Any Event" : string.Empty;
-        ValueDisplay = SelectedChallengeType.Type == ChallengeItemType.RegionIn
+        Value = SelectedChallengeType.Type == ChallengeItemType.AnyEvent ? "Any Event" : string.Empty;
+        Label = SelectedChallengeType.Type == ChallengeItemType.AnyEvent ? "Any Event" : string.Empty;
+        ValueDisplay = SelectedChallengeType.Type == ChallengeItemType.InRegion
                 ? SelectRegion
-        : SelectedChallengeType.Type == ChallengeItemType.EventNameEquals
+        : SelectedChallengeType.Type == ChallengeItemType.NameEquals
                 ? SelectEvent
         : SelectedChallengeType.Type == ChallengeItemType.VolunteerRole
                 ? SelectVolunteerRole
@@ -267,7 +267,7 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
     /// </summary>
     public async Task ShowSelection()
     {
-        if (SelectedChallengeType.Type == ChallengeItemType.RegionIn)
+        if (SelectedChallengeType.Type == ChallengeItemType.InRegion)
         {
             await ShowRegionSelection();
         }
@@ -385,37 +385,37 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
     /// </summary>
     public void Initialise(CustomChallengeItem item, CustomChallengeType type)
     {
-        if (type == CustomChallengeType.Lap)
+        if (type == CustomChallengeType.Custom)
         {
             ChallengeItemTypes = new List<CustomChallengeItemVariation>
             {
-                new () {Type = ChallengeItemType.SpecificEvent, Title = "Any event" },
+                new () {Type = ChallengeItemType.AnyEvent, Title = "Any event" },
                 new () {Type = ChallengeItemType.DateEquals, Title = "Date equals"},
                 new () {Type = ChallengeItemType.EventNumberEquals, Title = "Event number equals"},
-                new () {Type = ChallengeItemType.RegionIn, Title = "In country or region"},
-                new () {Type = ChallengeItemType.EventNameContains, Title = "Event name contains"},
-                new () {Type = ChallengeItemType.EventNameEndsWith, Title = "Event name ends with"},
-                new () {Type = ChallengeItemType.EventNameEquals, Title = "Event name equals"},
-                new () {Type = ChallengeItemType.EventNameIn, Title = "Event name is in"},
-                new () {Type = ChallengeItemType.EventNameStartsWith, Title = "Event name starts with"},
+                new () {Type = ChallengeItemType.InRegion, Title = "In country or region"},
+                new () {Type = ChallengeItemType.NameContains, Title = "Event name contains"},
+                new () {Type = ChallengeItemType.NameEndsWith, Title = "Event name ends with"},
+                new () {Type = ChallengeItemType.NameEquals, Title = "Event name equals"},
+                new () {Type = ChallengeItemType.NameIsIn, Title = "Event name is in"},
+                new () {Type = ChallengeItemType.NameStartsWith, Title = "Event name starts with"},
                 new () {Type = ChallengeItemType.TimeEquals, Title = "Time equals"},
-                new () {Type = ChallengeItemType.TimeBetter, Title = "Time faster than"},
-                new () {Type = ChallengeItemType.LapEquals, Title = "Number of laps"},
+                new () {Type = ChallengeItemType.TimeFasterThan, Title = "Time faster than"},
+                new () {Type = ChallengeItemType.NumberOfLaps, Title = "Number of laps"},
                 new () {Type = ChallengeItemType.VolunteerRole, Title = "Volunteer Role"},
-                new () {Type = ChallengeItemType.FinishPositionEquals, Title = "Finish position equals" },
-                new () {Type = ChallengeItemType.FinishPositionAbove, Title = "Finish position above" }
+                new () {Type = ChallengeItemType.PositionEquals, Title = "Finish position equals" },
+                new () {Type = ChallengeItemType.PositionAbove, Title = "Finish position above" }
             };
         }
         else
         {
             ChallengeItemTypes = new List<CustomChallengeItemVariation>
             {
-                new () {Type = ChallengeItemType.RegionIn, Title = "In country or region"},
-                new () {Type = ChallengeItemType.EventNameContains, Title = "Event name contains"},
-                new () {Type = ChallengeItemType.EventNameEndsWith, Title = "Event name ends with"},
-                new () {Type = ChallengeItemType.EventNameIn, Title = "Event name is in"},
-                new () {Type = ChallengeItemType.EventNameStartsWith, Title = "Event name starts with"},
-                new () {Type = ChallengeItemType.LapEquals, Title = "Number of laps"}
+                new () {Type = ChallengeItemType.InRegion, Title = "In country or region"},
+                new () {Type = ChallengeItemType.NameContains, Title = "Event name contains"},
+                new () {Type = ChallengeItemType.NameEndsWith, Title = "Event name ends with"},
+                new () {Type = ChallengeItemType.NameIsIn, Title = "Event name is in"},
+                new () {Type = ChallengeItemType.NameStartsWith, Title = "Event name starts with"},
+                new () {Type = ChallengeItemType.NumberOfLaps, Title = "Number of laps"}
             };
         }
 
@@ -449,8 +449,8 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
             return false;
 
         if (SelectedChallengeType.Type == ChallengeItemType.EventNumberEquals ||
-            SelectedChallengeType.Type == ChallengeItemType.FinishPositionEquals ||
-            SelectedChallengeType.Type == ChallengeItemType.FinishPositionAbove)
+            SelectedChallengeType.Type == ChallengeItemType.PositionEquals ||
+            SelectedChallengeType.Type == ChallengeItemType.PositionAbove)
         {
             return int.TryParse(input, out _);
         }
@@ -468,13 +468,13 @@ public class CustomChallengeItemViewModel : BottomSheetViewModel
             // is limited to 0-5, so "12:60" fails.
             return Regex.IsMatch(input, "^[0-9*]{2}:[0-5*][0-9*]$");
         }
-        if (SelectedChallengeType.Type == ChallengeItemType.TimeBetter)
+        if (SelectedChallengeType.Type == ChallengeItemType.TimeFasterThan)
         {
             // Needs exactly two digits each side, with no wildcards, and the result must not parse
             // to zero, so "00:00" fails.
             return Regex.IsMatch(input, "^[0-9]{2}:[0-9]{2}$") && TimeParser.ParseTimeString(input) != TimeSpan.Zero;
         }
-        if (SelectedChallengeType.Type == ChallengeItemType.LapEquals)
+        if (SelectedChallengeType.Type == ChallengeItemType.NumberOfLaps)
         {
             // Either a whole non-negative number of laps or the literal "OutAndBack", with case
             // sensitive matching.

@@ -170,7 +170,7 @@ public class CustomChallengeItemsViewModel : Screen
                 }
                 else
                 {
-                    AddOrEditCustomItem(new CustomChallengeItem { Type = ChallengeItemType.Valsano, Title = location.ShortName, Value = location.ShortName });
+                    AddOrEditCustomItem(new CustomChallengeItem { Type = ChallengeItemType.NameEquals, Title = location.ShortName, Value = location.ShortName });
                 }
             }
 
@@ -187,7 +187,7 @@ public class CustomChallengeItemsViewModel : Screen
             Items = new ObservableCollection<CustomChallengeItem>(ChallengeToEdit.Items);
             // Volunteering is stored as a Juniors entry in LimitToEventTypes. The save methods
             // write it back the same way, so the flag and the list stay equivalent.
-            _limitToVolunteering = ChallengeToEdit.LimitToEventTypes.Any(x => x == EventType.Juniors);
+            _limitToVolunteering = ChallengeToEdit.LimitToEventTypes.Any(x => x == EventType.Volunteer);
             _isPublic = ChallengeToEdit.Privacy == PrivacyMode.Public;
             ParseCountryFilter();
             _firstLoad = false;
@@ -211,8 +211,8 @@ public class CustomChallengeItemsViewModel : Screen
         var vm = _handle as CustomChallengeOptionsViewModel;
         vm.ActivateAsync();
 
-        vm.ShowCountryFilter = CustomChallengeType == CustomChallengeType.CountryFilter;
-        vm.ShowLimitToVolunteering = CustomChallengeType != CustomChallengeType.Volunteering && CustomChallengeType != CustomChallengeType.VolunteeringRoles;
+        vm.ShowCountryFilter = CustomChallengeType == CustomChallengeType.Custom;
+        vm.ShowLimitToVolunteering = true;
         vm.LimitToVolunteering = _limitToVolunteering;
         vm.ShowIsPublic = _userManager.UserIsSignedIn();
         vm.IsPublic = _isPublic;
@@ -315,12 +315,12 @@ public class CustomChallengeItemsViewModel : Screen
             // An Valsano item with no value yet goes to the event search instead of being added.
             // The choice comes back through OnActivateAsync, which opens this sheet again with the
             // event filled in.
-            if (vm.SelectedChallengeType.Type == ChallengeItemType.Valsano && string.IsNullOrWhiteSpace(vm.Value))
+            if (vm.SelectedChallengeType.Type == ChallengeItemType.NameEquals && string.IsNullOrWhiteSpace(vm.Value))
             {
                 _navigator.NavigateToSearchValsanos(new SearchValsanosNavigationArgs
                 {
                     AllowSet = true,
-                    EventTypeFilter = EventType.ValsanoJunior
+                    EventTypeFilter = EventType.JuniorValsano
                 });
             }
             else
@@ -437,7 +437,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
                 Items = new List<CustomChallengeItem>(Items),
-                LimitToEventTypes = !_limitToVolunteering ? new List<EventType>() : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? new List<EventType>() : [EventType.Volunteer],
                 Username = _userManager.AuthenticatedUser.Username
             });
 
@@ -459,7 +459,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Type = CustomChallengeType,
                 Items = new List<CustomChallengeItem>(Items),
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
-                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Volunteer],
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
                 CreatedDate = DateTime.UtcNow,
                 UpdatedDate = DateTime.UtcNow,
@@ -491,7 +491,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Name = Name,
                 Description = Description,
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
-                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Volunteer],
                 Type = CustomChallengeType,
                 Items = new List<CustomChallengeItem>(Items),
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
@@ -531,7 +531,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
                 Items = new List<CustomChallengeItem>(Items),
-                LimitToEventTypes = !_limitToVolunteering ? new List<EventType>() : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? new List<EventType>() : [EventType.Volunteer],
                 CurrentVersion = ChallengeToEdit.Version,
                 Username = _userManager.AuthenticatedUser.Username
             });
@@ -552,7 +552,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Type = CustomChallengeType,
                 Items = new List<CustomChallengeItem>(Items),
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
-                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Volunteer],
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
                 CreatedDate = ChallengeToEdit.CreatedDate,
                 UpdatedDate = DateTime.UtcNow,
@@ -577,7 +577,7 @@ public class CustomChallengeItemsViewModel : Screen
                 Type = CustomChallengeType,
                 Items = new List<CustomChallengeItem>(Items),
                 CountryFilter = _tags.Select(x => x.Id).ToList(),
-                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Juniors],
+                LimitToEventTypes = !_limitToVolunteering ? [] : [EventType.Volunteer],
                 Privacy = _isPublic ? PrivacyMode.Public : PrivacyMode.Private,
                 CreatedDate = ChallengeToEdit.CreatedDate,
                 UpdatedDate = DateTime.UtcNow,

@@ -48,19 +48,19 @@ public class CustomChallengeTypeViewModel : Screen
                 // (Lap gets all, Completionist a subset).
                 Title = "Existing Challenge", 
                 Description = "Find and subscribe to challenges made by other users",
-                Type = CustomChallengeType.Unknown
+                Type = CustomChallengeType.Search
             },
             new ()
             {
                 Title = "Standard", 
                 Description = "Create a new challenge that can be composed of many different things",
-                Type = CustomChallengeType.Lap
+                Type = CustomChallengeType.Custom
             },
             new ()
             {
                 Title = "All matching valsanos", 
                 Description = "Create a new challenge where you must visit all valsanos that meet the specified conditions",
-                Type = CustomChallengeType.Completionist
+                Type = CustomChallengeType.CustomAll
             }
         };
     }
@@ -78,7 +78,7 @@ public class CustomChallengeTypeViewModel : Screen
         var selected = SelectedChallengeType;
         SelectedChallengeType = null;
 
-        if (selected.Type == CustomChallengeType.Unknown)
+        if (selected.Type == CustomChallengeType.Search)
             await _navigator.NavigateToFindChallenge();
         else
             await _navigator.NavigateToCustomChallengeItems(selected.Type);

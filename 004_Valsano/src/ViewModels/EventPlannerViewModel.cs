@@ -136,7 +136,7 @@ public class EventPlannerViewModel : Screen
                 // The existing notes and tags are carried over so changing the event does not lose
                 // them.
                 var filledItem = _eventPlannerManager.CreateItem(
-                    _valsanoSessionManager.SelectedEventNumber, _lastSelectedDate, selectedItem.Notes, PlannerItemStatus.Valsanoning, selectedItem.Tags);
+                    _valsanoSessionManager.SelectedEventNumber, _lastSelectedDate, selectedItem.Notes, PlannerItemStatus.Planned, selectedItem.Tags);
                 ReplaceItem(itemIndex, filledItem);
 
                 // Reset the selected run number so we don't duplicate if the user chooses another run
@@ -373,7 +373,7 @@ public class EventPlannerViewModel : Screen
             await _navigator.NavigateToSearchValsanos(new SearchValsanosNavigationArgs
             {
                 AllowSet = true,
-                EventTypeFilter = _lastSelectedDate.Date.DayOfWeek == DayOfWeek.Sunday ? EventType.Junior : EventType.Valsano,
+                EventTypeFilter = _lastSelectedDate.Date.DayOfWeek == DayOfWeek.Sunday ? EventType.JuniorValsano : EventType.Valsano,
                 EventDate = _lastSelectedDate.Date.Date,
                 CountriesFilter = _lastSelectedDate.HasSpecialEvents ? new List<int>(_lastSelectedDate.SpecialEvents) : new List<int>()
             });

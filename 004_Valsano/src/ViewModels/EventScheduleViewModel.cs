@@ -158,15 +158,15 @@ public class EventScheduleViewModel : Screen
                     var cancelled = IsCancelled(roster);
                     // This default is only read together with HasSpecialEvents. Dates without
                     // special events never use it.
-                    var specialEventStatus = SpecialEventStatus.Cancelled;
+                    var specialEventStatus = SpecialEventStatus.Off;
                     if (date.HasSpecialEvents)
                     {
                         // A cancellation overrides any special-event status. An unlisted special
                         // event counts as Scheduled, meaning not yet confirmed.
                         specialEventStatus = cancelled
-                            ? specialEventStatus = SpecialEventStatus.Cancelled
+                            ? specialEventStatus = SpecialEventStatus.Off
                             : Location.Stats.SpecialEvents.FirstOrDefault(x => x.Date == date.Date)?.Status ??
-                              SpecialEventStatus.Scheduled;
+                              SpecialEventStatus.On;
                     }
 
                     // Cancelled dates show 0 and do not use up a number. For example, if the next
@@ -186,12 +186,12 @@ public class EventScheduleViewModel : Screen
                     {
                         Label = item.IsCancelled
                             ? "cancelled"
-                            : date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.Scheduled
+                            : date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.On
                                 ? "pending"
                                 : "scheduled",
                         BackgroundColour = item.IsCancelled
                             ? Colors.Red
-                            : date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.Scheduled
+                            : date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.On
                                 ? Colors.Gray
                                 : Colors.Green,
                     });
@@ -211,7 +211,7 @@ public class EventScheduleViewModel : Screen
                     }
                     // This is set after the item is added, so the warning appears only on dates
                     // after an unconfirmed special event.
-                    if (date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.Scheduled)
+                    if (date.HasSpecialEvents && specialEventStatus == SpecialEventStatus.On)
                     {
                         showEventNumberWarning = true;
                     }

@@ -290,7 +290,7 @@ public class EventSummaryViewModel : TabViewModel
         var totalDistance = Valsanos.Sum(x => x.Distance);
         // Kilometres are shown unrounded. Miles use 1 mi ≈ 1.609 km and are rounded to whole
         // miles, so 25 km becomes 15.54 and then "16mi".
-        TotalDistance = $"Total distance {(_settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Kilometers ? totalDistance + "km" : Math.Round(totalDistance / 1.609) + "mi")}";
+        TotalDistance = $"Total distance {(_settingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Metric ? totalDistance + "km" : Math.Round(totalDistance / 1.609) + "mi")}";
         // Prefers the newest run's date. With no runs, the first volunteer entry's date is used
         // instead, and with neither it shows "unknown".
         LastVisit = $"Last visit {(mostRecentTime != null ? Valsanos.First().FormattedDate : Volunteers.Any() ? Volunteers.First().FormattedDate : "unknown")}";
@@ -334,10 +334,10 @@ public class EventSummaryViewModel : TabViewModel
                 var previousPreviousDate = x.Value[0].Date.AddDays(-2);
 
                 if (!grouped.ContainsKey(previousDate)
-                    || !grouped[previousDate].Any(d => d.EventType == EventType.Unknown))
+                    || !grouped[previousDate].Any(d => d.EventType == EventType.Volunteer))
                 {
                     if (!grouped.ContainsKey(previousPreviousDate)
-                        || !grouped[previousPreviousDate].Any(e => e.EventType == EventType.Unknown))
+                        || !grouped[previousPreviousDate].Any(e => e.EventType == EventType.Volunteer))
                     {
                         return 1;
                     }
@@ -523,7 +523,7 @@ public class EventSummaryViewModel : TabViewModel
         {
             Items = timesLast6.Select(x => new LineChartItem
             {
-                Value = TimeParser.CalculatePace(x.Time, x.EventType == EventType.Junior),
+                Value = TimeParser.CalculatePace(x.Time, x.EventType == EventType.JuniorValsano),
                 XLabel = x.Date.ToString("dd/MM/yy")
             }),
             YAxisLabeler = value => TimeParser.FormatPace((int)value)

@@ -89,7 +89,7 @@ public class FinishPositionsViewModel : Screen
         var finishPositionGroups = Valsanos
             .Where(x => SelectedTabIndex == 0
                 ? x.EventType == EventType.Valsano
-                : x.EventType == EventType.ValsanoJunior)
+                : x.EventType == EventType.JuniorValsano)
             .GroupBy(PropertySelector)
             .Where(x => x.Key > 0)
             .ToDictionary(x => x.Key, y => y.ToList());

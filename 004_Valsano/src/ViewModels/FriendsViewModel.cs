@@ -186,7 +186,7 @@ public class FriendsViewModel : Screen
 
         // Full results and analysis exist only for the 5k and junior event types.
         if (selectedEvent.EventType == EventType.Valsano
-            || selectedEvent.EventType == EventType.ValsanoJunior)
+            || selectedEvent.EventType == EventType.JuniorValsano)
         {
             dialogueOptions.Add("Full Results");
             dialogueOptions.Add("Result Analysis");

@@ -85,7 +85,7 @@ namespace Valsano.ViewModels
                 // run and a volunteer stint at the same event on the same day count as a single
                 // visit.
                 this.Items = this.Valsanoner.AllValsanos
-                    .Where(x => _settingsManager.Settings.ChallengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior)
+                    .Where(x => _settingsManager.Settings.ChallengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano)
                     .Select(x => new { Key = x.ShortName, Value = x.Date })
                     .Concat(this.Valsanoner.VolunteerSummariesDetailed
                         .Where(x =>

@@ -97,7 +97,7 @@ namespace Valsano.ViewModels
             {
                 // Returning from search must not rebuild the pins.
                 this._reloadLocations = false;
-                await this._navigationService.NavigateToSearchValsanos(new SearchValsanosNavigationArgs { AllowSet = false, EventTypeFilter = EventType.Both });
+                await this._navigationService.NavigateToSearchValsanos(new SearchValsanosNavigationArgs { AllowSet = false, EventTypeFilter = EventType.All });
             });
             this.OptionsCommand = new Command(async () =>
             {
@@ -433,7 +433,7 @@ namespace Valsano.ViewModels
 
         private bool ShouldShowLocation(ValsanoLocation location)
         {
-            return (location.Status == LocationStatus.Current || location.Status == LocationStatus.NotYetLaunched)
+            return (location.Status == LocationStatus.Live || location.Status == LocationStatus.ComingSoon)
                 && location.HasPosition;
         }
 

@@ -232,7 +232,7 @@ namespace Valsano.ViewModels
             var selected = SelectedResult;
             SelectedResult = null;
 
-            if (selected.EventType == EventType.ValsaNo || selected.EventType == EventType.FreedomRun || selected.EventType == EventType.OfficePark)
+            if (selected.EventType == EventType.Valsano || selected.EventType == EventType.Freedom || selected.EventType == EventType.Volunteer)
             {
                 var result = await _dialogProvider.ShowAlert(selected.FormattedDate, new List<string> { "Full Results", "Result Analysis", "Event Info" });
                 if (result == "Full Results")
@@ -243,7 +243,7 @@ namespace Valsano.ViewModels
                 {
                     // Volunteer rows go to the volunteer summary, which needs the runner's name
                     // and role, while run rows use the result summary keyed by barcode.
-                    if (selected.EventType == EventType.OfficePark)
+                    if (selected.EventType == EventType.Volunteer)
                     {
                         await _navigationService.NavigateToVolunteerSummary(_valsanoner.Name, selected.Location, selected.RunNumber, selected.FormattedDate, selected.Role, selected.Achievements);
                     }
@@ -385,8 +385,8 @@ namespace Valsano.ViewModels
         /// </summary>
         private async Task ShowCongratulationsDialog()
         {
-            var lastRun = RecentValsanos.FirstOrDefault(x => x.EventType == EventType.ValsaNo || x.EventType == EventType.FreedomRun);
-            var lastVolunteer = RecentValsanos.FirstOrDefault(x => x.EventType == EventType.OfficePark);
+            var lastRun = RecentValsanos.FirstOrDefault(x => x.EventType == EventType.Valsano || x.EventType == EventType.Freedom);
+            var lastVolunteer = RecentValsanos.FirstOrDefault(x => x.EventType == EventType.Volunteer);
             bool showRunCongrats = false;
             bool showVolunteerCongrats = false;
 

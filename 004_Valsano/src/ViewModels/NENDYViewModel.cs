@@ -111,7 +111,7 @@ namespace Valsano.ViewModels
         {
             var events = new List<NENDY>();
             var rounding = 1;
-            var distanceUnits = _valsanoSettingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Miles ? Microsoft.Maui.Devices.Sensors.DistanceUnits.Miles : Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers;
+            var distanceUnits = _valsanoSettingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Imperial ? Microsoft.Maui.Devices.Sensors.DistanceUnits.Miles : Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers;
             var formattedUnits = distanceUnits == Microsoft.Maui.Devices.Sensors.DistanceUnits.Miles ? "miles" : "kilometres";
             var countryFilter = _valsanoSettingsManager.Settings.MapSettings.NENDYCountryFilter.ToLookup(x => x, x => x);
             var hasCountryFilter = countryFilter.Any();

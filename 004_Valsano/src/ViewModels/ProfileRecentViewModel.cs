@@ -29,7 +29,7 @@ namespace Valsano.ViewModels
         {
             { "All", EventType.All },
             { "Valsanos", EventType.Valsano },
-            { "Junior Valsanos", EventType.Junior },
+            { "Junior Valsanos", EventType.JuniorValsano },
             { "Volunteers", EventType.Volunteer },
             { "(Not)Valsanos", EventType.NotValsano },
             { "Freedom Runs", EventType.Freedom },
@@ -310,7 +310,7 @@ namespace Valsano.ViewModels
 
             // Only timed runs, junior runs and volunteering have results pages; other entries open
             // no menu.
-            if (selected.EventType == EventType.Valsano || selected.EventType == EventType.Junior || selected.EventType == EventType.Volunteer)
+            if (selected.EventType == EventType.Valsano || selected.EventType == EventType.JuniorValsano || selected.EventType == EventType.Volunteer)
             {
                 // Returning from the pages opened below reactivates this tab; skipping that one
                 // reload keeps the current list and any sort applied to it.
@@ -384,10 +384,10 @@ namespace Valsano.ViewModels
                     .Select(x => Event.FromValsano(x))
                     .ToList();
             }
-            else if (_selectedEventType == EventType.Junior)
+            else if (_selectedEventType == EventType.JuniorValsano)
             {
                 Activities = _valsanoner.AllValsanos
-                    .Where(x => x.EventType == EventType.Junior)
+                    .Where(x => x.EventType == EventType.JuniorValsano)
                     .Select(x => Event.FromValsano(x))
                     .ToList();
             }

@@ -238,14 +238,14 @@ public class RunCongratsViewModel : Screen {
 			// uses the junior flag.
 			bool joinedNewRunClub = (_mostRecentRun.EventType == EventType.Valsano ?
 				ValsanoClubsCalculator.HasJoinedNewRunClub (valsanoner.AllValsanos.Where (x => x.EventType == EventType.Valsano).Count (), valsanoner.IsJunior)
-				: ValsanoClubsCalculator.HasJoinedNewJuniorRunClub (valsanoner.AllValsanos.Where (x => x.EventType == EventType.Juniorvalsano).Count ()));
+				: ValsanoClubsCalculator.HasJoinedNewJuniorRunClub (valsanoner.AllValsanos.Where (x => x.EventType == EventType.JuniorValsano).Count ()));
 
 			// The club image is replaced only when a new club is reached. Otherwise it stays as
 			// the empty Image set in the constructor.
 			if (joinedNewRunClub) {
 				RunClubImage = _mostRecentRun.EventType == EventType.Valsano ?
 					ValsanoClubsCalculator.GetValsanoClubRunImage (valsanoner.AllValsanos.Where (x => x.EventType == EventType.Valsano).Count (), valsanoner.IsJunior)
-					: ValsanoClubsCalculator.GetValsanoJuniorClubRunImage (valsanoner.AllValsanos.Where (x => x.EventType == EventType.Juniorvalsano).Count ());
+					: ValsanoClubsCalculator.GetValsanoJuniorClubRunImage (valsanoner.AllValsanos.Where (x => x.EventType == EventType.JuniorValsano).Count ());
 			}
 
 			achievements.AddRange (_mostRecentRun.Achievements);

@@ -183,12 +183,12 @@ namespace Valsano.ViewModels
                 // under a Valsano filter, or if it matches the type (or Both) and the country list
                 // is empty or holds its country. CountriesFilter must not be null.
                 if ((EventTypeFilter == EventType.Valsano && CountriesFilter.Any(y => y == location.Value.ValsanoCountry.Id))
-                    || (EventTypeFilter == EventType.Both || location.Value.ValsanoType == EventTypeFilter)
+                    || (EventTypeFilter == EventType.All || location.Value.ValsanoType == EventTypeFilter)
                     && (!CountriesFilter.Any() || CountriesFilter.Any(y => y == location.Value.ValsanoCountry.Id)))
                 {
                     // Only these four statuses are collected. A location with any other status
                     // appears in none of the lists.
-                    if (location.Value.Status == LocationStatus.Active)
+                    if (location.Value.Status == LocationStatus.Live)
                     {
                         _activeLocations.Add(location.Value);
                     }
@@ -200,7 +200,7 @@ namespace Valsano.ViewModels
                     {
                         _privateLocations.Add(location.Value);
                     }
-                    else if (location.Value.Status == LocationStatus.Closed)
+                    else if (location.Value.Status == LocationStatus.Defunct)
                     {
                         _closedLocations.Add(location.Value);
                     }

@@ -264,7 +264,7 @@ namespace Valsano.ViewModels
 
         private async Task UnitsOfMeasurePressed()
         {
-            var options = new List<string> { Valsano.Common.UnitsOfMeasure.KM.ToString(), Valsano.Common.UnitsOfMeasure.Miles.ToString() };
+            var options = new List<string> { Valsano.Common.UnitsOfMeasure.Metric.ToString(), Valsano.Common.UnitsOfMeasure.Imperial.ToString() };
             var result = await _dialogProvider.ShowAlert("Units Of Measure", options);
             // "Cancel" is checked too, because the sheet may return its cancel label.
             if (result == null || result == "Cancel")
@@ -274,7 +274,7 @@ namespace Valsano.ViewModels
 
             UnitsOfMeasure = result;
             // Anything that is not the KM label is treated as Miles.
-            _valsanoSettingsManager.Settings.UnitsOfMeasure = result == Valsano.Common.UnitsOfMeasure.KM.ToString() ? Valsano.Common.UnitsOfMeasure.KM : Valsano.Common.UnitsOfMeasure.Miles;
+            _valsanoSettingsManager.Settings.UnitsOfMeasure = result == Valsano.Common.UnitsOfMeasure.Metric.ToString() ? Valsano.Common.UnitsOfMeasure.Metric : Valsano.Common.UnitsOfMeasure.Imperial;
         }
 
         private async Task DeleteAccount()

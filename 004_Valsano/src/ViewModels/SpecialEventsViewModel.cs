@@ -175,7 +175,7 @@ public class SpecialEventsViewModel : Screen
         return status switch
         {
             SpecialEventStatus.Unknown => valsanoLocation.ValsanoType == EventType.Valsano ? PinIconType.Default : PinIconType.Junior,
-            SpecialEventStatus.Unavailable => PinIconType.Unavailable,
+            SpecialEventStatus.Off => PinIconType.Unavailable,
             _ => PinIconType.Unknown
         };
     }
@@ -199,11 +199,11 @@ public class SpecialEventsViewModel : Screen
                 Name = x.Value.Name,
                 ShortName = x.Value.ShortName,
                 SpecialEvent1Name = event1 != null ? x.Value.Stats.SpecialEvents[0].Name : null,
-                SpecialEvent1Value = event1 != null ? event1.Status == SpecialEventStatus.Planned ? "✅" : event1.Status == SpecialEventStatus.Unavailable ? "❌" : "?" : string.Empty,
-                SpecialEvent1Planned = event1 != null && x.Value.Stats.SpecialEvents[0].Status == SpecialEventStatus.Planned,
+                SpecialEvent1Value = event1 != null ? event1.Status == SpecialEventStatus.On ? "✅" : event1.Status == SpecialEventStatus.Off ? "❌" : "?" : string.Empty,
+                SpecialEvent1Planned = event1 != null && x.Value.Stats.SpecialEvents[0].Status == SpecialEventStatus.On,
                 SpecialEvent2Name = event2 != null ? x.Value.Stats.SpecialEvents[1].Name : null,
-                SpecialEvent2Value = event2 != null ? event2.Status == SpecialEventStatus.Planned ? "✅" : event2.Status == SpecialEventStatus.Unavailable ? "❌" : "?" : string.Empty,
-                SpecialEvent2Planned = event2 != null && x.Value.Stats.SpecialEvents[1].Status == SpecialEventStatus.Planned
+                SpecialEvent2Value = event2 != null ? event2.Status == SpecialEventStatus.On ? "✅" : event2.Status == SpecialEventStatus.Off ? "❌" : "?" : string.Empty,
+                SpecialEvent2Planned = event2 != null && x.Value.Stats.SpecialEvents[1].Status == SpecialEventStatus.On
             };
         }).ToList();
 

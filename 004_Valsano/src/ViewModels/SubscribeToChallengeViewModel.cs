@@ -149,7 +149,7 @@ public class SubscribeToChallengeViewModel : Screen
         var tags = ParseTags();
 
         // The volunteering tag is appended after the location tags, so it always appears last.
-        if (Challenge.LimitToEventTypes.Contains(EventType.Volunteering))
+        if (Challenge.LimitToEventTypes.Contains(EventType.Volunteer))
             tags.Add(new LocationTag { Label = "Volunteering Only" });
 
         Tags = tags;

@@ -83,7 +83,7 @@ namespace Valsano.ViewModels
                 // an event number; junior runs and each kind of volunteering are filtered by the
                 // challenge settings.
                 var eventNumberGrouping = Valsanoner.AllValsanos
-                    .Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.Junior)
+                    .Where(x => challengeSettings.IncludeJuniorValsanos || x.EventType != EventType.JuniorValsano)
                     .Select(x => new
                     {
                         x.Date,
