@@ -8,7 +8,7 @@ using Valsano.Models;
 
 namespace Valsano.Controls;
 
-public class MapEx : Map
+public class MapEx : Microsoft.Maui.Controls.Maps.Map
 {
     public MapEx()
     {

@@ -1,6 +1,6 @@
 using System.Windows.Input;
-using Xamarin.Forms;
-using Xamarin.Forms.Maps;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Maps;
 
 namespace Valsano.Controls
 {

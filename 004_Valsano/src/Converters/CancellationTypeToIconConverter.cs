@@ -1,7 +1,7 @@
 using Valsano.Common;
 using System;
 using System.Globalization;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Valsano.Converters
 {

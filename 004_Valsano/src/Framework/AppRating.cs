@@ -1,4 +1,4 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Valsano.Framework
 {
@@ -8,9 +8,14 @@ namespace Valsano.Framework
     /// </summary>
     public class AppRating : IAppRating
     {
-        public void RateApp()
+        public void ShowAppStoreRatingPage()
         {
-            DependencyService.Get<IAppRating>().RateApp();
+            DependencyService.Get<IAppRating>().ShowAppStoreRatingPage();
+        }
+
+        public void ShowInAppRatingDialog()
+        {
+            DependencyService.Get<IAppRating>().ShowInAppRatingDialog();
         }
     }
 }

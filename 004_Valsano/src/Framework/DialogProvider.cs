@@ -5,6 +5,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Valsano.Core.Framework;
 using Valsano.Common;
+using Keyboard = Valsano.Common.Keyboard;
 
 namespace Valsano.Framework
 {

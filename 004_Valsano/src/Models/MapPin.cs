@@ -12,7 +12,7 @@ namespace Valsano.Models
         public Location Position { get; set; }
         public string Label { get; set; }
         public string ShortName { get; set; }
-        public PinIconType IconType { get; set; }
+        public Valsano.Common.PinIconType IconType { get; set; }
         public ValsanoLocation Location { get; set; }
         public ICommand ClickedCommand { get; set; }
 

@@ -15,6 +15,7 @@ using System.Globalization;
 using System.Linq;
 using Valsano.Framework;
 using Valsano.Models;
+using PinIconType = Valsano.Common.PinIconType;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Controls.Maps;

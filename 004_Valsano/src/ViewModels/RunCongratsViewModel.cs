@@ -4,6 +4,7 @@ using Valsano.Core.Managers;
 using Valsano.Common;
 using System.Collections.Generic;
 using static System.Math;
+using Image = Valsano.Common.Image;
 
 namespace Valsano.ViewModels;
 

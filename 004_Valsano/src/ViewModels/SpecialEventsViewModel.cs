@@ -6,6 +6,7 @@ using Valsano.Core.Framework;
 using Valsano.Core.Managers;
 using Valsano.Framework;
 using Valsano.Models;
+using PinIconType = Valsano.Common.PinIconType;
 using SpecialEvent = Valsano.Models.SpecialEvent;
 
 namespace Valsano.ViewModels;

@@ -14,6 +14,7 @@ using Valsano.Core.Util;
 using Valsano.Models;
 using Valsano.Themes;
 using Colors = Microsoft.Maui.Graphics.Colors;
+using WilsonIndexItem = Valsano.Models.WilsonIndexItem;
 
 namespace Valsano.ViewModels
 {
