@@ -159,6 +159,8 @@ namespace Valsano
             Container.PerRequest<IValsanoOptionsManager, ValsanoOptionsManager>();
             Container.PerRequest<INavigator, Navigator>();
             Container.PerRequest<IBottomSheetService, BottomSheetService>();
+            Container.PerRequest<IAppRating, AppRating>();
+            Container.PerRequest<IOrientationService, OrientationService>();
             Container.PerRequest<Valsano.Website.IRestClient, Valsano.Website.RestClient>();
             Container.PerRequest<Valsano.Website.IValsanoWebsite, Valsano.Website.ValsanoWebsite>();
             Container.PerRequest<Valsano.Website.IValsanoParserFactory, Valsano.Website.ValsanoParserFactory>();
