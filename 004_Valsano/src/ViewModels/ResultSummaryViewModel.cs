@@ -347,9 +347,9 @@ namespace Valsano.ViewModels
                 // was held before.
                 if (response.Data.Results.Any(x => x.Barcode == Barcode))
                 {
-                    // DNF entries are dropped before any count or position is worked out, so every
+                    // Unknown runners are dropped before any count or position is worked out, so every
                     // "of N" total counts finishers only.
-                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.dnf));
+                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown));
                     CalculateStats();
                 }
             }

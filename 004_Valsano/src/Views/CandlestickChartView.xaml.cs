@@ -10,8 +10,8 @@ using SkiaSharp;
 using Microsoft.Extensions.Logging;
 using LiveChartsCore.Defaults;
 using LiveChartsCore.Kernel;
-using Valsano.Core.System.Extensions;
-using Valsano.Extensions;
+using Valsano.Core.Extensions;
+using Valsano.Common.Extensions;
 
 namespace Valsano.Views;
 

@@ -110,7 +110,7 @@ namespace Valsano.Views
             laps.Children.Add(CreateRadioButton("3", EventSurveyLaps.Three));
             laps.Children.Add(CreateRadioButton("4", EventSurveyLaps.Four));
             laps.Children.Add(CreateRadioButton("5", EventSurveyLaps.Five));
-            laps.Children.Add(CreateRadioButton("5+", EventSurveyLaps.MoreThanFive));
+            laps.Children.Add(CreateRadioButton("5+", EventSurveyLaps.FivePlus));
             laps.Children.Add(CreateRadioButton("Unsure", EventSurveyLaps.Unsure));
             content.Children.Add(laps);
 

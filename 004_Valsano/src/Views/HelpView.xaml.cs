@@ -8,7 +8,6 @@ using Microsoft.Maui.Graphics;
 
 namespace Valsano.Views;
 
-[XamlFilePath("Views/HelpView.xaml")]
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class HelpView : ContentPage
 {

@@ -10,6 +10,9 @@ public partial class ResultsView : ContentPage
 {
     private sealed partial class ResultTemplate
     {
+        internal object[] parentValues;
+        internal ResultsView root;
+
         /// <summary>
         /// Builds one result row; passed as the factory to a DataTemplate, so it runs once per
         /// realised item and every binding resolves against that item's ValsanoResult.
@@ -153,8 +156,16 @@ public partial class ResultsView : ContentPage
             return itemLayout;
         }
 
-        private static object FindResource(string key)
+        private object FindResource(string key)
         {
+            // The page's resources, reached through parentValues, come before the application's.
+            foreach (var parent in parentValues ?? [])
+            {
+                if (parent is VisualElement element && element.Resources.TryGetValue(key, out var found))
+                {
+                    return found;
+                }
+            }
             // Returns null when there is no current Application or the key is absent; each "as
             // Style" or "as IValueConverter" then yields null, leaving the default style or an
             // unconverted binding rather than throwing.

@@ -7,14 +7,21 @@ public partial class ResultsView : ContentPage
 	public ResultsView()
 	{
 		InitializeComponent();
-        // headerList exists only after InitializeComponent.
-        headerList.ItemTemplate = new DataTemplate(() =>
+    }
+
+    /// <summary>
+    /// One milestone badge of a result row; the row template lays these out from
+    /// MilestoneImageUris.
+    /// </summary>
+    private sealed class MilestoneTemplate
+    {
+        internal object LoadDataTemplate()
         {
             var image = new Image() { HeightRequest = 12 };
             // Binds each list item itself as the image source.
             image.SetBinding(Image.SourceProperty, ".");
 
             return image;
-        });
+        }
     }
 }

@@ -10,6 +10,8 @@ namespace Valsano.Views;
 
 public partial class ResultsView : ContentPage
 {
+    private CollectionView ResultsList;
+
     /// <summary>
     /// ResultsList must be assigned before returning, as the attribute promises.
     /// </summary>
