@@ -7,6 +7,16 @@ namespace Valsano.Themes;
 
 public partial class Templates : ResourceDictionary
 {
+    /// <summary>
+    /// Loads the templates written in Templates.xaml, then adds the one built in code
+    /// (FriendValsanoTemplate, Templates.4.xaml.cs).
+    /// </summary>
+    public Templates()
+    {
+        InitializeComponent();
+        Add("FriendValsanoTemplate", CreateFriendResultTemplate());
+    }
+
     private sealed partial class EventSummaryTemplate
     {
         /// <summary>

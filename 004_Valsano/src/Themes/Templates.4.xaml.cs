@@ -1,6 +1,6 @@
 using Valsano.ViewModels;
 
-namespace Valsano.Resources.Styles;
+namespace Valsano.Themes;
 
 public partial class Templates : ResourceDictionary
 {
