@@ -53,7 +53,7 @@ public partial class Milestones : ContentView
     private void Configure(VerticalStackLayout container, ValsanonerDetailed valsanoner)
     {
         // For each club (eg. 50 Runs)
-        var clubs = ValsanoClubsCalculator.GetClubs(valsanoner, includeSpecial: true);
+        var clubs = ValsanoClubsCalculator.GetClubs(valsanoner, includeNextMilestone: true);
         foreach (var club in clubs)
         {
             // Two equal star columns split the row in half, name left-aligned and date or count

@@ -10,9 +10,9 @@ namespace Valsano.Converters
             // Throws if the value is null or not a CancellationType.
             switch ((CancellationType)value)
             {
-                case CancellationType.Temporary:
+                case CancellationType.Future:
                     return Colors.Orange;
-                case CancellationType.Permanent:
+                case CancellationType.ThisWeek:
                     return Colors.Red;
                 // Anything not cancelled uses plain text colour: white unless the app theme is
                 // Light, so dark and unspecified themes both get white.

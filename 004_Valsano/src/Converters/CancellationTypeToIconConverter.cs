@@ -9,13 +9,13 @@ namespace Valsano.Converters
     {
         /// <summary>
         /// The value must be a CancellationType, since a null or other type makes the cast throw.
-        /// Every type except Cancelled gets the orange icon.
+        /// Every type except ThisWeek gets the orange icon.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var cancellationType = (CancellationType)value;
 
-            return cancellationType != CancellationType.Cancelled ? "orange_alert.png" : "red_alert.png";
+            return cancellationType != CancellationType.ThisWeek ? "orange_alert.png" : "red_alert.png";
         }
 
         /// <summary>

@@ -10,7 +10,9 @@ namespace Valsano.Effects
         /// </summary>
         public TintImageEffect() : base("FenbeDex.TintImageEffect")
         {
-            TintColour = Application.Current.RequestedTheme == OSAppTheme.Light ? Color.Black : Color.White;
+            TintColour = Application.Current.RequestedTheme == AppTheme.Light ? Colors.Black : Colors.White;
         }
+
+        public Color TintColour { get; set; }
     }
 }

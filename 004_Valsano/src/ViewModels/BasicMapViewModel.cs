@@ -171,9 +171,9 @@ namespace Valsano.ViewModels
             DisplayName = NavigationArgs.DisplayName;
             // An unspecified map theme follows the system theme, and any system value other than
             // Dark is shown as Light.
-            MapTheme = _valsanoSettingsManager.Settings.MapSettings.Theme == AppTheme.Unspecified
+            MapTheme = (AppTheme)_valsanoSettingsManager.Settings.MapSettings.Theme == AppTheme.Unspecified
                 ? (AppInfo.RequestedTheme == AppTheme.Dark ? AppTheme.Dark : AppTheme.Light)
-                : _valsanoSettingsManager.Settings.MapSettings.Theme;
+                : (AppTheme)_valsanoSettingsManager.Settings.MapSettings.Theme;
             // Awaited first so that, when permission is granted, the map can be centred on the
             // user before the pins are built.
             await CheckLocationPermission();

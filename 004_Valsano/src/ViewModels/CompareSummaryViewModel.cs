@@ -194,8 +194,8 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                     Theirs = theirPb != null ? theirPb.FormattedDate : "Unavailable"
                 });
 
-                var yourAgeGrade = ValsanoStatsCalculator.GetBestAgeGradeResult(your.AllValsanos);
-                var theirAgeGrade = ValsanoStatsCalculator.GetBestAgeGradeResult(their.AllValsanos);
+                var yourAgeGrade = ValsanoStatsCalculator.GetBestAgeGradeResult(your.AllValsanos, EventType.Valsano);
+                var theirAgeGrade = ValsanoStatsCalculator.GetBestAgeGradeResult(their.AllValsanos, EventType.Valsano);
 
                 // An age grade of zero is treated the same as having no result.
                 list.Add(new SummaryComparison { 
@@ -204,8 +204,8 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                     Theirs = theirAgeGrade != null && theirAgeGrade.AgeGrade > 0 ? theirAgeGrade.FormattedAgeGrade : "Unavailable"
                 });
 
-                var youtAgeCat = ValsanoStatsCalculator.GetBestAgeCategoryResult(your.AllValsanos);
-                var theirAgeCat = ValsanoStatsCalculator.GetBestAgeCategoryResult(their.AllValsanos);
+                var youtAgeCat = ValsanoStatsCalculator.GetBestAgeCategoryResult(your.AllValsanos, EventType.Valsano);
+                var theirAgeCat = ValsanoStatsCalculator.GetBestAgeCategoryResult(their.AllValsanos, EventType.Valsano);
 
                 list.Add(new SummaryComparison { 
                     Name = "Fastest age category",
@@ -213,8 +213,8 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                     Theirs = theirAgeCat != null ? theirAgeCat.AgeCategory : "Unavailable"
                 });
 
-                var yourFinishPosition = ValsanoStatsCalculator.GetBestFinishPositionResult(your.AllValsanos);
-                var theirFinishPosition = ValsanoStatsCalculator.GetBestFinishPositionResult(their.AllValsanos);
+                var yourFinishPosition = ValsanoStatsCalculator.GetBestFinishPositionResult(your.AllValsanos, EventType.Valsano);
+                var theirFinishPosition = ValsanoStatsCalculator.GetBestFinishPositionResult(their.AllValsanos, EventType.Valsano);
 
                 list.Add(new SummaryComparison { 
                     Name = "Best finish position", 
@@ -222,8 +222,8 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                     Theirs = theirFinishPosition != null ? theirFinishPosition.OverallPosition.ToString() : "Unavailable"
                 });
 
-                var yourGenderFinishPosition = ValsanoStatsCalculator.GetBestGenderPositionResult(your.AllValsanos);
-                var theirGenderFinishPosition = ValsanoStatsCalculator.GetBestGenderPositionResult(their.AllValsanos);
+                var yourGenderFinishPosition = ValsanoStatsCalculator.GetBestGenderPositionResult(your.AllValsanos, EventType.Valsano);
+                var theirGenderFinishPosition = ValsanoStatsCalculator.GetBestGenderPositionResult(their.AllValsanos, EventType.Valsano);
 
                 // A gender position of zero or below is shown as unavailable rather than as a
                 // position.
@@ -263,14 +263,14 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
                 });
 
                 var volunteerCreditsByYearList = ValsanoStatsCalculator.CaculateVolunteerCreditsByYear(your.VolunteerSummariesDetailed);
-                string volunteerCreditsByYear = volunteerCreditsByYearList.Any() ? $"{volunteerCreditsByYearList.First().amount} in {volunteerCreditsByYearList.First().year}" : "0";
-                var volunteerCreditsThisYear = volunteerCreditsByYearList.Where(x => x.year == DateTime.Now.Year).FirstOrDefault();
+                string volunteerCreditsByYear = volunteerCreditsByYearList.Any() ? $"{volunteerCreditsByYearList.First().Credits} in {volunteerCreditsByYearList.First().Year}" : "0";
+                var volunteerCreditsThisYear = volunteerCreditsByYearList.Where(x => x.Year == DateTime.Now.Year).FirstOrDefault();
                 var theirVolunteerCreditsByYearList = ValsanoStatsCalculator.CaculateVolunteerCreditsByYear(their.VolunteerSummariesDetailed);
-                string theirVolunteerCreditsByYear = theirVolunteerCreditsByYearList.Any() ? $"{theirVolunteerCreditsByYearList.First().amount} in {theirVolunteerCreditsByYearList.First().year}" : "0";
-                var theirVolunteerCreditsThisYear = theirVolunteerCreditsByYearList.Where(x => x.year == DateTime.Now.Year).FirstOrDefault();
+                string theirVolunteerCreditsByYear = theirVolunteerCreditsByYearList.Any() ? $"{theirVolunteerCreditsByYearList.First().Credits} in {theirVolunteerCreditsByYearList.First().Year}" : "0";
+                var theirVolunteerCreditsThisYear = theirVolunteerCreditsByYearList.Where(x => x.Year == DateTime.Now.Year).FirstOrDefault();
 
                 list.Add(new SummaryComparison { Name = "Most volunteer credits in a year", Yours = volunteerCreditsByYear, Theirs = theirVolunteerCreditsByYear});
-                list.Add(new SummaryComparison { Name = "Volunteer credits this year", Yours = volunteerCreditsThisYear.amount.ToString(), Theirs = theirVolunteerCreditsThisYear.amount.ToString()});
+                list.Add(new SummaryComparison { Name = "Volunteer credits this year", Yours = volunteerCreditsThisYear.Credits.ToString(), Theirs = theirVolunteerCreditsThisYear.Credits.ToString()});
                 list.Add(new SummaryComparison { Name = "Volunteer credits", Yours = your.VolunteerCredits.ToString(), Theirs = their.VolunteerCredits.ToString() });
 
                 list.Add(new SummaryComparison 
@@ -403,12 +403,12 @@ public class CompareSummaryViewModel : TabViewModel, IHandle<CompareUpdateMessag
 
                 list.Add(new SummaryComparison { 
                     Name = "Floating Wilson Index", 
-                    Yours = ValsanoStatsCalculator.CalculateFloatingWilsonIndex(yourValsanoNumbers).TargetNumber.ToString(),
-                    Theirs = ValsanoStatsCalculator.CalculateFloatingWilsonIndex(theirValsanoNumbers).TargetNumber.ToString()
+                    Yours = ValsanoStatsCalculator.CalculateFloatingWilsonIndex(yourValsanoNumbers).Index.ToString(),
+                    Theirs = ValsanoStatsCalculator.CalculateFloatingWilsonIndex(theirValsanoNumbers).Index.ToString()
                 });
 
-                var yourClubs = ValsanoClubsCalculator.GetClubs(your);
-                var theirClubs = ValsanoClubsCalculator.GetClubs(their);
+                var yourClubs = ValsanoClubsCalculator.GetClubs(your, false);
+                var theirClubs = ValsanoClubsCalculator.GetClubs(their, false);
 
                 // Each milestone takes two lines, its name and then its date in brackets.
                 // DateTime.MinValue marks a milestone with no known date.

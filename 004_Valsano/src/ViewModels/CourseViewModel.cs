@@ -872,16 +872,16 @@ public class CourseViewModel : Screen
 
     private void SetCancellations()
     {
-        // Only the Cancelled and WeatherPossible cases set values. Any other type leaves
+        // Only the ThisWeek and Future cases set values. Any other type leaves
         // HasCancellations as it was, which is false on a fresh instance.
         switch (Location.CancellationType)
         {
-            case CancellationType.Cancelled:
+            case CancellationType.ThisWeek:
                 CancellationText = "The next event is cancelled";
                 CancellationBannerVariant = BannerViewVariant.Danger;
                 HasCancellations = true;
                 break;
-            case CancellationType.WeatherPossible:
+            case CancellationType.Future:
                 CancellationText = $"Upcoming cancellations";
                 CancellationBannerVariant = BannerViewVariant.Warning;
                 HasCancellations = true;

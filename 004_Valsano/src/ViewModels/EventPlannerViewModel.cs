@@ -230,8 +230,10 @@ public class EventPlannerViewModel : Screen
                             "Enter a tag (18 characters max)",
                             "Cancel",
                             "Ok",
-                            maximumCharacters: 18,
-                            keyboard: Valsano.Common.Keyboard.Chat);
+                            placeholder: null,
+                            maxLength: 18,
+                            keyboard: Valsano.Common.Keyboard.Text,
+                            initialValue: string.Empty);
 
                         // Don't do anything if cancelled/nothing entered
                         if (!string.IsNullOrWhiteSpace(tagToAdd))
@@ -279,7 +281,7 @@ public class EventPlannerViewModel : Screen
             else if (chosenOption == "Notes")
             {
                 // Allow the user to edit the notes for the selected date
-                var updatedNotes = await _dialogProvider.ShowPrompt("Notes", "Enter notes for " + selected.FormattedDate + " at " + selected.EventShortName, "Cancel", "Ok", maximumCharacters: 500, initialValue: selected.Notes);
+                var updatedNotes = await _dialogProvider.ShowPrompt("Notes", "Enter notes for " + selected.FormattedDate + " at " + selected.EventShortName, "Cancel", "Ok", placeholder: null, maxLength: 500, keyboard: Valsano.Common.Keyboard.Default, initialValue: selected.Notes);
                 // Null means cancelled; an empty string is kept and clears the notes.
                 if (updatedNotes != null)
                 {

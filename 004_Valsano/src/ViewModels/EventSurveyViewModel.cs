@@ -66,12 +66,12 @@ public class EventSurveyViewModel : Screen
 
         await _valsanoApi.CreateEventSurvey(new CreateEventSurveyRequest
         {
-            Dogs = Dogs,
-            Buggies = Buggies,
-            Toilets = Toilets,
-            Terrain = Terrain,
-            Elevation = Elevation,
-            Laps = Laps
+            Dogs = Dogs ?? EventSurveyDogs.Unselected,
+            Buggies = Buggies ?? EventSurveyBuggies.Unselected,
+            Toilets = Toilets ?? EventSurveyToilets.Unselected,
+            Terrain = Terrain ?? EventSurveyTerrain.Unselected,
+            Elevation = Elevation ?? EventSurveyElevation.Unselected,
+            Laps = Laps ?? EventSurveyLaps.Unselected
         }, Location.Id);
 
         _toastProvider.Show("Thanks for your help", false);

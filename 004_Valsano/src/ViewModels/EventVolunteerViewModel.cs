@@ -55,7 +55,7 @@ namespace Valsano.ViewModels
             var selection = await _dialogProvider.ShowAlert("Sort", new List<string> { "Date", "Role" });
 
             if (selection == "Date")
-                Volunteers = Volunteers.OrderByDescending(x => x.EventDate).ToList();
+                Volunteers = Volunteers.OrderByDescending(x => x.Date).ToList();
             else if (selection == "Role")
                 Volunteers = Volunteers.OrderBy(x => x.RoleName).ToList();
         }

@@ -202,7 +202,7 @@ public class FindChallengeViewModel : Screen
         _cursor = response.Paging?.Cursor;
         LoadMoreVisible = response.Paging?.MoreItems ?? false;
 
-        return response.Data;
+        return response.Data.ToList();
     }
 
     private bool ShouldRefresh()

@@ -148,7 +148,7 @@ public class LineChartViewModel : Screen
         {
             new LineSeries<double>
             {
-                Values = ChartItems.Select(x => x.Value),
+                Values = ChartItems.Select(x => x.Value).ToList(),
                 IsHoverable = false,
                 Stroke = new SolidColorPaint(SKColor.Parse(colour.ToHex())) { StrokeThickness = 2 },
                 Fill = new SolidColorPaint(SKColor.Parse(colour.ToHex()).WithAlpha(130)),
@@ -158,7 +158,7 @@ public class LineChartViewModel : Screen
             },
             new LineSeries<double>
             {
-                Values = ChartItems.Select((x, index) => CalculateAverage(index)),
+                Values = ChartItems.Select((x, index) => CalculateAverage(index)).ToList(),
                 IsHoverable = false,
                 Stroke = new SolidColorPaint(SKColor.Parse("#FFA533")) { StrokeThickness = 1 },
                 Fill = null,

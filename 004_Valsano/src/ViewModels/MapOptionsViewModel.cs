@@ -203,7 +203,7 @@ namespace Valsano.ViewModels
 
             if (choice == "Event name starts with")
             {
-                var results = await _dialogProvider.ShowPrompt("Event name starts with", "e.g A or A, B, C");
+                var results = await _dialogProvider.ShowPrompt("Event name starts with", "e.g A or A, B, C", "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Default, string.Empty);
 
                 if(!string.IsNullOrWhiteSpace(results))
                 {
@@ -219,7 +219,7 @@ namespace Valsano.ViewModels
             }
             else if (choice == "Event name contains")
             {
-                var results = await _dialogProvider.ShowPrompt("Event name contains", "e.g East or East, West");
+                var results = await _dialogProvider.ShowPrompt("Event name contains", "e.g East or East, West", "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Default, string.Empty);
 
                 if (!string.IsNullOrWhiteSpace(results))
                 {
@@ -233,7 +233,7 @@ namespace Valsano.ViewModels
             }
             else if (choice == "Event Number")
             {
-                var results = await _dialogProvider.ShowPrompt("Event Number", "e.g 56 or 56, 57, 58");
+                var results = await _dialogProvider.ShowPrompt("Event Number", "e.g 56 or 56, 57, 58", "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Default, string.Empty);
 
                 if (!string.IsNullOrWhiteSpace(results))
                 {
@@ -243,8 +243,8 @@ namespace Valsano.ViewModels
 
                     if (splitResults.Count() > 0)
                     {
-                        var dateResult = await _dialogProvider.ShowPrompt("Choose Date", "DD/MM/YYYY",
-                            defaultValue: DateParser.NextDayOfWeek(DateTime.Now, DayOfWeek.Saturday).ToString("dd/MM/yyyy"));
+                        var dateResult = await _dialogProvider.ShowPrompt("Choose Date", "DD/MM/YYYY", "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Default,
+                            DateParser.NextDayOfWeek(DateTime.Now, DayOfWeek.Saturday).ToString("dd/MM/yyyy"));
 
                         // Parsing uses the invariant culture and the exact dd/MM/yyyy form, so the
                         // entry does not depend on the device locale.
@@ -358,7 +358,7 @@ namespace Valsano.ViewModels
             }
             else if (choice == "Average attendance")
             {
-                var results = await _dialogProvider.ShowPrompt("Average attendance", "Enter range in format min-max, e.g 100-300");
+                var results = await _dialogProvider.ShowPrompt("Average attendance", "Enter range in format min-max, e.g 100-300", "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Default, string.Empty);
 
                 if (!string.IsNullOrWhiteSpace(results))
                 {
@@ -403,7 +403,7 @@ namespace Valsano.ViewModels
                 var distanceUnit = _valsanoSettingsManager.Settings.UnitsOfMeasure == UnitsOfMeasure.Imperial ? "miles" : "kilometres";
 
                 var results = await _dialogProvider.ShowPrompt("Max distance from me", $"Enter a distance in {distanceUnit}",
-                    keyboard: Valsano.Common.Keyboard.Numeric);
+                    "Cancel", "Ok", null, -1, Valsano.Common.Keyboard.Numeric, string.Empty);
 
                 if (!string.IsNullOrWhiteSpace(results))
                 {

@@ -381,7 +381,8 @@ namespace Valsano.ViewModels
                               !this._valsanoSettingsManager.Settings.MapSettings.ShowNotVisitedEvents ||
                               this._valsanoSessionManager.MapTags.Any();
 
-            var theme = this._valsanoSettingsManager.Settings.MapSettings.Theme;
+            // Theme's System, Light and Dark have AppTheme's Unspecified, Light and Dark values.
+            var theme = (AppTheme)this._valsanoSettingsManager.Settings.MapSettings.Theme;
             if (theme == AppTheme.Unspecified)
             {
                 // Any theme other than Light maps to Dark.
@@ -820,7 +821,7 @@ namespace Valsano.ViewModels
             // visited state.
             if (this._layer == MapLayer.Voronoi)
             {
-                return PinIconType.Voronoi;
+                return PinIconType.Bullet;
             }
 
             // Cancellation icons are used only when the setting allows them, and rank above
@@ -830,14 +831,14 @@ namespace Valsano.ViewModels
             {
                 if (this.HasVisited(location))
                 {
-                    return cancellationType == CancellationType.AllEvent
-                        ? PinIconType.VisitedCancelledAllEvents
-                        : PinIconType.VisitedCancelledThisWeek;
+                    return cancellationType == CancellationType.Future
+                        ? PinIconType.VistedCancelledInFuture
+                        : PinIconType.VistedCancelledThisWeek;
                 }
 
-                return cancellationType == CancellationType.AllEvent
-                    ? PinIconType.NonVisitedCancelledAllEvents
-                    : PinIconType.NonVisitedCancelledThisWeek;
+                return cancellationType == CancellationType.Future
+                    ? PinIconType.CancelledInFuture
+                    : PinIconType.CancelledThisWeek;
             }
 
             if (this._valsanoSettingsManager.Settings.MapSettings.ShowPlannedEvents && plannedItems.ContainsKey(location.Location.Id))
@@ -853,8 +854,8 @@ namespace Valsano.ViewModels
             // _nendy is read only when HasNENDY is true, so a null result never reaches this
             // dereference.
             return this.HasNENDY && location.Location.Id == this._nendy.Location.Id
-                ? PinIconType.NENDY
-                : this._valsanoTypeFilter == EventType.JuniorValsano ? PinIconType.NonVisitedJunior : PinIconType.NonVisited;
+                ? PinIconType.Nendy
+                : this._valsanoTypeFilter == EventType.JuniorValsano ? PinIconType.Junior : PinIconType.Normal;
         }
 
         private bool HasVisited(MapLocation location) => location.IsVisited || (this._valsanoSettingsManager.Settings.MapSettings.ShowVolunteeredOnlyAsVisited && location.HasVoluntered);

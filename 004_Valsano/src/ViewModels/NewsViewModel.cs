@@ -205,12 +205,12 @@ namespace Valsano.ViewModels
         }
 
         /// <summary>
-        /// Fetches pages of 10. On failure it shows a toast and returns an empty list, leaving
-        /// _cursor and LoadMoreVisible as they were.
+        /// Fetches the news items, which the API sends in one list. On failure it shows a toast and
+        /// returns an empty list, leaving _cursor and LoadMoreVisible as they were.
         /// </summary>
         private async Task<IList<NewsItem>> FetchItems(string cursor = null)
         {
-            var response = await _valsanoApi.GetNewsItems(10, cursor);
+            var response = await _valsanoApi.GetNewsItems();
 
             if (!response.Success)
             {

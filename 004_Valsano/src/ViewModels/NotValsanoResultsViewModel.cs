@@ -3,17 +3,13 @@ using Valsano.Common;
 using Valsano.Core.Framework;
 using Valsano.Core.Managers;
 using Valsano.Framework;
-using Valsano.Helpers;
 using Valsano.Website;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using static Xamarin.Essentials.Permissions;
+using Microsoft.Maui.ApplicationModel;
 
 namespace Valsano.ViewModels
 {
@@ -136,12 +132,12 @@ namespace Valsano.ViewModels
         /// Setting _useCache lets the next LoadResults reuse items already held. Coming back to
         /// this screen then skips the fetch once, while a refresh after that fetches again.
         /// </summary>
-        protected override void OnActivate()
+        protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            base.OnActivate();
             DisplayName = ShortName;
             _useCache = true;
             IsLoading = true;
+            return base.OnActivateAsync(cancellationToken);
         }
 
         public async Task ResultSelected()
@@ -154,7 +150,7 @@ namespace Valsano.ViewModels
             var selected = SelectedValsanoResult;
             SelectedValsanoResult = null;
 
-            if (selected.IsUnknown)
+            if (selected.ResultType == ValsanoResultType.Unknown)
                 return;
 
             var options = new List<string> { "Profile" };
@@ -171,7 +167,7 @@ namespace Valsano.ViewModels
             else if (selection == "Compare")
                 await _navigationService.NavigateToCompare(selected.Barcode);
             else if (selection == "Result Analysis")
-                await _navigationService.NavigateToResultSummary(ShortName, selected.FormattedDate, selected.Barcode, ValsanoResults.Items.ToList());
+                await _navigationService.NavigateToResultSummary(ShortName, 0, selected.FormattedDate, selected.Barcode);
         }
 
         public async Task LoadResults()

@@ -64,7 +64,7 @@ public class ProfileChallengeViewModel : TabViewModel, IHandle<ProfileUpdateMess
       new ToolbarItemEx { ThemeAwareSource = "settings", Command = new Command(async () => await NavigateToSettings()) },
     };
 
-    ShowBanner = sharedPrefs.GetBannerVisibility(Banner.Challenge);
+    ShowBanner = sharedPrefs.GetBannerVisibility(Banner.CreateCustomChallenge);
 
     RefreshCommand = new Command(async () => await TriggerRefresh());
 
@@ -256,7 +256,7 @@ public class ProfileChallengeViewModel : TabViewModel, IHandle<ProfileUpdateMess
 
   public void CloseBanner()
   {
-    _sharedPrefs.SetBannerVisibility(Banner.Challenge, false);
+    _sharedPrefs.SetBannerVisibility(Banner.CreateCustomChallenge, false);
     ShowBanner = false;
   }
   #endregion

@@ -347,9 +347,9 @@ namespace Valsano.ViewModels
                 // was held before.
                 if (response.Data.Results.Any(x => x.Barcode == Barcode))
                 {
-                    // DNF entries are dropped before any count or position is worked out, so every
-                    // "of N" total counts finishers only.
-                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.dnf));
+                    // Unknown runners, who have no time, are dropped before any count or position is
+                    // worked out, so every "of N" total counts finishers only.
+                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown));
                     CalculateStats();
                 }
             }
@@ -394,7 +394,7 @@ namespace Valsano.ViewModels
 
             FormattedAgeGrade = "Age grade " + usersResult.FormattedAgeGrade;
             // The overall position comes from the result itself, but the total is the count after
-            // DNF entries are removed.
+            // unknown runners are removed.
             Position = $"Overall position {usersResult.Position} of {Results.Count}";
             GenderPosition = $"Gender position {genderPosition} of {genderResults.Count()}";
             AgeGroupPosition = $"Age group position {ageCategoryPosition} of {ageCategoryResults.Count()}";

@@ -191,8 +191,8 @@ public class ResultsViewModel : Screen
         var selected = SelectedValsanoResult;
         SelectedValsanoResult = null;
 
-        // Runners with a DNS result get no menu.
-        if (selected.ResultType == ValsanoResultType.DNS)
+        // Unknown runners, who have no barcode, get no menu.
+        if (selected.ResultType == ValsanoResultType.Unknown)
         {
             return;
         }
@@ -204,7 +204,7 @@ public class ResultsViewModel : Screen
             menuItems.Add("Compare");
         }
         
-        if (selected.ResultType == ValsanoResultType.Finished || selected.ResultType == ValsanoResultType.PersonalBest)
+        if (selected.ResultType == ValsanoResultType.Athlete || selected.ResultType == ValsanoResultType.JuniorAthlete)
         {
             menuItems.Add("Result Analysis");
         }
@@ -225,8 +225,8 @@ public class ResultsViewModel : Screen
 
         if (action == "Result Analysis")
         {
-            // DNF entries are left out of the list passed for analysis.
-            await _navigationService.NavigateToResultSummary(Location, _selectedValsanoResultHistorySummary.RunNumber, _selectedValsanoResultHistorySummary.FormattedDate, selected.Barcode, ValsanoResults.Items.Where(x => x.ResultType != ValsanoResultType.DNF).ToList());
+            // Unknown runners, who have no time, are left out of the list passed for analysis.
+            await _navigationService.NavigateToResultSummary(Location, _selectedValsanoResultHistorySummary.RunNumber, _selectedValsanoResultHistorySummary.FormattedDate, selected.Barcode, ValsanoResults.Items.Where(x => x.ResultType != ValsanoResultType.Unknown).ToList());
         }
     }
 

@@ -168,16 +168,16 @@ public class SpecialEventsViewModel : Screen
     }
 
     /// <summary>
-    /// Unknown status shows a normal or junior pin by event type. Unavailable shows the unavailable
-    /// pin, and every other status, Planned included, maps to PinIconType.Unknown.
+    /// Unknown status shows a normal or junior pin by event type. Off shows the cancelled pin, and
+    /// every other status, On included, maps to PinIconType.Planned.
     /// </summary>
     private PinIconType GetIcon(SpecialEventStatus status, ValsanoLocation valsanoLocation)
     {
         return status switch
         {
-            SpecialEventStatus.Unknown => valsanoLocation.ValsanoType == EventType.Valsano ? PinIconType.Default : PinIconType.Junior,
-            SpecialEventStatus.Off => PinIconType.Unavailable,
-            _ => PinIconType.Unknown
+            SpecialEventStatus.Unknown => valsanoLocation.ValsanoType == EventType.Valsano ? PinIconType.Normal : PinIconType.Junior,
+            SpecialEventStatus.Off => PinIconType.CancelledThisWeek,
+            _ => PinIconType.Planned
         };
     }
 

@@ -4,6 +4,7 @@ using Valsano.Core.Framework;
 using Valsano.Core.Managers;
 using Valsano.Core.Util;
 using Valsano.Models;
+using PinIconType = Valsano.Common.PinIconType;
 
 namespace Valsano.ViewModels
 {
@@ -135,7 +136,7 @@ namespace Valsano.ViewModels
                 })
                 .Select(x => new BasicMapLocation
                 {
-                    Icon = PinIconType.Heart,
+                    Icon = PinIconType.Visited,
                     Location = _locationManager.GetLocation(x)
                 })
                 .ToList();

@@ -1,7 +1,5 @@
+using Microsoft.Maui.Controls.Xaml;
 using Valsano.ViewModels;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Valsano.Views
 {
