@@ -5,6 +5,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Valsano.Controls;
 using Valsano.Converters;
+using View = Microsoft.Maui.Controls.View;
 
 namespace Valsano.Views
 {

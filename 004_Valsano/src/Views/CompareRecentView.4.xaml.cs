@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using Valsano.Common;
 using Valsano.Models;
 using Valsano.ViewModels;
-using Valsano.Web.Models;
 using SkiaSharp;
 
 namespace Valsano.Views;
@@ -15,6 +14,11 @@ public partial class CompareRecentView : ContentView
     {
         InitializeComponent();
     }
+
+    /// <summary>
+    /// The comparisons list's item template: one block per run, built by CreateEventComparisonItem.
+    /// </summary>
+    private DataTemplate ComparisonDataTemplate => new DataTemplate(CreateEventComparisonItem);
 
     /// <summary>
     /// Builds one run's block in code; bindings are set on paths only, so every label resolves them

@@ -28,7 +28,7 @@ namespace Valsano.Views
             Resources.MergedDictionaries.Add(converters);
             Resources.MergedDictionaries.Add(colours);
 
-            SetBinding(TitleProperty, "DisplayName");
+            this.SetBinding(TitleProperty, "DisplayName");
             Style = (Style)GetStaticResource("ContentPageStyle");
 
             var searchItem = new ToolbarItemEx { Order = ToolbarItemOrder.Primary };
@@ -255,6 +255,26 @@ namespace Valsano.Views
                 return value;
             // A missing key yields null, which the (Style) casts pass through without throwing.
             return null;
+        }
+
+        private sealed class SearchResultTemplate
+        {
+            internal MapView root;
+
+            /// <summary>
+            /// Builds one search result row: the event's short name, which the search matches.
+            /// </summary>
+            internal object LoadDataTemplate()
+            {
+                var nameLabel = new Label
+                {
+                    Style = (Style)root.GetStaticResource("BlackLabelStyle"),
+                    FontSize = 14,
+                    Padding = new Thickness(10)
+                };
+                nameLabel.SetBinding(Label.TextProperty, "ShortName");
+                return nameLabel;
+            }
         }
     }
 }
