@@ -7,6 +7,7 @@ using Valsano.Tests.TestSupport;
 
 namespace Valsano.Tests.Stubs
 {
+    [Collection("App")]
     public class CaliburnTests
     {
         public CaliburnTests()
