@@ -15,6 +15,7 @@ public static class Phone
 
         var mauiApp = MauiProgram.CreateMauiApp();
         var application = mauiApp.Services.GetRequiredService<IApplication>();
+        Platform.Register(App.Container);
         var window = (Window)application.CreateWindow(new ActivationState(new MauiContext(mauiApp.Services)));
         ((IWindow)window).Created();
 

@@ -1,0 +1,57 @@
+// The phone's stand-in: plain device services where the platform project would register its own,
+// noting what they would do.
+using Caliburn.Micro;
+using Microsoft.Maui.Controls;
+using Valsano.Framework;
+using Valsano.Models;
+
+namespace Valsano.Host;
+
+public static class Platform
+{
+    /// <summary>
+    /// Registers the device services after the App has registered its own, as a platform does.
+    /// </summary>
+    public static void Register(SimpleContainer container)
+    {
+        container.Instance<IBrightnessService>(new HostBrightness());
+        container.Instance<IPickerService>(new HostPicker());
+        DependencyService.RegisterSingleton<IAppRating>(new HostAppRating());
+        DependencyService.RegisterSingleton<IOrientationService>(new HostOrientation());
+    }
+
+    private sealed class HostBrightness : IBrightnessService
+    {
+        private float _brightness = 0.5f;
+
+        public float SetBrightness(float brightness)
+        {
+            var previous = _brightness;
+            _brightness = brightness;
+            Device.Opened.Enqueue($"brightness {brightness}");
+            return previous;
+        }
+    }
+
+    /// <summary>
+    /// The phone's stand-in has no photos, so a pick finds none.
+    /// </summary>
+    private sealed class HostPicker : IPickerService
+    {
+        public Task<IEnumerable<PickerResult>> PickPhotos(string title) => Task.FromResult(Enumerable.Empty<PickerResult>());
+    }
+
+    private sealed class HostAppRating : IAppRating
+    {
+        public void ShowAppStoreRatingPage() => Device.Opened.Enqueue("store rating page");
+
+        public void ShowInAppRatingDialog() => Device.Opened.Enqueue("rating dialog");
+    }
+
+    private sealed class HostOrientation : IOrientationService
+    {
+        public void Landscape() => Device.Opened.Enqueue("landscape");
+
+        public void Portrait() => Device.Opened.Enqueue("portrait");
+    }
+}
