@@ -11,7 +11,7 @@ public static class Phone
 {
     public static Window Start(string dataFolder, string rawAssetsFolder, Location position)
     {
-        Device.Install(dataFolder, rawAssetsFolder, position);
+        DeviceServices.Install(dataFolder, rawAssetsFolder, position);
 
         var mauiApp = MauiProgram.CreateMauiApp();
         var application = mauiApp.Services.GetRequiredService<IApplication>();

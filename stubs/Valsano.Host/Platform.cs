@@ -28,7 +28,7 @@ public static class Platform
         {
             var previous = _brightness;
             _brightness = brightness;
-            Device.Opened.Enqueue($"brightness {brightness}");
+            DeviceServices.Opened.Enqueue($"brightness {brightness}");
             return previous;
         }
     }
@@ -43,15 +43,15 @@ public static class Platform
 
     private sealed class HostAppRating : IAppRating
     {
-        public void ShowAppStoreRatingPage() => Device.Opened.Enqueue("store rating page");
+        public void ShowAppStoreRatingPage() => DeviceServices.Opened.Enqueue("store rating page");
 
-        public void ShowInAppRatingDialog() => Device.Opened.Enqueue("rating dialog");
+        public void ShowInAppRatingDialog() => DeviceServices.Opened.Enqueue("rating dialog");
     }
 
     private sealed class HostOrientation : IOrientationService
     {
-        public void Landscape() => Device.Opened.Enqueue("landscape");
+        public void Landscape() => DeviceServices.Opened.Enqueue("landscape");
 
-        public void Portrait() => Device.Opened.Enqueue("portrait");
+        public void Portrait() => DeviceServices.Opened.Enqueue("portrait");
     }
 }

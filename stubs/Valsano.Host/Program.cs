@@ -1,7 +1,145 @@
-// The phone's stand-in: starts the app and shows its screens as text.
+// The phone's stand-in: starts the app, prints the screen on top after each command, and reads
+// commands from standard input, one a line: tap TEXT, type FIELD TEXT, back, menu, show, wait, quit.
+// Settings: VALSANO_HOST_DATA (the data folder), VALSANO_HOST_POSITION ("latitude,longitude").
+using System.Globalization;
+using Caliburn.Micro;
+using CommunityToolkit.Maui.Alerts;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
+using The49.Maui.BottomSheet;
 using Valsano.Host;
 
-var root = AppContext.BaseDirectory;
-var window = Phone.Start(Path.Combine(root, "data"), Path.Combine(root, "Raw"), new Location(51.41, -0.34));
-Console.WriteLine(window.Page?.GetType().Name);
+var mainThread = UiThread.Install();
+var dataFolder = Environment.GetEnvironmentVariable("VALSANO_HOST_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "host-data");
+var position = (Environment.GetEnvironmentVariable("VALSANO_HOST_POSITION") ?? "51.41,-0.34").Split(',').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+
+Snackbar.Shown += (_, snackbar) => DeviceServices.Opened.Enqueue($"toast {snackbar.Text}");
+Caliburn.Micro.Maui.MessageBinder.ReportError = ex => Console.WriteLine($"[error] {ex.GetType().Name}: {ex.Message}");
+
+var window = Phone.Start(dataFolder, Path.Combine(AppContext.BaseDirectory, "Raw"), new Location(position[0], position[1]));
+Dialogs.Install(window);
+
+var screen = Settle(TimeSpan.FromSeconds(10));
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    line = line.Trim();
+    if (line.Length == 0)
+    {
+        continue;
+    }
+
+    Console.WriteLine($"> {line}");
+    if (Dialogs.Open is { } dialog)
+    {
+        dialog.Answer(line);
+        screen = Settle(TimeSpan.FromSeconds(10));
+        continue;
+    }
+
+    var command = line.Split(' ', 2);
+    var argument = command.Length > 1 ? command[1].Trim() : string.Empty;
+    switch (command[0].ToLowerInvariant())
+    {
+        case "quit":
+            return;
+        case "show":
+            break;
+        case "wait":
+            screen = Settle(TimeSpan.FromSeconds(30));
+            continue;
+        case "menu":
+            if (window.Page is FlyoutPage flyout)
+            {
+                flyout.IsPresented = true;
+            }
+            break;
+        case "back":
+            await Back();
+            break;
+        case "tap":
+            var target = screen.Find(argument);
+            if (target == null)
+            {
+                Console.WriteLine($"[not on screen] {argument}");
+                continue;
+            }
+
+            await target.Tap();
+            break;
+        case "type":
+            Type(argument);
+            break;
+        default:
+            Console.WriteLine("[commands] tap TEXT | type FIELD TEXT | back | menu | show | wait | quit");
+            continue;
+    }
+
+    screen = Settle(TimeSpan.FromSeconds(10));
+}
+
+/// Runs the app's pending work until it goes quiet, then prints the screen, what the app opened,
+/// and any dialog waiting for an answer.
+Display Settle(TimeSpan limit)
+{
+    mainThread.RunUntilQuiet(TimeSpan.FromMilliseconds(400), limit, () => Dialogs.Open != null);
+    var drawn = Display.Draw(window);
+    Console.Write(drawn.Text);
+    while (DeviceServices.Opened.TryDequeue(out var opened))
+    {
+        Console.WriteLine($"[{opened}]");
+    }
+
+    if (Dialogs.Open is { } open)
+    {
+        Console.WriteLine(open.Text);
+    }
+
+    return drawn;
+}
+
+async Task Back()
+{
+    if (BottomSheet.Current is { } sheet)
+    {
+        sheet.Cancel();
+    }
+    else if (window.Page is FlyoutPage { IsPresented: true } flyout)
+    {
+        flyout.IsPresented = false;
+    }
+    else if (window.Navigation.ModalStack.Count > 0)
+    {
+        await window.Navigation.PopModalAsync();
+    }
+    else
+    {
+        await Valsano.App.Container.GetInstance<Caliburn.Micro.Maui.INavigationService>().GoBackAsync();
+    }
+}
+
+/// "type FIELD TEXT" fills the entry whose placeholder, name or label is FIELD, then completes it.
+void Type(string argument)
+{
+    var inputs = Display.TopPage(window).GetVisualTreeDescendants().OfType<InputView>().Where(x => x.IsVisible).ToList();
+    var input = inputs.OrderByDescending(x => Name(x).Length)
+        .FirstOrDefault(x => Name(x).Length > 0 && argument.StartsWith(Name(x), StringComparison.OrdinalIgnoreCase));
+    if (input == null)
+    {
+        Console.WriteLine($"[no field] {argument}; fields: {string.Join(", ", inputs.Select(Name))}");
+        return;
+    }
+
+    input.Text = argument.Substring(Name(input).Length).Trim();
+    switch (input)
+    {
+        case Entry entry:
+            ((IEntryController)entry).SendCompleted();
+            break;
+        case SearchBar searchBar:
+            ((ISearchBarController)searchBar).OnSearchButtonPressed();
+            break;
+    }
+}
+
+static string Name(InputView input) => input.Placeholder ?? input.AutomationId ?? input.StyleId ?? string.Empty;

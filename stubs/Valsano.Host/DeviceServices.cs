@@ -13,7 +13,7 @@ using Microsoft.Maui.Storage;
 
 namespace Valsano.Host;
 
-public static class Device
+public static class DeviceServices
 {
     /// <summary>
     /// What the app asked the phone to open, share or copy, for the screen printer.
@@ -55,19 +55,27 @@ public static class Device
     /// </summary>
     private sealed class HostDispatcher : IDispatcher, IDispatcherProvider
     {
-        public bool IsDispatchRequired => false;
+        public bool IsDispatchRequired => UiThread.Current?.IsCurrent == false;
 
         public IDispatcher GetForCurrentThread() => this;
 
         public bool Dispatch(Action action)
         {
-            action();
+            if (IsDispatchRequired)
+            {
+                UiThread.Current.Post(_ => action(), null);
+            }
+            else
+            {
+                action();
+            }
+
             return true;
         }
 
         public bool DispatchDelayed(TimeSpan delay, Action action)
         {
-            Task.Delay(delay).ContinueWith(_ => action());
+            Task.Delay(delay).ContinueWith(_ => Dispatch(action));
             return true;
         }
 
@@ -83,7 +91,9 @@ public static class Device
         public bool IsRunning => _timer != null;
         public event EventHandler Tick;
 
-        public void Start() => _timer = new Timer(_ => Tick?.Invoke(this, EventArgs.Empty), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+        public void Start() => _timer = new Timer(_ => Dispatcher.Dispatch(() => Tick?.Invoke(this, EventArgs.Empty)), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+
+        private static IDispatcher Dispatcher => DispatcherProvider.Current.GetForCurrentThread();
 
         public void Stop()
         {
