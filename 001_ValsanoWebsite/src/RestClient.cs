@@ -17,7 +17,9 @@ namespace Valsano.Website
 
 		public async Task<string> Get(string url)
 		{
-			var response = await _client.GetAsync(url);
+			// With the VALSANO_SERVER setting, https://HOST/PATH?QUERY goes to $VALSANO_SERVER/HOST/PATH?QUERY.
+			var server = Environment.GetEnvironmentVariable("VALSANO_SERVER");
+			var response = await _client.GetAsync(string.IsNullOrEmpty(server) ? url : $"{server.TrimEnd('/')}/{url.Substring(url.IndexOf("://") + 3)}");
 			response.EnsureSuccessStatusCode();
 			return await response.Content.ReadAsStringAsync();
 		}

@@ -32,9 +32,19 @@ namespace Valsano.Core.Api
             _client.DefaultRequestHeaders.Add("Accept-Encoding", "gzip, deflate");
         }
 
+        /// <summary>
+        /// With the VALSANO_SERVER setting, https://HOST/PATH?QUERY is sent to
+        /// $VALSANO_SERVER/HOST/PATH?QUERY instead; unset, the url is used as given.
+        /// </summary>
+        internal static string Redirect(string url)
+        {
+            var server = System.Environment.GetEnvironmentVariable("VALSANO_SERVER");
+            return string.IsNullOrEmpty(server) ? url : $"{server.TrimEnd('/')}/{url.Substring(url.IndexOf("://") + 3)}";
+        }
+
         public Task<HttpResponseMessage> Get(string url, Dictionary<string, string> headers)
         {
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, Redirect(url));
 
             foreach (var header in headers)
             {
@@ -48,7 +58,7 @@ namespace Valsano.Core.Api
 
         public Task<HttpResponseMessage> Post(string url, HttpContent content, Dictionary<string, string> headers)
         {
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Redirect(url));
 
             // Null content is allowed, so a PUT or POST can be sent with no body.
             if (content != null)
@@ -66,7 +76,7 @@ namespace Valsano.Core.Api
 
         public Task<HttpResponseMessage> Put(string url, HttpContent content, Dictionary<string, string> headers)
         {
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, url);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Put, Redirect(url));
 
             if (content != null)
             {
@@ -83,7 +93,7 @@ namespace Valsano.Core.Api
 
         public Task<HttpResponseMessage> Delete(string url, Dictionary<string, string> headers)
         {
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, url);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, Redirect(url));
 
             foreach (var header in headers)
             {
