@@ -46,7 +46,7 @@ while ((line = Console.ReadLine()) != null)
         case "show":
             break;
         case "wait":
-            screen = Settle(TimeSpan.FromSeconds(30));
+            screen = Settle(TimeSpan.FromSeconds(30), TimeSpan.FromSeconds(2));
             continue;
         case "menu":
             if (window.Page is FlyoutPage flyout)
@@ -80,9 +80,9 @@ while ((line = Console.ReadLine()) != null)
 
 /// Runs the app's pending work until it goes quiet, then prints the screen, what the app opened,
 /// and any dialog waiting for an answer.
-Display Settle(TimeSpan limit)
+Display Settle(TimeSpan limit, TimeSpan? quiet = null)
 {
-    mainThread.RunUntilQuiet(TimeSpan.FromMilliseconds(400), limit, () => Dialogs.Open != null);
+    mainThread.RunUntilQuiet(quiet ?? TimeSpan.FromMilliseconds(400), limit, () => Dialogs.Open != null);
     var drawn = Display.Draw(window);
     Console.Write(drawn.Text);
     while (DeviceServices.Opened.TryDequeue(out var opened))
