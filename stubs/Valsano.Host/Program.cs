@@ -118,28 +118,35 @@ async Task Back()
     }
 }
 
-/// "type FIELD TEXT" fills the entry whose placeholder, name or label is FIELD, then completes it.
+/// "type FIELD TEXT" fills the entry that FIELD names (its placeholder, or the start of it), then
+/// completes it.
 void Type(string argument)
 {
     var inputs = Display.TopPage(window).GetVisualTreeDescendants().OfType<InputView>().Where(x => x.IsVisible).ToList();
-    var input = inputs.OrderByDescending(x => Name(x).Length)
-        .FirstOrDefault(x => Name(x).Length > 0 && argument.StartsWith(Name(x), StringComparison.OrdinalIgnoreCase));
-    if (input == null)
+    var words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    for (var count = words.Length - 1; count > 0; count--)
     {
-        Console.WriteLine($"[no field] {argument}; fields: {string.Join(", ", inputs.Select(Name))}");
+        var field = string.Join(" ", words.Take(count));
+        var input = inputs.FirstOrDefault(x => Name(x).StartsWith(field, StringComparison.OrdinalIgnoreCase));
+        if (input == null)
+        {
+            continue;
+        }
+
+        input.Text = string.Join(" ", words.Skip(count));
+        switch (input)
+        {
+            case Entry entry:
+                ((IEntryController)entry).SendCompleted();
+                break;
+            case SearchBar searchBar:
+                ((ISearchBarController)searchBar).OnSearchButtonPressed();
+                break;
+        }
         return;
     }
 
-    input.Text = argument.Substring(Name(input).Length).Trim();
-    switch (input)
-    {
-        case Entry entry:
-            ((IEntryController)entry).SendCompleted();
-            break;
-        case SearchBar searchBar:
-            ((ISearchBarController)searchBar).OnSearchButtonPressed();
-            break;
-    }
+    Console.WriteLine($"[no field] {argument}; fields: {string.Join(", ", inputs.Select(Name))}");
 }
 
 static string Name(InputView input) => input.Placeholder ?? input.AutomationId ?? input.StyleId ?? string.Empty;

@@ -1,20 +1,19 @@
+using Caliburn.Micro;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Devices.Sensors;
-using Valsano.Host;
+using Valsano.Core.Managers;
+using Valsano.Tests.TestSupport;
 using Valsano.ViewModels;
 using Valsano.Views;
 
 namespace Valsano.Tests.App;
 
 [Collection("App")]
-public class AppStartTests
+public class AppStartTests(AppFixture app)
 {
     [Fact]
     public void TheAppStartsOnHomeWithTheMeScreenAndTheMenu()
     {
-        var window = Phone.Start(Directory.CreateTempSubdirectory("valsano-app").FullName, Path.Combine(AppContext.BaseDirectory, "Raw"), new Location(51.41, -0.34));
-
-        var home = Assert.IsType<HomeView>(window.Page);
+        var home = Assert.IsType<HomeView>(app.Window.Page);
         Assert.IsType<HomeViewModel>(home.BindingContext);
         var detail = Assert.IsType<NavigationPage>(home.Detail);
         Assert.IsType<MeViewModel>(Assert.IsType<MeView>(detail.CurrentPage).BindingContext);
@@ -23,5 +22,16 @@ public class AppStartTests
         var entries = menu.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemsSource.Cast<FlyoutViewModel>().Select(x => x.DisplayName);
         Assert.Contains("Settings", entries);
         Assert.Contains("About", entries);
+    }
+
+    [Fact]
+    public void TheAppsStartLoadsEventsSupportersAndStatsFromTheServer()
+    {
+        var locations = app.Container.GetInstance<IValsanoLocationManager>();
+
+        Assert.True(locations.GetLocation("bushy").Stats.RunNumberAvailable);
+        Assert.NotEqual(DateTime.MinValue, locations.LastStatsRefreshDate);
+        Assert.True(app.Container.GetInstance<ISupporterManager>().IsPatreon("9100001"));
+        Assert.NotEmpty(app.Container.GetInstance<IStatsManager>().Stats.ValsanoTotals);
     }
 }

@@ -7,7 +7,9 @@ public class HostTests
     [Fact]
     public void TheHostRunsAScriptOfCommandsAndPrintsEachScreen()
     {
-        var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Valsano.Host.dll")}\"")
+        // The host runs from its own build output, beside the assemblies it was built with.
+        var output = Path.GetRelativePath(Path.Combine(TestSupport.CoreHarness.RepositoryRoot(), "tests", "Valsano.Tests"), AppContext.BaseDirectory);
+        var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(TestSupport.CoreHarness.RepositoryRoot(), "stubs", "Valsano.Host", output, "Valsano.Host.dll")}\"")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
@@ -17,10 +19,10 @@ public class HostTests
         using var host = Process.Start(start)!;
         host.StandardInput.Write("menu\ntap About\nback\nquit\n");
         host.StandardInput.Close();
-        var output = host.StandardOutput.ReadToEnd();
+        var printed = host.StandardOutput.ReadToEnd();
         Assert.True(host.WaitForExit(60000));
 
-        var screens = output.Split("> ");
+        var screens = printed.Split("> ");
         Assert.Contains("== Me ==", screens[0]);
         Assert.Contains("[menu]", screens[1]);
         Assert.Contains("- Settings", screens[1]);
