@@ -27,7 +27,9 @@ public static class DeviceServices
     public static void Install(string dataFolder, string rawAssetsFolder, Location position)
     {
         Directory.CreateDirectory(dataFolder);
-        var settings = new SettingsFile(Path.Combine(dataFolder, "settings.json"));
+        // The app keeps its own files in the local application data folder, which is this one.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataFolder);
+        var settings = new SettingsFile(Path.Combine(dataFolder, "preferences.json"));
 
         DispatcherProvider.SetCurrent(new HostDispatcher());
         Set(typeof(Preferences), "SetDefault", settings);

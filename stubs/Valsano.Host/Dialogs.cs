@@ -31,6 +31,15 @@ public static class Dialogs
 
         var alertManager = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window);
         alertManager!.GetType().GetField("_subscription", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(alertManager, subscription);
+        OnScreen(window.Page);
+    }
+
+    /// <summary>
+    /// A page holds its dialogs back until it is on a platform's screen; the host's screen is one.
+    /// </summary>
+    public static void OnScreen(Page page)
+    {
+        typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.SetValue(page, true);
     }
 
     private static Task<bool> Alert(Page page, AlertArguments arguments)

@@ -66,6 +66,7 @@ public sealed class Display
 
     private void DrawPage(Page page, int depth)
     {
+        Dialogs.OnScreen(page);
         switch (page)
         {
             case FlyoutPage flyout:

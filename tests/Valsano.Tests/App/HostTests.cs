@@ -17,7 +17,7 @@ public class HostTests
         };
         start.Environment["VALSANO_HOST_DATA"] = Directory.CreateTempSubdirectory("valsano-host").FullName;
         using var host = Process.Start(start)!;
-        host.StandardInput.Write("menu\ntap About\nback\nquit\n");
+        host.StandardInput.Write("menu\ntap About\nback\ntap I don't have a barcode\nUK\nquit\n");
         host.StandardInput.Close();
         var printed = host.StandardOutput.ReadToEnd();
         Assert.True(host.WaitForExit(60000));
@@ -29,5 +29,8 @@ public class HostTests
         Assert.Contains("== About ==", screens[2]);
         Assert.Contains(typeof(Valsano.App).Assembly.GetName().Version!.ToString(3), screens[2]);
         Assert.Contains("== Me ==", screens[3]);
+        // An action sheet is printed with its choices, and the next line answers it.
+        Assert.Contains("[choose] Select Country", screens[4]);
+        Assert.Contains("[browser https://www.valsano.org.uk/register/]", screens[5]);
     }
 }
