@@ -4,6 +4,7 @@ using Microsoft.Maui.Controls;
 using Valsano.Common;
 using Valsano.Core.Framework;
 using Valsano.Core.Managers;
+using Valsano.Core.Util;
 using Valsano.Messages;
 
 namespace Valsano.ViewModels;
@@ -196,7 +197,7 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
 
         var valsanoner = _hasData ? message.Profile.Data : new ValsanonerDetailed();
         var runs = valsanoner.AllValsanos;
-        var fastest = runs.Where(x => x.EventType == EventType.Valsano).OrderBy(x => x.Time).FirstOrDefault();
+        var fastest = ValsanoStatsCalculator.GetFastestValsano(runs, EventType.Valsano);
         var bestAgeGrade = runs.OrderByDescending(x => x.AgeGrade).FirstOrDefault();
 
         if (_hasData && !string.IsNullOrWhiteSpace(valsanoner.Name))
