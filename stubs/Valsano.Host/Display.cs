@@ -89,10 +89,10 @@ public sealed class Display
         var toolbar = page.ToolbarItems.Where(x => x.IsEnabled).ToList();
         if (toolbar.Any())
         {
-            Line(depth, "[toolbar] " + string.Join(" | ", toolbar.Select(x => x.Text)));
+            Line(depth, "[toolbar] " + string.Join(" | ", toolbar.Select(ToolbarName)));
             foreach (var item in toolbar)
             {
-                Add(item.Text, "toolbar item", item, () =>
+                Add(ToolbarName(item), "toolbar item", item, () =>
                 {
                     ((IMenuItemController)item).Activate();
                     return Task.CompletedTask;
@@ -122,6 +122,14 @@ public sealed class Display
                 DrawElement(content.Content, depth + 1);
                 break;
         }
+    }
+
+    /// <summary>
+    /// A toolbar item shows its text, or else the file of its icon.
+    /// </summary>
+    private static string ToolbarName(ToolbarItem item)
+    {
+        return string.IsNullOrEmpty(item.Text) ? (item.IconImageSource as FileImageSource)?.File : item.Text;
     }
 
     private void DrawElement(Element element, int depth)
