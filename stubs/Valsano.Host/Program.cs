@@ -14,7 +14,7 @@ var dataFolder = Environment.GetEnvironmentVariable("VALSANO_HOST_DATA") ?? Path
 var position = (Environment.GetEnvironmentVariable("VALSANO_HOST_POSITION") ?? "51.41,-0.34").Split(',').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 
 Snackbar.Shown += (_, snackbar) => DeviceServices.Opened.Enqueue($"toast {snackbar.Text}");
-Caliburn.Micro.Maui.MessageBinder.ReportError = ex => Console.WriteLine($"[error] {ex.GetType().Name}: {ex.Message}");
+Caliburn.Micro.Maui.MessageBinder.ReportError = ex => Console.WriteLine($"[error] {ex.GetBaseException().GetType().Name}: {ex.GetBaseException().Message}");
 
 var window = Phone.Start(dataFolder, Path.Combine(AppContext.BaseDirectory, "Raw"), new Location(position[0], position[1]));
 Dialogs.Install(window);

@@ -55,7 +55,7 @@ public sealed class UiThread : SynchronizationContext
             }
             catch (Exception ex)
             {
-                Console.WriteLine($"[error] {ex.GetType().Name}: {ex.Message}");
+                Console.WriteLine($"[error] {ex.GetBaseException().GetType().Name}: {ex.GetBaseException().Message}");
             }
         }
     }
