@@ -24,7 +24,7 @@ namespace Valsano.Views
                 { "BooleanNotConverter", new BooleanNotConverter() }
             };
             var colours = new ResourceDictionary();
-            colours.SetAndLoadSource(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute), "Themes/Colours.xaml", typeof(CompareRecentView).Assembly, null);
+            colours.SetAndCreateSource<Themes.ColoursDictionary>(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
             Resources = new ResourceDictionary();
             Resources.MergedDictionaries.Add(converters);
             Resources.MergedDictionaries.Add(colours);

@@ -47,7 +47,7 @@ namespace Valsano.Views
 		{
 			var booleanNotConverter = new BooleanNotConverter();
 			var colours = new ResourceDictionary();
-			colours.SetAndLoadSource(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute), "Themes/Colours.xaml", typeof(CourseView).Assembly, null);
+			colours.SetAndCreateSource<Themes.ColoursDictionary>(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
 			Resources = new ResourceDictionary { { "BooleanNotConverter", booleanNotConverter } };
 			Resources.MergedDictionaries.Add(colours);
 

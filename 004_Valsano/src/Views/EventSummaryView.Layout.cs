@@ -36,7 +36,7 @@ namespace Valsano.Views
 		{
 			var colours = new ResourceDictionary();
 			Resources = colours;
-			colours.SetAndLoadSource(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute), "Themes/Colours.xaml", typeof(EventSummaryView).Assembly, null);
+			colours.SetAndCreateSource<Themes.ColoursDictionary>(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
 
 			Style = FindStyle("ContentViewStyle");
 

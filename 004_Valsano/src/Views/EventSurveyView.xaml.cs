@@ -22,11 +22,8 @@ namespace Valsano.Views
             converters.Add("BooleanNotConverter", booleanNotConverter);
 
             var colours = new ResourceDictionary();
-            colours.SetAndLoadSource(
-                new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute),
-                "Themes/Colours.xaml",
-                typeof(EventSurveyView).Assembly,
-                null);
+            colours.SetAndCreateSource<Themes.ColoursDictionary>(
+                new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
 
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(converters);

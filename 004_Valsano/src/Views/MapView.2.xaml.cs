@@ -23,7 +23,7 @@ namespace Valsano.Views
                 { "CancellationTypeToColourConverter", new CancellationTypeToColourConverter() }
             };
             var colours = new ResourceDictionary();
-            colours.SetAndLoadSource(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute), "Themes/Colours.xaml", typeof(MapView).Assembly, null);
+            colours.SetAndCreateSource<Themes.ColoursDictionary>(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
             Resources = new ResourceDictionary();
             Resources.MergedDictionaries.Add(converters);
             Resources.MergedDictionaries.Add(colours);

@@ -34,7 +34,7 @@ public partial class ResultsView : ContentPage
         converters.Add("IEnumerableToBooleanConverter", new IEnumerableToBooleanConverter());
 
         var colours = new ResourceDictionary();
-        colours.SetAndLoadSource(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute), "Themes/Colours.xaml", typeof(ResultsView).Assembly, null);
+        colours.SetAndCreateSource<Themes.ColoursDictionary>(new Uri("../Themes/Colours.xaml;assembly=Valsano", UriKind.RelativeOrAbsolute));
 
         var resources = new ResourceDictionary();
         resources.MergedDictionaries.Add(converters);
