@@ -23,6 +23,33 @@ public sealed class AppFixture : IDisposable
 
     public SimpleContainer Container => Valsano.App.Container;
 
+    /// <summary>
+    /// The page on top, as the phone shows it.
+    /// </summary>
+    public Page TopPage => Display.TopPage(Window);
+
+    /// <summary>
+    /// Waits, up to ten seconds, until the app's work in the background has done what is asked.
+    /// </summary>
+    public static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 200 && !done(); i++)
+        {
+            await Task.Delay(50);
+        }
+    }
+
+    /// <summary>
+    /// Answers the dialog the app opens, as the next input line does in the host, and waits for
+    /// the app to act on it.
+    /// </summary>
+    public async Task Answer(string line)
+    {
+        await Until(() => Dialogs.Open != null);
+        Dialogs.Open!.Value.Answer(line);
+        await Task.Delay(200);
+    }
+
     public AppFixture()
     {
         _server = ValsanoServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
@@ -31,6 +58,7 @@ public sealed class AppFixture : IDisposable
         Environment.SetEnvironmentVariable("VALSANO_SERVER", address);
 
         Window = Phone.Start(Directory.CreateTempSubdirectory("valsano-app").FullName, Path.Combine(AppContext.BaseDirectory, "Raw"), new Location(51.41, -0.34));
+        Dialogs.Install(Window);
 
         // The app's start loads its data without waiting; the supporters come last.
         var supporters = Container.GetInstance<ISupporterManager>();
