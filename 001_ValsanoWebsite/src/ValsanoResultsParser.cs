@@ -37,6 +37,8 @@ namespace Valsano.Website
 					Barcode = barcode,
 					// A row without a time, such as an unknown runner's, gets no time to show.
 					Time = string.IsNullOrEmpty(time) ? TimeSpan.MaxValue : time.ParseTimeString(),
+					// The rows hold no personal best, so none is known.
+					PB = TimeSpan.MaxValue,
 					AgeCategory = Attribute(attributes, "agegroup"),
 					AgeGrade = CastToFloat(Attribute(attributes, "agegrade")),
 					Gender = Attribute(attributes, "gender"),

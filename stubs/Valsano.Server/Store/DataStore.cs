@@ -75,7 +75,7 @@ public class DataStore
     public List<SurveyRecord> Surveys { get; } = new();
     public List<ReportRecord> Reports { get; } = new();
 
-    /// <summary>Today, for the leagues' game weeks: VALSANO_SERVER_TODAY (yyyy-MM-dd) pins it.</summary>
+    /// <summary>Today, for the leagues' game weeks and the run held today: VALSANO_SERVER_TODAY (yyyy-MM-dd) pins it.</summary>
     public DateTime Today
     {
         get
@@ -164,7 +164,7 @@ public class DataStore
             var finishes = new List<Finish>();
             foreach (var entry in runner.Runs)
             {
-                var run = Result(entry.Event, entry.Run);
+                var run = Result(entry.Event, entry.Run) ?? TodaysRun(entry.Event, entry.Run);
                 if (run == null)
                 {
                     Console.Error.WriteLine($"Valsano.Server: {runner.Barcode} has a run at event {entry.Event} #{entry.Run}, which was not held; left out.");
@@ -216,5 +216,21 @@ public class DataStore
                 run.Finishers[i].GenderPosition = run.Finishers.Take(i + 1).Count(x => x.Runner.Gender == run.Finishers[i].Runner.Gender);
             }
         }
+    }
+
+    /// <summary>
+    /// The run after the event's last one is held today once a runner has finished it, so that its
+    /// results are in on the day the app is tried.
+    /// </summary>
+    private RunResult TodaysRun(int eventId, int runNumber)
+    {
+        var runs = ResultsByEvent[eventId];
+        if (runNumber != runs.Count + 1)
+        {
+            return null;
+        }
+
+        runs.Add(new RunResult { Event = Events[eventId], RunNumber = runNumber, Date = Today });
+        return runs[^1];
     }
 }
