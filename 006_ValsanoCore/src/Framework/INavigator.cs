@@ -77,4 +77,13 @@ public interface INavigator
 	Task NavigateToEventOverview(List<ValsanoResult> results, string eventShortName, DateTime date, int runNumber);
 	Task NavigateToCustomChallengeHelp(CustomChallengeType customChallengeType);
 	Task NavigateToSubscribeToChallenge(CustomChallenge challenge);
+	Task NavigateToPBs(ValsanonerDetailed valsanonerDetailed);
+	Task NavigateToAgeGrade(ValsanonerDetailed valsanonerDetailed);
+	Task NavigateToWilsonIndex(ValsanonerDetailed valsanonerDetailed, int floatingWilsonIndexNumber, int floatWilsonIndexStartNumber);
+	Task NavigateToValsanosByYear(ValsanonerDetailed valsanoner);
+	Task NavigateToFinishPositions(string title, List<ValsanonerRecentSummary> valsanos, Func<ValsanonerRecentSummary, int> propertySelector);
+	Task NavigateToVolunteerRoles(ValsanonerDetailed valsanoner);
+	Task NavigateToTouristStreak(ValsanonerDetailed valsanoner, string title, List<Event> events);
+	Task NavigateToAgeCategoryRecords(ValsanonerDetailed valsanoner);
+	Task NavigateToIndexChallenge(int index, ValsanonerDetailed valsanoner, string? indexType);
 }
