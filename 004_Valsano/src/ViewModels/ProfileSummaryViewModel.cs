@@ -6,12 +6,14 @@ using Valsano.Core.Framework;
 using Valsano.Core.Managers;
 using Valsano.Core.Util;
 using Valsano.Messages;
+using Valsano.Models;
 
 namespace Valsano.ViewModels;
 
 /// <summary>
-/// First tab of the profile: the runner's name, barcode and headline figures, taken from each
-/// ProfileUpdateMessage that ProfileViewModel publishes. Follow saves the runner as a friend.
+/// First tab of the profile: the runner's name, barcode, headline figures and statistics, taken
+/// from each ProfileUpdateMessage that ProfileViewModel publishes. Tapping a statistic opens its
+/// screen; Follow saves the runner as a friend.
 /// </summary>
 public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessage>
 {
@@ -21,9 +23,8 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
     private string _totalRuns;
     private string _totalVolunteers;
     private string _totalEvents;
-    private string _pb;
-    private string _bestAgeGrade;
     private string _lastRun;
+    private IList<ProfileStatistic> _statistics;
     private bool _isLoading;
     private bool _hasData;
     private bool _disableFollow;
@@ -31,6 +32,8 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
     private readonly IEventAggregator _events;
     private readonly IToastProvider _toastProvider;
     private readonly IValsanoUserManager _userManager;
+    private readonly INavigator _navigator;
+    private readonly IValsanoSettingsManager _settingsManager;
 
     public string Name
     {
@@ -93,26 +96,6 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
         }
     }
 
-    public string PB
-    {
-        get => _pb;
-        set
-        {
-            _pb = value;
-            NotifyOfPropertyChange(() => PB);
-        }
-    }
-
-    public string BestAgeGrade
-    {
-        get => _bestAgeGrade;
-        set
-        {
-            _bestAgeGrade = value;
-            NotifyOfPropertyChange(() => BestAgeGrade);
-        }
-    }
-
     public string LastRun
     {
         get => _lastRun;
@@ -120,6 +103,16 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
         {
             _lastRun = value;
             NotifyOfPropertyChange(() => LastRun);
+        }
+    }
+
+    public IList<ProfileStatistic> Statistics
+    {
+        get => _statistics;
+        set
+        {
+            _statistics = value;
+            NotifyOfPropertyChange(() => Statistics);
         }
     }
 
@@ -147,11 +140,13 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
 
     public ICommand RefreshCommand { get; set; }
 
-    public ProfileSummaryViewModel(IEventAggregator events, IToastProvider toastProvider, IValsanoUserManager userManager)
+    public ProfileSummaryViewModel(IEventAggregator events, IToastProvider toastProvider, IValsanoUserManager userManager, INavigator navigator, IValsanoSettingsManager settingsManager)
     {
         _events = events;
         _toastProvider = toastProvider;
         _userManager = userManager;
+        _navigator = navigator;
+        _settingsManager = settingsManager;
 
         DisplayName = "Summary tab";
         Icon = "person_light.png";
@@ -197,8 +192,6 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
 
         var valsanoner = _hasData ? message.Profile.Data : new ValsanonerDetailed();
         var runs = valsanoner.AllValsanos;
-        var fastest = ValsanoStatsCalculator.GetFastestValsano(runs, EventType.Valsano);
-        var bestAgeGrade = runs.OrderByDescending(x => x.AgeGrade).FirstOrDefault();
 
         if (_hasData && !string.IsNullOrWhiteSpace(valsanoner.Name))
         {
@@ -209,9 +202,8 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
         TotalRuns = $"Total runs {runs.Count}";
         TotalVolunteers = $"Total volunteers {valsanoner.VolunteerSummariesDetailed.Count}";
         TotalEvents = $"Different events {runs.Select(x => x.EventId).Distinct().Count()}";
-        PB = fastest != null ? $"PB {fastest.FormattedTime}\non {fastest.FormattedDate}" : "PB unavailable";
-        BestAgeGrade = bestAgeGrade != null ? $"Best age grading {bestAgeGrade.FormattedAgeGrade}" : "Best age grading unavailable";
         LastRun = runs.Any() ? $"Last run {runs.First().FormattedDate}" : "Last run unknown";
+        Statistics = GetStatistics(valsanoner);
 
         IsLoading = false;
         NotifyOfPropertyChange(() => CanFollow);
@@ -232,6 +224,55 @@ public class ProfileSummaryViewModel : TabViewModel, IHandle<ProfileUpdateMessag
         _userManager.AddUser(Name, Barcode, false);
         _toastProvider.Show($"You are now following {Name}", false);
         NotifyOfPropertyChange(() => CanFollow);
+    }
+
+    /// <summary>
+    /// Opens the screen behind the tapped statistic.
+    /// </summary>
+    public Task StatisticSelected(ProfileStatistic statistic)
+    {
+        return statistic.Open();
+    }
+
+    /// <summary>
+    /// The figures are those CompareSummaryViewModel shows for your profile, computed the same way.
+    /// </summary>
+    private List<ProfileStatistic> GetStatistics(ValsanonerDetailed valsanoner)
+    {
+        var runs = valsanoner.AllValsanos;
+        var challengeSettings = _settingsManager.Settings.ChallengeSettings;
+        var pb = ValsanoStatsCalculator.GetFastestValsano(runs);
+        var ageGrade = ValsanoStatsCalculator.GetBestAgeGradeResult(runs, EventType.Valsano);
+        var ageCategory = ValsanoStatsCalculator.GetBestAgeCategoryResult(runs, EventType.Valsano);
+        var finishPosition = ValsanoStatsCalculator.GetBestFinishPositionResult(runs, EventType.Valsano);
+        var genderPosition = ValsanoStatsCalculator.GetBestGenderPositionResult(runs, EventType.Valsano);
+        var mostByYear = runs.GroupBy(x => x.Date.Year).OrderByDescending(x => x.Count()).FirstOrDefault();
+        var (currentStreak, longestStreak) = ValsanoStatsCalculator.CalculateTouristSteak(valsanoner, challengeSettings);
+        var pIndex = ValsanoStatsCalculator.CalculatePIndex(valsanoner, challengeSettings);
+        var vIndex = ValsanoStatsCalculator.CalculateVIndex(valsanoner);
+        var eventNumbers = ValsanoStatsCalculator.GetOrderedCompletedEventNumbers(valsanoner, challengeSettings);
+        var floatingWilsonIndex = ValsanoStatsCalculator.CalculateFloatingWilsonIndex(eventNumbers);
+
+        Func<Task> openPBs = () => _navigator.NavigateToPBs(valsanoner);
+        Func<Task> openWilsonIndex = () => _navigator.NavigateToWilsonIndex(valsanoner, floatingWilsonIndex.Index, floatingWilsonIndex.NumberWhenStarted);
+
+        return new List<ProfileStatistic>
+        {
+            new ProfileStatistic { Name = "PB", Value = pb != null ? $"{pb.FormattedTime} @ {pb.ShortName}" : "Unavailable", Open = openPBs },
+            new ProfileStatistic { Name = "PB date", Value = pb != null ? pb.FormattedDate : "Unavailable", Open = openPBs },
+            new ProfileStatistic { Name = "Best age grade", Value = ageGrade != null && ageGrade.AgeGrade > 0 ? ageGrade.FormattedAgeGrade : "Unavailable", Open = () => _navigator.NavigateToAgeGrade(valsanoner) },
+            new ProfileStatistic { Name = "Fastest age category", Value = ageCategory != null ? ageCategory.AgeCategory : "Unavailable", Open = () => _navigator.NavigateToAgeCategoryRecords(valsanoner) },
+            new ProfileStatistic { Name = "Best finish position", Value = finishPosition != null ? finishPosition.OverallPosition.ToString() : "Unavailable", Open = () => _navigator.NavigateToFinishPositions("Finish Positions", runs.ToList(), x => x.OverallPosition) },
+            new ProfileStatistic { Name = "Best gender position", Value = genderPosition != null && genderPosition.GenderPosition > 0 ? genderPosition.GenderPosition.ToString() : "Unavailable", Open = () => _navigator.NavigateToFinishPositions("Gender Positions", runs.ToList(), x => x.GenderPosition) },
+            new ProfileStatistic { Name = "Most valsanos in a year", Value = mostByYear != null ? $"{mostByYear.Count()} in {mostByYear.Key}" : "0", Open = () => _navigator.NavigateToValsanosByYear(valsanoner) },
+            new ProfileStatistic { Name = "Distinct volunteer roles", Value = valsanoner.VolunteerSummaries.Count.ToString(), Open = () => _navigator.NavigateToVolunteerRoles(valsanoner) },
+            new ProfileStatistic { Name = "Current Tourist Streak", Value = currentStreak.Count.ToString(), Open = () => _navigator.NavigateToTouristStreak(valsanoner, "Current Tourist Streak", currentStreak) },
+            new ProfileStatistic { Name = "Longest Tourist Streak", Value = longestStreak.Count.ToString(), Open = () => _navigator.NavigateToTouristStreak(valsanoner, "Longest Tourist Streak", longestStreak) },
+            new ProfileStatistic { Name = "P Index", Value = pIndex.ToString(), Open = () => _navigator.NavigateToIndexChallenge(pIndex, valsanoner, IndexChallengeViewModel.PIndex) },
+            new ProfileStatistic { Name = "V Index", Value = vIndex.ToString(), Open = () => _navigator.NavigateToIndexChallenge(vIndex, valsanoner, IndexChallengeViewModel.VIndex) },
+            new ProfileStatistic { Name = "Wilson Index", Value = ValsanoStatsCalculator.CalculateWilsonIndex(eventNumbers).ToString(), Open = openWilsonIndex },
+            new ProfileStatistic { Name = "Floating Wilson Index", Value = floatingWilsonIndex.Index.ToString(), Open = openWilsonIndex }
+        };
     }
 
     private Task TriggerRefresh()
