@@ -190,6 +190,19 @@ public sealed class Display
             case ItemsView itemsView:
                 DrawItems(itemsView, depth);
                 return;
+            case Valsano.Controls.MapEx map:
+                var pins = map.CustomPins ?? new List<Valsano.Models.MapPin>();
+                Line(depth, $"[map] {pins.Count} pins");
+                foreach (var pin in pins.Take(MaxListItems))
+                {
+                    Line(depth + 1, $"- {pin.ShortName}");
+                    Add(pin.ShortName, "pin", map, () =>
+                    {
+                        pin.ClickedCommand.Execute(null);
+                        return Task.CompletedTask;
+                    });
+                }
+                return;
             case Microsoft.Maui.Controls.ListView listView:
                 DrawItems(listView, listView.ItemsSource, listView.ItemTemplate, depth);
                 return;
