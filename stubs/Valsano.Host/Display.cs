@@ -150,8 +150,9 @@ public sealed class Display
                 }
                 return;
             case Button button:
-                Line(depth, $"[button] {button.Text}");
-                Add(button.Text, "button", button, () =>
+                var caption = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                Line(depth, $"[button] {caption}");
+                Add(caption, "button", button, () =>
                 {
                     ((IButtonController)button).SendClicked();
                     return Task.CompletedTask;
@@ -205,6 +206,17 @@ public sealed class Display
                 return;
             case Microsoft.Maui.Controls.ListView listView:
                 DrawItems(listView, listView.ItemsSource, listView.ItemTemplate, depth);
+                return;
+            case LiveChartsCore.SkiaSharpView.Maui.CartesianChart chart:
+                var shows = SemanticProperties.GetDescription(chart) ?? string.Join(", ", chart.XAxes?.FirstOrDefault()?.Labels ?? new List<string>());
+                Line(depth, $"[chart] {chart.Series?.Count() ?? 0} series: {shows}");
+                AddTappable($"chart {shows}", "chart", chart);
+                return;
+            case LiveChartsCore.SkiaSharpView.Maui.PieChart pie:
+                Line(depth, "[pie] " + string.Join(", ", (pie.Series ?? []).Select(x => $"{x.Name} {string.Join(" ", x.Values?.Cast<object>() ?? [])}")));
+                return;
+            case Image image when SemanticProperties.GetDescription(image) is { } description:
+                Line(depth, $"[image] {description}");
                 return;
         }
 
