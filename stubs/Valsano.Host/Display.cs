@@ -166,6 +166,12 @@ public sealed class Display
                     return Task.CompletedTask;
                 });
                 return;
+            case Image { Source: not null and not FileImageSource } image:
+                Line(depth, $"[image] {(image.Source as UriImageSource)?.Uri.ToString() ?? "picture"}");
+                return;
+            case Indiko.Maui.Controls.Markdown.MarkdownView { MarkdownText.Length: > 0 } markdown:
+                Line(depth, markdown.MarkdownText);
+                return;
             case SearchBar searchBar:
                 Line(depth, $"[search] {(string.IsNullOrEmpty(searchBar.Text) ? $"({searchBar.Placeholder})" : searchBar.Text)}");
                 return;
@@ -252,6 +258,10 @@ public sealed class Display
         }
 
         DrawItems(itemsView, items, template, depth);
+        if (itemsView is StructuredItemsView { FooterTemplate: { } footer } structured)
+        {
+            DrawItem(itemsView, footer, structured.Footer, depth, false);
+        }
     }
 
     private void DrawItems(Element list, IEnumerable items, DataTemplate template, int depth)
@@ -390,6 +400,9 @@ public sealed class Display
                 yield break;
             case Button button:
                 yield return button.Text;
+                yield break;
+            case Image { Source: not null and not FileImageSource }:
+                yield return "[image]";
                 yield break;
         }
 

@@ -34,11 +34,18 @@ public static class Platform
     }
 
     /// <summary>
-    /// The phone's stand-in has no photos, so a pick finds none.
+    /// A pick hands back every picture in the data folder's Pictures folder, as if the user chose
+    /// them all; with no such folder it finds none.
     /// </summary>
     private sealed class HostPicker : IPickerService
     {
-        public Task<IEnumerable<PickerResult>> PickPhotos(string title) => Task.FromResult(Enumerable.Empty<PickerResult>());
+        public Task<IEnumerable<PickerResult>> PickPhotos(string title)
+        {
+            var folder = Path.Combine(Microsoft.Maui.Storage.FileSystem.AppDataDirectory, "Pictures");
+            var pictures = Directory.Exists(folder) ? Directory.GetFiles(folder).Order().ToList() : new List<string>();
+            DeviceServices.Opened.Enqueue($"photo picker {title}: {pictures.Count} pictures");
+            return Task.FromResult<IEnumerable<PickerResult>>(pictures.Select(x => new PickerResult { FileExtension = Path.GetExtension(x), Stream = File.OpenRead(x) }).ToList());
+        }
     }
 
     private sealed class HostAppRating : IAppRating
