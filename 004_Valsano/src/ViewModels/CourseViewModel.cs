@@ -820,7 +820,7 @@ public class CourseViewModel : Screen
         switch (option)
         {
             case "Report Review":
-                await _navigationService.NavigateToReport(review.ReviewId, "report");
+                await _navigationService.NavigateToReport(review.ReviewId, "review");
                 break;
             case "Copy Review":
                 await Clipboard.SetTextAsync($"{review.Title}\n{review.Body}\n{review.ReviewMeta}");
