@@ -1,0 +1,10 @@
+namespace Valsano.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class StatisticsView : ContentPage
+{
+	public StatisticsView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Valsano.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class UtilitiesView : ContentPage
+{
+	public UtilitiesView()
+	{
+		InitializeComponent();
+	}
+}
