@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
@@ -43,6 +44,7 @@ public static class DeviceServices
         Set(typeof(Launcher), "SetDefault", new HostLauncher());
         Set(typeof(Share), "SetDefault", new HostShare());
         Set(typeof(Clipboard), "SetDefault", new HostClipboard());
+        Set(typeof(Email), "SetDefault", new HostEmail());
         Set(typeof(AppActions), "SetCurrent", new HostAppActions());
     }
 
@@ -289,6 +291,17 @@ public static class DeviceServices
         }
 
         public Task<string> GetTextAsync() => Task.FromResult(_text);
+    }
+
+    private sealed class HostEmail : IEmail
+    {
+        public bool IsComposeSupported => true;
+
+        public Task ComposeAsync(EmailMessage message)
+        {
+            Opened.Enqueue($"email {string.Join(", ", message.To)}");
+            return Task.CompletedTask;
+        }
     }
 
     private sealed class HostAppActions : IAppActions

@@ -147,11 +147,29 @@ public sealed class Display
                 {
                     Line(depth, text);
                     AddTappable(text, "label", label);
+                    foreach (var span in label.FormattedText?.Spans.Where(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? [])
+                    {
+                        Add(span.Text, "link", label, () =>
+                        {
+                            Tapped(span.GestureRecognizers.OfType<TapGestureRecognizer>().First(), label);
+                            return Task.CompletedTask;
+                        });
+                    }
                 }
                 return;
+            case Valsano.Controls.ComboButton combo:
+                Line(depth, $"[button] {combo.Text}");
+                Add(combo.Text, "button", combo, () =>
+                {
+                    ((IButtonController)combo.GetVisualTreeDescendants().OfType<Button>().First()).SendClicked();
+                    return Task.CompletedTask;
+                });
+                return;
             case Button button:
-                Line(depth, $"[button] {button.Text}");
-                Add(button.Text, "button", button, () =>
+                // A button without text shows, and is tapped by, its image's file.
+                var buttonText = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                Line(depth, $"[button] {buttonText}");
+                Add(buttonText, "button", button, () =>
                 {
                     ((IButtonController)button).SendClicked();
                     return Task.CompletedTask;
@@ -166,6 +184,14 @@ public sealed class Display
                     return Task.CompletedTask;
                 });
                 return;
+            case Image { Source: StreamImageSource }:
+                Line(depth, "[image] drawn");
+                return;
+            case LiveChartsCore.SkiaSharpView.Maui.CartesianChart chart:
+                var labels = chart.XAxes?.FirstOrDefault()?.Labels;
+                var values = chart.Series?.FirstOrDefault()?.Values?.Cast<object>() ?? [];
+                Line(depth, "[chart] " + string.Join(", ", values.Select((x, i) => labels?.Count > i ? $"{labels[i]}: {x}" : $"{x}")));
+                return;
             case SearchBar searchBar:
                 Line(depth, $"[search] {(string.IsNullOrEmpty(searchBar.Text) ? $"({searchBar.Placeholder})" : searchBar.Text)}");
                 return;
@@ -177,6 +203,12 @@ public sealed class Display
                 return;
             case Switch toggle:
                 Line(depth, $"[switch] {(toggle.IsToggled ? "on" : "off")}");
+                // A switch is tapped by the text beside it.
+                Add(string.Join(" ", Texts(toggle.Parent)), "switch", toggle, () =>
+                {
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return Task.CompletedTask;
+                });
                 return;
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
