@@ -147,7 +147,23 @@ public sealed class Display
                 {
                     Line(depth, text);
                     AddTappable(text, "label", label);
+                    foreach (var span in label.FormattedText?.Spans.Where(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? [])
+                    {
+                        Add(span.Text, "link", label, () =>
+                        {
+                            Tapped(span.GestureRecognizers.OfType<TapGestureRecognizer>().First(), label);
+                            return Task.CompletedTask;
+                        });
+                    }
                 }
+                return;
+            case Valsano.Controls.ComboButton combo:
+                Line(depth, $"[button] {combo.Text}");
+                Add(combo.Text, "button", combo, () =>
+                {
+                    ((IButtonController)combo.GetVisualTreeDescendants().OfType<Button>().First()).SendClicked();
+                    return Task.CompletedTask;
+                });
                 return;
             case Button button:
                 var caption = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
@@ -167,6 +183,9 @@ public sealed class Display
                     return Task.CompletedTask;
                 });
                 return;
+            case Image { Source: StreamImageSource }:
+                Line(depth, "[image] drawn");
+                return;
             case Image { Source: not null and not FileImageSource } image:
                 Line(depth, $"[image] {(image.Source as UriImageSource)?.Uri.ToString() ?? "picture"}");
                 return;
@@ -184,6 +203,12 @@ public sealed class Display
                 return;
             case Switch toggle:
                 Line(depth, $"[switch] {(toggle.IsToggled ? "on" : "off")}");
+                // A switch is tapped by the text beside it.
+                Add(string.Join(" ", Texts(toggle.Parent)), "switch", toggle, () =>
+                {
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return Task.CompletedTask;
+                });
                 return;
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
