@@ -14,6 +14,8 @@ public sealed class Display
 
     private readonly StringBuilder _text = new();
     private readonly List<Target> _targets = new();
+    private string _lastLabel;
+    private readonly List<Target> _pins = new();
 
     /// <summary>
     /// Something on the screen a command can reach, with the text it shows.
@@ -39,6 +41,8 @@ public sealed class Display
             screen.DrawElement(sheet, 1);
         }
 
+        // Pins lie under what is drawn over the map, such as a list of search results.
+        screen._targets.AddRange(screen._pins);
         return screen;
     }
 
@@ -147,6 +151,7 @@ public sealed class Display
                 {
                     Line(depth, text);
                     AddTappable(text, "label", label);
+                    _lastLabel = text;
                 }
                 return;
             case Button button:
@@ -177,6 +182,12 @@ public sealed class Display
                 return;
             case Switch toggle:
                 Line(depth, $"[switch] {(toggle.IsToggled ? "on" : "off")}");
+                // A switch is tapped by the label drawn before it.
+                Add(_lastLabel, "switch", toggle, () =>
+                {
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return Task.CompletedTask;
+                });
                 return;
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
@@ -187,20 +198,36 @@ public sealed class Display
             case DatePicker datePicker:
                 Line(depth, $"[date] {datePicker.Date:dd MMMM yyyy}");
                 return;
+            case Image image when image.GestureRecognizers.Any():
+                var file = (image.Source as FileImageSource)?.File;
+                Line(depth, $"[image] {file}");
+                AddTappable(file, "image", image);
+                return;
             case ItemsView itemsView:
                 DrawItems(itemsView, depth);
                 return;
             case Valsano.Controls.MapEx map:
                 var pins = map.CustomPins ?? new List<Valsano.Models.MapPin>();
-                Line(depth, $"[map] {pins.Count} pins");
+                var centre = map.VisibleRegion?.Center;
+                Line(depth, $"[map] {pins.Count} pins" + (map.CustomPolygons?.Count > 0 ? $", {map.CustomPolygons.Count} shapes" : "")
+                    + (centre == null ? "" : $", at {centre.Latitude:0.###},{centre.Longitude:0.###}"));
+                if (centre != null)
+                {
+                    // "tap map" taps the map at the centre of what it shows.
+                    Add("map", "map", map, () =>
+                    {
+                        map.SendMapClicked(centre);
+                        return Task.CompletedTask;
+                    });
+                }
                 foreach (var pin in pins.Take(MaxListItems))
                 {
                     Line(depth + 1, $"- {pin.ShortName}");
-                    Add(pin.ShortName, "pin", map, () =>
+                    _pins.Add(new Target(pin.ShortName, "pin", map, () =>
                     {
                         pin.ClickedCommand.Execute(null);
                         return Task.CompletedTask;
-                    });
+                    }));
                 }
                 return;
             case Microsoft.Maui.Controls.ListView listView:

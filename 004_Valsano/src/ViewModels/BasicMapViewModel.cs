@@ -268,6 +268,13 @@ namespace Valsano.ViewModels
                     await MoveToCurrentLocation();
                 }
             }
+            catch (NotImplementedException)
+            {
+                // A platform with no permission API (plain net10.0) has none to grant, so the
+                // position is read directly.
+                LocationEnabled = true;
+                await MoveToCurrentLocation();
+            }
             catch
             {
             }

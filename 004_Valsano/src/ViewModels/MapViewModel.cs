@@ -770,6 +770,12 @@ namespace Valsano.ViewModels
                     MoveToHomeEventLocation();
                 }
             }
+            catch (NotImplementedException)
+            {
+                // A platform with no permission API (plain net10.0) has none to grant, so the
+                // position is read directly.
+                await MoveToCurrentLocation();
+            }
             catch
             {
             }
