@@ -52,6 +52,28 @@ public class MapTests(AppFixture app)
     }
 
     [Fact]
+    public async Task ASpecialEventsDayOpensOnTheBasicMapWithEachEventsPlansByType()
+    {
+        await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
+        await Navigator.NavigateToSpecialEvents();
+        var special = await OnTop<SpecialEventsViewModel>(x => true);
+        var opening = special.NavigateToMap();
+        await app.Answer("Christmas Day");
+        await opening;
+        var map = await OnTop<BasicMapViewModel>(x => x.Locations != null);
+        var icons = map.Locations.ToDictionary(x => x.ShortName, x => x.IconType);
+        map.ShowJuniorValsanosCommand.Execute(null);
+        await Navigator.GoBack();
+        await Navigator.GoBack();
+
+        Assert.Equal("Christmas Day 25/12/2026", map.DisplayName);
+        Assert.Equal(PinIconType.Planned, icons["Bushy Park"]);
+        Assert.Equal(PinIconType.CancelledThisWeek, icons["Richmond Park"]);
+        Assert.Equal(4, icons.Count);
+        Assert.Equal("Bushy Park juniors", Assert.Single(map.Locations).ShortName);
+    }
+
+    [Fact]
     public async Task NearbyEventsRankByDistanceAndLeaveOutVisitedOnesUnlessAsked()
     {
         var locations = app.Container.GetInstance<IValsanoLocationManager>();
