@@ -150,8 +150,10 @@ public sealed class Display
                 }
                 return;
             case Button button:
-                Line(depth, $"[button] {button.Text}");
-                Add(button.Text, "button", button, () =>
+                // Without text, a button shows the file of its image, or else its description.
+                var caption = !string.IsNullOrEmpty(button.Text) ? button.Text : (button.ImageSource as FileImageSource)?.File ?? SemanticProperties.GetDescription(button);
+                Line(depth, $"[button] {caption}");
+                Add(caption, "button", button, () =>
                 {
                     ((IButtonController)button).SendClicked();
                     return Task.CompletedTask;

@@ -1,5 +1,6 @@
 // The phone's stand-in: starts the app, prints the screen on top after each command, and reads
-// commands from standard input, one a line: tap TEXT, type FIELD TEXT, back, menu, show, wait, quit.
+// commands from standard input, one a line: tap TEXT, type FIELD TEXT, back, menu, show, wait, refresh,
+// quit.
 // Settings: VALSANO_HOST_DATA (the data folder), VALSANO_HOST_POSITION ("latitude,longitude").
 using System.Globalization;
 using Caliburn.Micro;
@@ -70,8 +71,15 @@ while ((line = Console.ReadLine()) != null)
         case "type":
             Type(argument);
             break;
+        case "refresh":
+            // Pulls the screen down, as a finger does: each RefreshView on it runs its command.
+            foreach (var refreshView in Display.TopPage(window).GetVisualTreeDescendants().OfType<RefreshView>().Where(x => x.IsVisible))
+            {
+                refreshView.IsRefreshing = true;
+            }
+            break;
         default:
-            Console.WriteLine("[commands] tap TEXT | type FIELD TEXT | back | menu | show | wait | quit");
+            Console.WriteLine("[commands] tap TEXT | type FIELD TEXT | back | menu | show | wait | refresh | quit");
             continue;
     }
 
