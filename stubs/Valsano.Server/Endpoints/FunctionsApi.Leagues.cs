@@ -1,7 +1,7 @@
-// The servers' stand-in: the app's API, leagues. A league's code is its id; its standings are
-// computed from the players' runs in each game week (see Api/LeagueTable.cs). The list shows the
-// public leagues still running or yet to start, and with includeRecent those that ended in the
-// last 90 days.
+// The servers' stand-in: the app's API, leagues. A league's code is its id, 12 characters as the
+// app asks; its standings are computed from the players' runs in each game week (see
+// Api/LeagueTable.cs). The list shows the public leagues still running or yet to start, and with
+// includeRecent those that ended in the last 90 days.
 
 using System.Net;
 using Valsano.Server.Api;
@@ -173,7 +173,7 @@ public static partial class FunctionsApi
         string code;
         do
         {
-            code = new string(Enumerable.Range(0, 6).Select(_ => CodeLetters[Random.Shared.Next(CodeLetters.Length)]).ToArray());
+            code = new string(Enumerable.Range(0, 12).Select(_ => CodeLetters[Random.Shared.Next(CodeLetters.Length)]).ToArray());
         }
         while (store.Leagues.ContainsKey(code));
 
