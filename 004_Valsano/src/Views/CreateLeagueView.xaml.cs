@@ -1,0 +1,13 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+
+namespace Valsano.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class CreateLeagueView : ContentPage
+{
+    public CreateLeagueView()
+    {
+        InitializeComponent();
+    }
+}
