@@ -179,6 +179,12 @@ public sealed class Display
                 return;
             case Switch toggle:
                 Line(depth, $"[switch] {(toggle.IsToggled ? "on" : "off")}");
+                // A switch is tapped by the text of the label beside it.
+                Add((toggle.Parent as Layout)?.Children.OfType<Label>().FirstOrDefault()?.Text, "switch", toggle, () =>
+                {
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return Task.CompletedTask;
+                });
                 return;
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
