@@ -169,7 +169,8 @@ public sealed class Display
                 });
                 return;
             case Button button:
-                var caption = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                // Without text, a button shows the file of its image, or else its description.
+                var caption = !string.IsNullOrEmpty(button.Text) ? button.Text : (button.ImageSource as FileImageSource)?.File ?? SemanticProperties.GetDescription(button);
                 Line(depth, $"[button] {caption}");
                 Add(caption, "button", button, () =>
                 {
