@@ -316,10 +316,10 @@ public class EventScheduleViewModel : Screen
     {
         // Keying by date stops a special event on a weekly date from producing a second entry.
         var list = new Dictionary<DateTimeOffset, EventDate>();
-        var isValsano = Location.ValsanoType == EventType.Valsano;
-        // The first date is the next Sunday for the Valsano type and the next Saturday otherwise.
+        var isJunior = Location.ValsanoType == EventType.JuniorValsano;
+        // The first date is the next Sunday for the junior type and the next Saturday otherwise.
         // Each later date is seven days on.
-        var deadline = isValsano
+        var deadline = isJunior
             ? DateParser.NextDayOfWeek(DateTime.Today.Date, DayOfWeek.Sunday)
             : DateParser.NextDayOfWeek(DateTime.Today.Date, DayOfWeek.Saturday);
         var country = Location.ValsanoCountry;
@@ -329,9 +329,9 @@ public class EventScheduleViewModel : Screen
             deadline = deadline.AddDays(7);
         }
 
-        if (isValsano)
+        if (isJunior)
         {
-            // The Valsano type returns its weekly dates only, with no country special events.
+            // The junior type returns its weekly dates only, with no country special events.
             return list.Values.ToList();
         }
 
