@@ -42,6 +42,7 @@ public static class DeviceServices
         Set(typeof(Geolocation), "SetDefault", new HostGeolocation(position));
         Set(typeof(Browser), "SetDefault", new HostBrowser());
         Set(typeof(Launcher), "SetDefault", new HostLauncher());
+        Set(typeof(Map), "SetDefault", new HostMap());
         Set(typeof(Share), "SetDefault", new HostShare());
         Set(typeof(Clipboard), "SetDefault", new HostClipboard());
         Set(typeof(Email), "SetDefault", new HostEmail());
@@ -253,6 +254,33 @@ public static class DeviceServices
         }
 
         public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+    }
+
+    private sealed class HostMap : IMap
+    {
+        public Task OpenAsync(double latitude, double longitude, MapLaunchOptions options)
+        {
+            Opened.Enqueue($"map {latitude},{longitude}");
+            return Task.CompletedTask;
+        }
+
+        public Task OpenAsync(Placemark placemark, MapLaunchOptions options)
+        {
+            Opened.Enqueue($"map {placemark}");
+            return Task.CompletedTask;
+        }
+
+        public async Task<bool> TryOpenAsync(double latitude, double longitude, MapLaunchOptions options)
+        {
+            await OpenAsync(latitude, longitude, options);
+            return true;
+        }
+
+        public async Task<bool> TryOpenAsync(Placemark placemark, MapLaunchOptions options)
+        {
+            await OpenAsync(placemark, options);
+            return true;
+        }
     }
 
     private sealed class HostShare : IShare

@@ -216,6 +216,15 @@ public sealed class Display
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
                 return;
+            case RadioButton radio:
+                var choice = $"{radio.GroupName} {radio.Content}".Trim();
+                Line(depth, $"[radio] ({(radio.IsChecked ? "x" : " ")}) {choice}");
+                Add(choice, "radio button", radio, () =>
+                {
+                    radio.IsChecked = true;
+                    return Task.CompletedTask;
+                });
+                return;
             case Picker picker:
                 Line(depth, $"[picker] {picker.Title}: {picker.SelectedItem ?? "-"}");
                 return;
