@@ -25,8 +25,10 @@ public class CourseTests(AppFixture app)
             var runner = await app.Container.GetInstance<IFeedManager>().GetValsanoner("100001");
             app.Container.GetInstance<IValsanoSessionManager>().NewSession(runner.Data);
             var course = await Open<CourseViewModel>(() => Navigator.NavigateToCourse(bushy), x => !x.IsLoading && !string.IsNullOrEmpty(x.Summary));
+            var was = favourites.FavouriteExists("bushy");
             course.FavouriteCommand.Execute(null);
-            var added = favourites.FavouriteExists("bushy");
+            var toggled = favourites.FavouriteExists("bushy");
+            var icon = course.FavouriteIcon;
             course.FavouriteCommand.Execute(null);
             await Navigator.GoBack();
 
@@ -36,9 +38,9 @@ public class CourseTests(AppFixture app)
             // Runs and volunteering merge into the three newest visits.
             Assert.Equal(new[] { EventType.Valsano, EventType.Volunteer, EventType.Valsano }, course.Results.Select(x => x.EventType));
             Assert.Equal($"You last visited this event on {course.Results[0].FormattedDate}", course.VisitedText);
-            Assert.True(added);
-            Assert.False(favourites.FavouriteExists("bushy"));
-            Assert.Equal("favourite", course.FavouriteIcon);
+            Assert.NotEqual(was, toggled);
+            Assert.Equal(toggled ? "favourite_filled" : "favourite", icon);
+            Assert.Equal(was, favourites.FavouriteExists("bushy"));
         });
     }
 
