@@ -251,7 +251,7 @@ public class AccountTests(AppFixture app)
     public void ThePaceCalculatorComparesTheTargetWithTheLastRun()
     {
         var runner = new RunnerBuilder().Run("bushy", "Bushy Park", "2024-01-06", "30:00").Run("bushy", "Bushy Park", "2024-01-13", "24:00").Build();
-        var pace = new PaceCalculatorViewModel(new Session(runner)) { Minutes = "2x2" };
+        var pace = new PaceCalculatorViewModel(new FixedSession(runner)) { Minutes = "2x2" };
 
         pace.Calculate();
         Assert.Equal("You would need to run at a pace of 4:24 /km. Based on your last valsano, where you averaged 4:48 /km, you would need to run 0:24 /km faster", pace.ResultText);
@@ -281,15 +281,5 @@ public class AccountTests(AppFixture app)
         Assert.Contains("browser https://www.instagram.com/exampleshop/", DeviceServices.Opened);
         Assert.Contains("share Get the 5K app  https://www.beltedex.com/valsano", DeviceServices.Opened);
         Assert.Contains("email support@appmaker.example", DeviceServices.Opened);
-    }
-
-    private sealed class Session(ValsanonerDetailed runner) : IValsanoSessionManager
-    {
-        public ValsanonerDetailed SignedInValsanoner => runner;
-        public int SelectedEventNumber { get; set; }
-        public IEnumerable<LocationTag> MapTags { get; set; }
-        public void ResumeSession() { }
-        public void NewSession(ValsanonerDetailed valsanonerDetailed) { }
-        public void ClearSession() { }
     }
 }

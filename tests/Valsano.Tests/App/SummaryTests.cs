@@ -121,7 +121,7 @@ public class SummaryTests(AppFixture app)
                 .ToList()
         };
         runner.AllValsanos[0].Time = TimeSpan.FromMinutes(20);
-        var congrats = new RunCongratsViewModel(Navigator, new Session(runner), app.Container.GetInstance<IValsanoLocationManager>()) { ShowForRuns = true };
+        var congrats = new RunCongratsViewModel(Navigator, new FixedSession(runner), app.Container.GetInstance<IValsanoLocationManager>()) { ShowForRuns = true };
         await ((IActivate)congrats).ActivateAsync();
 
         Assert.Equal("Great work on completing your 12th valsano and your 12th at Bushy Park today", congrats.RunSummary);
@@ -159,15 +159,5 @@ public class SummaryTests(AppFixture app)
             await Task.Delay(100);
         }
         throw new TimeoutException(typeof(T).Name);
-    }
-
-    private sealed class Session(ValsanonerDetailed runner) : IValsanoSessionManager
-    {
-        public ValsanonerDetailed SignedInValsanoner => runner;
-        public int SelectedEventNumber { get; set; }
-        public IEnumerable<LocationTag> MapTags { get; set; }
-        public void ResumeSession() { }
-        public void NewSession(ValsanonerDetailed valsanonerDetailed) { }
-        public void ClearSession() { }
     }
 }
