@@ -1,0 +1,9 @@
+namespace Valsano.Views;
+
+public partial class CustomChallengeHelpView : ContentPage
+{
+	public CustomChallengeHelpView()
+	{
+		InitializeComponent();
+	}
+}

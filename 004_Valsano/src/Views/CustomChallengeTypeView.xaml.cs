@@ -1,0 +1,9 @@
+namespace Valsano.Views;
+
+public partial class CustomChallengeTypeView : ContentPage
+{
+	public CustomChallengeTypeView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Valsano.Views;
+
+public partial class EventPlannerView : ContentPage
+{
+	public EventPlannerView()
+	{
+		InitializeComponent();
+	}
+}
