@@ -150,8 +150,9 @@ public sealed class Display
                 }
                 return;
             case Button button:
-                Line(depth, $"[button] {button.Text}");
-                Add(button.Text, "button", button, () =>
+                var shown = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                Line(depth, $"[button] {shown}");
+                Add(shown, "button", button, () =>
                 {
                     ((IButtonController)button).SendClicked();
                     return Task.CompletedTask;
@@ -177,12 +178,24 @@ public sealed class Display
                 return;
             case Switch toggle:
                 Line(depth, $"[switch] {(toggle.IsToggled ? "on" : "off")}");
+                // A switch is tapped by the text beside it.
+                Add(string.Join(" ", Texts(toggle.Parent)), "switch", toggle, () =>
+                {
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return Task.CompletedTask;
+                });
                 return;
             case CheckBox checkBox:
                 Line(depth, $"[check] {(checkBox.IsChecked ? "x" : " ")}");
                 return;
             case Picker picker:
-                Line(depth, $"[picker] {picker.Title}: {picker.SelectedItem ?? "-"}");
+                Line(depth, $"[picker] {picker.Title}: {(picker.SelectedIndex < 0 ? "-" : picker.Items[picker.SelectedIndex])}");
+                // As on a phone, a tap lists the choices, and the next input line picks one.
+                Add(picker.Title, "picker", picker, () =>
+                {
+                    _ = Choose(picker);
+                    return Task.CompletedTask;
+                });
                 return;
             case DatePicker datePicker:
                 Line(depth, $"[date] {datePicker.Date:dd MMMM yyyy}");
@@ -217,6 +230,15 @@ public sealed class Display
         foreach (var child in Children(element))
         {
             DrawElement(child, depth);
+        }
+    }
+
+    private static async Task Choose(Picker picker)
+    {
+        var choice = await Application.Current!.Windows[0].Page!.DisplayActionSheet(picker.Title, "Cancel", null, picker.Items.ToArray());
+        if (picker.Items.Contains(choice))
+        {
+            picker.SelectedIndex = picker.Items.IndexOf(choice);
         }
     }
 

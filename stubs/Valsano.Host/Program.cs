@@ -55,7 +55,7 @@ while ((line = Console.ReadLine()) != null)
             }
             break;
         case "back":
-            await Back();
+            Back();
             break;
         case "tap":
             var target = screen.Find(argument);
@@ -98,7 +98,9 @@ Display Settle(TimeSpan limit, TimeSpan? quiet = null)
     return drawn;
 }
 
-async Task Back()
+// Not awaited: going back may wait for work that the UI thread runs once the host pumps it; an
+// error is raised on the UI thread, which reports it.
+async void Back()
 {
     if (BottomSheet.Current is { } sheet)
     {
@@ -118,11 +120,11 @@ async Task Back()
     }
 }
 
-/// "type FIELD TEXT" fills the entry that FIELD names (its placeholder, or the start of it), then
-/// completes it.
+/// "type FIELD TEXT" fills the entry that FIELD names (its placeholder, or the start of it), on the
+/// open sheet or else the page, then completes it.
 void Type(string argument)
 {
-    var inputs = Display.TopPage(window).GetVisualTreeDescendants().OfType<InputView>().Where(x => x.IsVisible).ToList();
+    var inputs = ((IVisualTreeElement)BottomSheet.Current ?? Display.TopPage(window)).GetVisualTreeDescendants().OfType<InputView>().Where(x => x.IsVisible).ToList();
     var words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     for (var count = words.Length - 1; count > 0; count--)
     {
