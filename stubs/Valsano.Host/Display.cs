@@ -227,7 +227,13 @@ public sealed class Display
                 });
                 return;
             case Picker picker:
-                Line(depth, $"[picker] {picker.Title}: {picker.SelectedItem ?? "-"}");
+                Line(depth, $"[picker] {picker.Title}: {(picker.SelectedIndex < 0 ? "-" : picker.Items[picker.SelectedIndex])}");
+                // As on a phone, a tap lists the choices, and the next input line picks one.
+                Add(picker.Title, "picker", picker, () =>
+                {
+                    _ = Choose(picker);
+                    return Task.CompletedTask;
+                });
                 return;
             case DatePicker datePicker:
                 Line(depth, $"[date] {datePicker.Date:dd MMMM yyyy}");
@@ -289,6 +295,15 @@ public sealed class Display
         foreach (var child in Children(element))
         {
             DrawElement(child, depth);
+        }
+    }
+
+    private static async Task Choose(Picker picker)
+    {
+        var choice = await Application.Current!.Windows[0].Page!.DisplayActionSheet(picker.Title, "Cancel", null, picker.Items.ToArray());
+        if (picker.Items.Contains(choice))
+        {
+            picker.SelectedIndex = picker.Items.IndexOf(choice);
         }
     }
 
