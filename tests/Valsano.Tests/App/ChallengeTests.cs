@@ -53,11 +53,18 @@ public class ChallengeTests(AppFixture app)
     [Fact]
     public async Task TheRunnersChallengesShowTheirProgressFollowTheOptionsAndOpenWithTheirMap()
     {
+        // Me builds the active runner's challenges on the same manager when it reloads; a runner
+        // waits for it, as the phone's one UI thread would.
+        await AppFixture.Until(() => app.TopPage.BindingContext is MeViewModel { IsLoading: false });
         await Navigator.NavigateToProfile("Jane Smith", "100001");
         var profile = Assert.IsType<ProfileViewModel>(((Page)app.TopPage.Parent).BindingContext);
         var tab = profile.Items.OfType<ProfileChallengeViewModel>().Single();
         await profile.ActivateItemAsync(tab);
-        await AppFixture.Until(() => tab.Challenges.Count > 1);
+        await AppFixture.Until(() => tab.Challenges.Any(x => x.Name == "Tourist"));
+        // Pulled down once more, as a runner would if work left over from another screen had
+        // rebuilt the shared challenges under the first load.
+        await profile.LoadProfile(false);
+        await AppFixture.Until(() => tab.Challenges.Any(x => x.Name == "Tourist"));
         Assert.Equal("4 of 20 | 20%", tab.Challenges.Single(x => x.Name == "Tourist").Progress);
 
         await tab.NavigateToSettings();
@@ -65,6 +72,8 @@ public class ChallengeTests(AppFixture app)
         options.IncludeJuniorValsanos = false;
         options.IncludeJuniorVolunteering = false;
         await Navigator.GoBack();
+        // Back on the profile, the tab builds its challenges again with the options.
+        await AppFixture.Until(() => tab.Challenges.Any(x => x.Name == "Tourist" && x.Progress == "3 of 20 | 15%"));
         Settings.Settings.ChallengeSettings.IncludeJuniorValsanos = Settings.Settings.ChallengeSettings.IncludeJuniorVolunteering = true;
         Settings.Save();
         Assert.Equal("3 of 20 | 15%", tab.Challenges.Single(x => x.Name == "Tourist").Progress);
