@@ -52,7 +52,7 @@ public class CourseTests(AppFixture app)
         var selecting = schedule.ItemSelected();
         await app.Answer("Volunteer Roster");
         await selecting;
-        var roster = await OnTop<VolunteerViewModel>(x => x.VolunteerPositions.Any());
+        var roster = await app.OnTop<VolunteerViewModel>(x => x.VolunteerPositions.Any());
         await Navigator.GoBack();
         await Navigator.GoBack();
 
@@ -146,7 +146,7 @@ public class CourseTests(AppFixture app)
         survey.Dogs = EventSurveyDogs.Yes;
         survey.Laps = EventSurveyLaps.Two;
         await survey.Submit();
-        var course = await OnTop<CourseViewModel>(x => true);
+        var course = await app.OnTop<CourseViewModel>(x => true);
         await Navigator.GoBack();
 
         using var http = new HttpClient();
@@ -203,12 +203,6 @@ public class CourseTests(AppFixture app)
     private async Task<T> Open<T>(Func<Task> open, Func<T, bool> ready)
     {
         await open();
-        return await OnTop(ready);
-    }
-
-    private async Task<T> OnTop<T>(Func<T, bool> ready)
-    {
-        await AppFixture.Until(() => app.TopPage.BindingContext is T model && ready(model));
-        return Assert.IsType<T>(app.TopPage.BindingContext);
+        return await app.OnTop(ready);
     }
 }

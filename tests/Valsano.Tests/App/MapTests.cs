@@ -19,7 +19,7 @@ public class MapTests(AppFixture app)
         var runner = (await app.Container.GetInstance<IFeedManager>().GetValsanoner("100001")).Data;
         await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
         await Navigator.NavigateToMap(runner);
-        var map = await OnTop<MapViewModel>(x => x.Locations != null);
+        var map = await app.OnTop<MapViewModel>(x => x.Locations != null);
 
         Assert.Equal(8, map.Locations.Count);
         // Bushy Park is nearer to the phone, but she has run there.
@@ -43,7 +43,7 @@ public class MapTests(AppFixture app)
         await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
         var tags = new[] { new LocationTag { Id = "Region-Wales" }, new LocationTag { Id = "Region-Ireland" }, LocationFilters.GetStartsWithFilter(new[] { "C" }) };
         await Navigator.NavigateToMap(null, new MapNavigationArgs { LocationTags = tags });
-        var map = await OnTop<MapViewModel>(x => x.Locations != null);
+        var map = await app.OnTop<MapViewModel>(x => x.Locations != null);
         await Navigator.GoBack();
         app.Container.GetInstance<IValsanoSessionManager>().MapTags = new List<LocationTag>();
 
@@ -56,11 +56,11 @@ public class MapTests(AppFixture app)
     {
         await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
         await Navigator.NavigateToSpecialEvents();
-        var special = await OnTop<SpecialEventsViewModel>(x => true);
+        var special = await app.OnTop<SpecialEventsViewModel>(x => true);
         var opening = special.NavigateToMap();
         await app.Answer("Christmas Day");
         await opening;
-        var map = await OnTop<BasicMapViewModel>(x => x.Locations != null);
+        var map = await app.OnTop<BasicMapViewModel>(x => x.Locations != null);
         var icons = map.Locations.ToDictionary(x => x.ShortName, x => x.IconType);
         map.ShowJuniorValsanosCommand.Execute(null);
         await Navigator.GoBack();
@@ -98,7 +98,7 @@ public class MapTests(AppFixture app)
         var before = session.SelectedEventNumber;
         await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
         await Navigator.NavigateToSearchValsanos(new SearchValsanosNavigationArgs { AllowSet = true, EventTypeFilter = EventType.Valsano });
-        var search = await OnTop<SearchValsanosViewModel>(x => true);
+        var search = await app.OnTop<SearchValsanosViewModel>(x => true);
 
         search.NameSearchQuery = "zzz";
         Assert.True(search.NoResults);
@@ -119,14 +119,14 @@ public class MapTests(AppFixture app)
         var locations = app.Container.GetInstance<IValsanoLocationManager>();
         await locations.LoadLocations();
         await Navigator.NavigateByType(typeof(ValsanosViewModel));
-        var favourites = await OnTop<ValsanosViewModel>(x => true);
+        var favourites = await app.OnTop<ValsanosViewModel>(x => true);
 
         async Task ToggleOnItsCoursePage()
         {
-            var course = await OnTop<CourseViewModel>(x => !x.IsLoading);
+            var course = await app.OnTop<CourseViewModel>(x => !x.IsLoading);
             course.FavouriteCommand.Execute(null);
             await Navigator.GoBack();
-            await OnTop<ValsanosViewModel>(x => true);
+            await app.OnTop<ValsanosViewModel>(x => true);
         }
 
         await Navigator.NavigateToCourse(locations.GetLocation("richmond"));
@@ -140,11 +140,5 @@ public class MapTests(AppFixture app)
         await Navigator.GoBack();
 
         Assert.DoesNotContain(favourites.Events, x => x.GroupName == "Favourites");
-    }
-
-    private async Task<T> OnTop<T>(Func<T, bool> ready)
-    {
-        await AppFixture.Until(() => app.TopPage.BindingContext is T model && ready(model));
-        return Assert.IsType<T>(app.TopPage.BindingContext);
     }
 }

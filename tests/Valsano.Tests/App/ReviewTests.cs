@@ -23,12 +23,6 @@ public class ReviewTests(AppFixture app)
     private IValsanoApi Api => app.Container.GetInstance<IValsanoApi>();
     private IValsanoUserManager Users => app.Container.GetInstance<IValsanoUserManager>();
 
-    private async Task<T> OnTop<T>(Func<T, bool> ready)
-    {
-        await AppFixture.Until(() => app.TopPage.BindingContext is T screen && ready(screen));
-        return Assert.IsType<T>(app.TopPage.BindingContext);
-    }
-
     private static byte[] Picture(int width, int height)
     {
         using var picture = new Image<Rgba32>(width, height);
@@ -41,7 +35,7 @@ public class ReviewTests(AppFixture app)
     public async Task RecentAndAnEventsReviewsListInOrderPageOnAndALikeCountsOnce()
     {
         await Navigator.NavigateByType(typeof(RecentReviewsViewModel));
-        var recent = await OnTop<RecentReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
+        var recent = await app.OnTop<RecentReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
         Assert.Equal(10, recent.Reviews.Count);
         recent.LoadMoreReviews();
         await AppFixture.Until(() => !recent.IsLoading && recent.Reviews.Count > 10);
@@ -50,7 +44,7 @@ public class ReviewTests(AppFixture app)
         await Navigator.GoBack();
 
         await Navigator.NavigateToReviews(1, "Bushy Park");
-        var reviews = await OnTop<ReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
+        var reviews = await app.OnTop<ReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
         Assert.True(reviews.LoadMoreVisible);
         Assert.Equal(reviews.Reviews.Select(x => x.Likes).OrderDescending(), reviews.Reviews.Select(x => x.Likes));
         reviews.SortCommand.Execute(null);
@@ -81,7 +75,7 @@ public class ReviewTests(AppFixture app)
         File.WriteAllBytes(Path.Combine(pictures, "finish.png"), Picture(30, 40));
 
         await Navigator.NavigateToWriteReview(4, "Fulham Palace");
-        var write = await OnTop<WriteReviewViewModel>(x => !x.IsLoading);
+        var write = await app.OnTop<WriteReviewViewModel>(x => !x.IsLoading);
         var refused = write.PublishReview();
         await app.Answer("Ok");
         await refused;
@@ -92,10 +86,10 @@ public class ReviewTests(AppFixture app)
         await write.SelectImages();
         Assert.Equal(2, write.Images.Count);
         await write.PublishReview();
-        var auth = await OnTop<AuthViewModel>(x => true);
+        var auth = await app.OnTop<AuthViewModel>(x => true);
         auth.Name = "riverrunner";
         await auth.Login();
-        await OnTop<WriteReviewViewModel>(x => !x.IsLoading && x.Author == "Publishing as riverrunner");
+        await app.OnTop<WriteReviewViewModel>(x => !x.IsLoading && x.Author == "Publishing as riverrunner");
         var publishing = write.PublishReview();
         await app.Answer("Yes");
         await publishing;
@@ -105,7 +99,7 @@ public class ReviewTests(AppFixture app)
         Assert.Equal(("Paths by the river", "riverrunner", 2), (created.Title, created.Username, created.Images.Count()));
 
         await Navigator.NavigateToWriteReview(4, "Fulham Palace");
-        var update = await OnTop<WriteReviewViewModel>(x => x.IsUpdate && !x.IsLoading);
+        var update = await app.OnTop<WriteReviewViewModel>(x => x.IsUpdate && !x.IsLoading);
         update.SelectedImage = update.Images[0];
         var removing = update.ImageSelected();
         await app.Answer("Ok");
@@ -119,7 +113,7 @@ public class ReviewTests(AppFixture app)
         Assert.Equal(("Paths by the Thames", created.Images.Last().Id), (updated.Title, Assert.Single(updated.Images).Id));
 
         await Navigator.NavigateToWriteReview(4, "Fulham Palace");
-        var delete = await OnTop<WriteReviewViewModel>(x => x.IsUpdate && !x.IsLoading);
+        var delete = await app.OnTop<WriteReviewViewModel>(x => x.IsUpdate && !x.IsLoading);
         var deleting = delete.DeleteReview();
         await app.Answer("Yes");
         await deleting;
@@ -136,11 +130,11 @@ public class ReviewTests(AppFixture app)
         Assert.True((await Api.CreateReview(posted)).Success);
 
         await Navigator.NavigateToReviews(3, "Wimbledon Common");
-        var reviews = await OnTop<ReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
+        var reviews = await app.OnTop<ReviewsViewModel>(x => x.Reviews.Count > 0 && !x.IsLoading);
         var review = reviews.Reviews.Single(x => x.HasImages);
         review.SelectedImage = review.Images.First();
         await reviews.ReviewImageSelected(review);
-        var shown = await OnTop<ReviewImagesViewModel>(x => true);
+        var shown = await app.OnTop<ReviewImagesViewModel>(x => true);
         Assert.Equal("Wimbledon Common", shown.DisplayName);
         Assert.Equal(images.Select(x => x.Id), shown.Images.Select(x => x.Id));
         await Navigator.GoBack();
@@ -148,7 +142,7 @@ public class ReviewTests(AppFixture app)
         var options = reviews.ShowReviewOptions(review);
         await app.Answer("Report Review");
         await options;
-        var report = await OnTop<ReportViewModel>(x => true);
+        var report = await app.OnTop<ReportViewModel>(x => true);
         report.Message = "   ";
         var refused = report.Submit();
         await app.Answer("Ok");
@@ -167,10 +161,10 @@ public class ReviewTests(AppFixture app)
     public async Task NewsListsNewestFirstAnItemShowsItsMarkdownAndTheCheckOpensTheLatestUnseenItem()
     {
         await Navigator.NavigateByType(typeof(NewsViewModel));
-        var news = await OnTop<NewsViewModel>(x => x.NewsItems.Count > 0 && !x.IsLoading);
+        var news = await app.OnTop<NewsViewModel>(x => x.NewsItems.Count > 0 && !x.IsLoading);
         Assert.Equal(new[] { "Christmas and New Year runs", "Leagues are here", "Welcome to the new Valsano app" }, news.NewsItems.Select(x => x.Title));
         news.SelectedNewsItem = news.NewsItems[1];
-        var item = await OnTop<NewsItemViewModel>(x => !x.IsLoading);
+        var item = await app.OnTop<NewsItemViewModel>(x => !x.IsLoading);
         Assert.Equal("News", item.DisplayName);
         Assert.StartsWith("# Leagues are here", app.TopPage.FindByName<MarkdownView>("MarkDown").MarkdownText);
         await Navigator.GoBack();
@@ -180,7 +174,7 @@ public class ReviewTests(AppFixture app)
         prefs.SetLastNewsCheckDate(DateTime.MinValue);
         prefs.SetLastSeenNewsItemId("news-0001");
         await app.Container.GetInstance<NewsViewModel>().CheckForUnreadNewsItems();
-        var latest = await OnTop<NewsItemViewModel>(x => !x.IsLoading);
+        var latest = await app.OnTop<NewsItemViewModel>(x => !x.IsLoading);
         await Navigator.GoBack();
 
         Assert.Equal("Latest News", latest.DisplayName);

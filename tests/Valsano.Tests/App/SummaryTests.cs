@@ -19,7 +19,7 @@ public class SummaryTests(AppFixture app)
     {
         await app.Container.GetInstance<IValsanoLocationManager>().LoadLocations();
         await Navigator.NavigateToResultSummary("bushy", 79, "12 December 2026", "100001", null);
-        var summary = await OnTop<ResultSummaryViewModel>(x => !x.IsLoading);
+        var summary = await app.OnTop<ResultSummaryViewModel>(x => !x.IsLoading);
         await Navigator.GoBack();
 
         Assert.Equal("12 December 2026", summary.DisplayName);
@@ -69,7 +69,7 @@ public class SummaryTests(AppFixture app)
         var runner = await app.Container.GetInstance<IFeedManager>().GetValsanoner("100001");
         var volunteering = Event.FromVolunteer(runner.Data.VolunteerSummariesDetailed.First());
         await Navigator.NavigateToVolunteerSummary(runner.Data.Name, volunteering.Location, volunteering.RunNumber, volunteering.FormattedDate, volunteering.Role, volunteering.Achievements);
-        var summary = await OnTop<VolunteerSummaryViewModel>(x => true);
+        var summary = await app.OnTop<VolunteerSummaryViewModel>(x => true);
         await Navigator.GoBack();
 
         Assert.Equal(volunteering.FormattedDate, summary.DisplayName);
@@ -89,10 +89,10 @@ public class SummaryTests(AppFixture app)
         try
         {
             await app.Container.GetInstance<MeViewModel>().LoadRecentResults();
-            var congrats = await OnTop<RunCongratsViewModel>(x => true);
+            var congrats = await app.OnTop<RunCongratsViewModel>(x => true);
             await congrats.Close();
             // Me, on top again, reloads for the active user: it must be done before the user goes.
-            await OnTop<MeViewModel>(x => !x.IsLoading);
+            await app.OnTop<MeViewModel>(x => !x.IsLoading);
 
             Assert.Equal("Great work on completing your 62nd valsano and your 55th at Wimbledon Common today", congrats.RunSummary);
             Assert.Equal("• You finished in 1st place out of 2 overall", congrats.OverallPosition);
@@ -144,20 +144,4 @@ public class SummaryTests(AppFixture app)
         Barcode = barcode, Name = "Runner " + barcode, Gender = gender, AgeCategory = ageCategory,
         Time = TimeSpan.FromMinutes(minutes), AgeGrade = ageGrade, Position = int.Parse(barcode), ResultType = ValsanoResultType.Athlete
     };
-
-    /// <summary>
-    /// The view model of the page on top once it is bound and the condition holds.
-    /// </summary>
-    private async Task<T> OnTop<T>(Func<T, bool> ready)
-    {
-        for (var i = 0; i < 100; i++)
-        {
-            if (((NavigationPage)((FlyoutPage)app.Window.Page).Detail).CurrentPage.BindingContext is T model && ready(model))
-            {
-                return model;
-            }
-            await Task.Delay(100);
-        }
-        throw new TimeoutException(typeof(T).Name);
-    }
 }

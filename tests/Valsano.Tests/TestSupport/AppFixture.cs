@@ -40,6 +40,15 @@ public sealed class AppFixture : IDisposable
     }
 
     /// <summary>
+    /// The view model of the page on top, once it is bound and the condition holds.
+    /// </summary>
+    public async Task<T> OnTop<T>(Func<T, bool> ready)
+    {
+        await Until(() => TopPage.BindingContext is T model && ready(model));
+        return Assert.IsType<T>(TopPage.BindingContext);
+    }
+
+    /// <summary>
     /// Answers the dialog the app opens, as the next input line does in the host, and waits for
     /// the app to act on it.
     /// </summary>
