@@ -72,7 +72,9 @@ public static class BlobStorage
         {
             EventNumber = evt.Id,
             RunNumber = runs.Count,
-            Date = runs.LastOrDefault()?.Date ?? DateTime.MinValue,
+            // Taken the day after the latest run: the app counts the event days from this date on
+            // as runs that the stats do not hold yet.
+            Date = runs.LastOrDefault()?.Date.AddDays(1) ?? DateTime.MinValue,
             AverageRunners = runs.Count == 0 ? 0 : (int)Math.Round(runs.Average(x => x.Finishers.Count), MidpointRounding.AwayFromZero),
             AverageVolunteers = runs.Count == 0 ? 0 : (int)Math.Round(runs.Average(x => x.Volunteers.Count), MidpointRounding.AwayFromZero),
             StartTime = TimeSpan.ParseExact(evt.StartTime, @"hh\:mm", CultureInfo.InvariantCulture),

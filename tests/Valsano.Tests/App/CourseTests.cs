@@ -34,6 +34,7 @@ public class CourseTests(AppFixture app)
 
             Assert.Equal("Bushy Park", course.DisplayName);
             Assert.Equal("09:00", course.StartTimeText);
+            Assert.Equal("The next event number will be 80", course.EventNumberText);
             Assert.True(course.AnyReviews);
             // Runs and volunteering merge into the three newest visits.
             Assert.Equal(new[] { EventType.Valsano, EventType.Volunteer, EventType.Valsano }, course.Results.Select(x => x.EventType));
@@ -82,7 +83,8 @@ public class CourseTests(AppFixture app)
 
         Assert.True(schedule.Items[0].IsCancelled);
         Assert.Equal("Not available", schedule.Items[0].FormattedRunNumber);
-        Assert.Equal(EventNumberCalculator.CalculateNextEventNumber(bushy), schedule.Items[1].RunNumber);
+        // Bushy Park's last run served is #79 on 12 December.
+        Assert.Equal(80, schedule.Items[1].RunNumber);
     }
 
     [Fact]
