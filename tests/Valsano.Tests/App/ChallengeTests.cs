@@ -178,6 +178,14 @@ public class ChallengeTests(AppFixture app)
             Assert.True(details.CanUnsubscribe);
             Assert.Contains(Challenges.CustomChallenges, x => x.Name == "Volunteer Variety");
             Assert.True(await Subscribed());
+            // The subscribed challenge's items are role ids; Jane has been a timekeeper, a marshal and a barcode scanner.
+            await Navigator.NavigateToProfile("Jane Smith", "100001");
+            var profile = Assert.IsType<ProfileViewModel>(((Page)app.TopPage.Parent).BindingContext);
+            var tab = profile.Items.OfType<ProfileChallengeViewModel>().Single();
+            await profile.ActivateItemAsync(tab);
+            await AppFixture.Until(() => tab.Challenges.Any(x => x.Name == "Volunteer Variety"));
+            Assert.Equal("3 of 3 | 100%", tab.Challenges.Single(x => x.Name == "Volunteer Variety").Progress);
+            await Navigator.GoBack();
             await details.Unsubscribe();
             Assert.DoesNotContain(Challenges.CustomChallenges, x => x.Name == "Volunteer Variety");
             Assert.False(await Subscribed());
@@ -253,6 +261,30 @@ public class ChallengeTests(AppFixture app)
             await Choose("Remove");
             await Navigator.GoBack();
         });
+    }
+
+    [Fact]
+    public async Task AVolunteerRoleItemIsDoneOnlyByVolunteeringInThatRole()
+    {
+        async Task<CustomChallengeItem> Role(string name)
+        {
+            var sheet = app.Container.GetInstance<CustomChallengeItemViewModel>();
+            sheet.Initialise(new CustomChallengeItem(), CustomChallengeType.Custom);
+            sheet.SelectedChallengeType = sheet.ChallengeItemTypes.Single(x => x.Type == ChallengeItemType.VolunteerRole);
+            sheet.SelectedTypeChanged();
+            var choosing = sheet.ShowSelection();
+            await app.Answer(name);
+            await choosing;
+            sheet.AddItem();
+            return sheet.Item!;
+        }
+
+        var jane = (await app.Container.GetInstance<IFeedManager>().GetValsanoner("100001")).Data;
+        var items = new List<CustomChallengeItem> { await Role("Finish Tokens"), await Role("Pacer (5k only)") };
+        Challenges.BuildCustomChallenge(jane, new CustomChallenge { Id = "roles", Name = "Roles", Type = CustomChallengeType.Custom, Items = items, CountryFilter = new(), LimitToEventTypes = new() });
+
+        // Jane has given out finish tokens seven times and never paced.
+        Assert.Equal(new[] { true, false }, Challenges.SelectedChallenge.Items.Select(x => x.IsComplete));
     }
 
     [Theory]
