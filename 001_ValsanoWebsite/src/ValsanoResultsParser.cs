@@ -8,8 +8,8 @@ using Valsano.Common;
 namespace Valsano.Website
 {
 	/// <summary>
-	/// Parses one run's results page: its number from the heading and a row for each finisher,
-	/// unknown runner or volunteer, read from the row's data attributes.
+	/// Parses one run's results page: its number from the heading, a row for each finisher or
+	/// unknown runner, read from the row's data attributes, and one for each volunteer after them.
 	/// </summary>
 	public class ValsanoResultsParser : IValsanoParser<ValsanoEvent>
 	{
@@ -54,7 +54,21 @@ namespace Valsano.Website
 				});
 			}
 
-			valsanoEvent.Results = results.OrderBy(x => x.Position).ToList();
+			// The volunteers follow the table as links to their profiles, with no position or time.
+			var volunteers = Regex.Match(data, "<p class=\"volunteers\">(.*?)</p>", RegexOptions.Singleline).Groups[1].Value;
+			var volunteerResults = Regex.Matches(volunteers, @"<a href=""[^""]*\?athleteNumber=([0-9]+)"">(.*?)</a>")
+				.Select(link => new ValsanoResult
+				{
+					Name = WebUtility.HtmlDecode(link.Groups[2].Value),
+					Barcode = link.Groups[1].Value,
+					Time = TimeSpan.MaxValue,
+					PB = TimeSpan.MaxValue,
+					EventType = valsanoEvent.EventType,
+					ResultType = ValsanoResultType.Volunteer,
+					Date = date
+				});
+
+			valsanoEvent.Results = results.OrderBy(x => x.Position).Concat(volunteerResults).ToList();
 
 			return valsanoEvent;
 		}

@@ -347,9 +347,9 @@ namespace Valsano.ViewModels
                 // was held before.
                 if (response.Data.Results.Any(x => x.Barcode == Barcode))
                 {
-                    // Unknown runners are dropped before any count or position is worked out, so every
-                    // "of N" total counts finishers only.
-                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown));
+                    // Unknown runners and volunteers are dropped before any count or position is worked
+                    // out, so every "of N" total counts finishers only.
+                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer));
                     CalculateStats();
                 }
             }

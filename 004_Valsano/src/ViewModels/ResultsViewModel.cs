@@ -225,8 +225,8 @@ public class ResultsViewModel : Screen
 
         if (action == "Result Analysis")
         {
-            // Unknown runners are left out of the list passed for analysis.
-            await _navigationService.NavigateToResultSummary(Location, _selectedValsanoResultHistorySummary.RunNumber, _selectedValsanoResultHistorySummary.FormattedDate, selected.Barcode, ValsanoResults.Items.Where(x => x.ResultType != ValsanoResultType.Unknown).ToList());
+            // Unknown runners and volunteers are left out of the list passed for analysis.
+            await _navigationService.NavigateToResultSummary(Location, _selectedValsanoResultHistorySummary.RunNumber, _selectedValsanoResultHistorySummary.FormattedDate, selected.Barcode, ValsanoResults.Items.Where(x => x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer).ToList());
         }
     }
 

@@ -73,7 +73,7 @@ public static class Website
         return Results.Content(html, "text/html; charset=utf-8");
     }
 
-    /// <summary>Read by ValsanoResultsParser: the number from the h3, a row a finisher with data attributes.</summary>
+    /// <summary>Read by ValsanoResultsParser: the number from the h3, a row a finisher with data attributes, then the volunteers' links.</summary>
     private static string ResultsPage(DataStore store, Country country, RunResult run)
     {
         var evt = run.Event;
@@ -114,7 +114,7 @@ public static class Website
         html.AppendLine("</table>");
         if (run.Volunteers.Any())
         {
-            html.AppendLine($"<p class=\"volunteers\">Thanks to the volunteers: {Encode(string.Join(", ", run.Volunteers.Select(x => x.Runner.Name).Distinct()))}</p>");
+            html.AppendLine($"<p class=\"volunteers\">Thanks to the volunteers: {string.Join(", ", run.Volunteers.Select(x => x.Runner).Distinct().Select(x => AthleteLink(country, evt, x)))}</p>");
         }
 
         return html.ToString();

@@ -53,23 +53,26 @@ public class EventTests(AppFixture app)
         await Navigator.GoBack();
 
         Assert.Equal("5 Runners & 1 Volunteers", results.Summary);
-        Assert.Equal(new[] { "Sophie Taylor", "Tom Brown", "Jane Smith", "Harry Green", "Oliver Jones" }, sorted);
+        // Priya Patel marshalled at #55; her row has no age grade, so it sorts last.
+        Assert.Equal(new[] { "Sophie Taylor", "Tom Brown", "Jane Smith", "Harry Green", "Oliver Jones", "Priya Patel" }, sorted);
+        Assert.Equal(("-", "Volunteer"), (results.ValsanoResults.Items[^1].FormattedPosition, results.ValsanoResults.Items[^1].FormattedTime));
         Assert.True(noMatch);
         Assert.Equal("Jane Smith", Assert.Single(results.ValsanoResults.FilteredItems).Name);
     }
 
     [Fact]
-    public async Task TheOverviewOfARunCountsItsFinishers()
+    public async Task TheOverviewOfARunCountsItsFinishersAndVolunteers()
     {
-        var results = await Results(() => Navigator.NavigateToResults("bushy", 55));
+        // At #77 Jane, Tom, Priya and James ran, and Tom scanned barcodes too.
+        var results = await Results(() => Navigator.NavigateToResults("bushy", 77));
         await results.NavigateToEventOverview();
         var overview = Assert.IsType<EventOverviewViewModel>(Current.BindingContext);
         await Navigator.GoBack();
         await Navigator.GoBack();
 
-        Assert.Equal("Event 55 | 27 June 2026\n5 Runners & 0 Volunteers", overview.EventDetails);
-        Assert.Equal("67.35% by Sophie Taylor", overview.HighestAgeGrade);
-        Assert.Equal(new[] { 3, 2, 0 }, overview.GenderSeries.Select(x => ((PieSeries<int>)x).Values!.Single()));
+        Assert.Equal("Event 77 | 28 November 2026\n4 Runners & 1 Volunteers", overview.EventDetails);
+        Assert.Equal(new[] { 3, 0, 1 }, overview.RunnersToVolunteersSeries.Select(x => ((PieSeries<int>)x).Values!.Single()));
+        Assert.Equal(new[] { 2, 2, 0 }, overview.GenderSeries.Select(x => ((PieSeries<int>)x).Values!.Single()));
     }
 
     [Fact]

@@ -207,7 +207,7 @@ public class WebsiteParserTests
     }
 
     [Fact]
-    public void ResultsAreOrderedByPositionAndAnUnknownRunnerHasNoTime()
+    public void ResultsAreOrderedByPositionAnUnknownRunnerHasNoTimeAndTheVolunteersFollow()
     {
         var page = """
             <h1>Bushy Park junior</h1>
@@ -217,6 +217,7 @@ public class WebsiteParserTests
             <tr class="Results-table-row" data-name="Unknown" data-position="3"><td>Unknown</td><td class="Results-table-td--time"></td></tr>
             <tr class="Results-table-row" data-name="Ann" data-position="1" data-achievement="New PB!"><td><a href="https://x/?athleteNumber=11">Ann</a></td><td class="Results-table-td--time">11:00</td></tr>
             </table>
+            <p class="volunteers">Thanks to the volunteers: <a href="https://x/?athleteNumber=33">Cat O&#39;Neill</a>, <a href="https://x/?athleteNumber=11">Ann</a></p>
             """;
 
         var valsanoEvent = Parse<ValsanoEvent>(page);
@@ -224,7 +225,8 @@ public class WebsiteParserTests
 
         Assert.Equal("52", valsanoEvent.Number);
         Assert.Equal(EventType.JuniorValsano, valsanoEvent.EventType);
-        Assert.Equal(new[] { "Ann", "Bob O'Brien", "Unknown" }, results.Select(x => x.Name));
+        Assert.Equal(new[] { "Ann", "Bob O'Brien", "Unknown", "Cat O'Neill", "Ann" }, results.Select(x => x.Name));
+        Assert.Equal(new[] { ("33", "-", "Volunteer"), ("11", "-", "Volunteer") }, results.Skip(3).Select(x => (x.Barcode, x.FormattedPosition, x.FormattedTime)));
         Assert.Equal(("11", new TimeSpan(0, 11, 0)), (results[0].Barcode, results[0].Time));
         Assert.Equal(ValsanoResultType.JuniorAthlete, results[0].ResultType);
         Assert.True(results[0].IsPB);
