@@ -29,6 +29,7 @@ namespace Valsano.Website
 				var barcode = Regex.Match(row.Groups[2].Value, @"\?athleteNumber=([0-9]+)").Groups[1].Value;
 				var time = Regex.Match(row.Groups[2].Value, "<td class=\"Results-table-td--time\">([0-9:]*)</td>").Groups[1].Value;
 				var achievement = Attribute(attributes, "achievement");
+				var pb = Attribute(attributes, "pb");
 
 				results.Add(new ValsanoResult
 				{
@@ -37,8 +38,8 @@ namespace Valsano.Website
 					Barcode = barcode,
 					// A row without a time, such as an unknown runner's, gets no time to show.
 					Time = string.IsNullOrEmpty(time) ? TimeSpan.MaxValue : time.ParseTimeString(),
-					// The rows hold no personal best, so none is known.
-					PB = TimeSpan.MaxValue,
+					// A row without a personal best, such as an unknown runner's, has none known.
+					PB = string.IsNullOrEmpty(pb) ? TimeSpan.MaxValue : pb.ParseTimeString(),
 					AgeCategory = Attribute(attributes, "agegroup"),
 					AgeGrade = CastToFloat(Attribute(attributes, "agegrade")),
 					Gender = Attribute(attributes, "gender"),

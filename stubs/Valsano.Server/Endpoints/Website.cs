@@ -99,6 +99,7 @@ public static class Website
                 .Append(Data("vols", finish.TotalVolunteers))
                 .Append(Data("agegrade", finish.AgeGrade.ToString("0.00", CultureInfo.InvariantCulture)))
                 .Append(Data("achievement", achievement))
+                .Append(Data("pb", Times.Format(finish.BestTime)))
                 .Append(Data("genderposition", finish.GenderPosition))
                 .Append('>')
                 .Append($"<td class=\"Results-table-td--position\">{finish.Position}</td>")

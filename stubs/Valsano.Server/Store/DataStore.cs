@@ -120,8 +120,8 @@ public class DataStore
 
     /// <summary>
     /// Builds each held run's results from the runners' runs and volunteering: finishers ordered by
-    /// time (then barcode), positions overall and by gender, and each finisher's flags and totals
-    /// as they stood at that run.
+    /// time (then barcode), positions overall and by gender, and each finisher's flags, best time
+    /// and totals as they stood at that run.
     /// </summary>
     private void ComputeResults()
     {
@@ -200,6 +200,7 @@ public class DataStore
                     bestAtEvent[finish.Event.Id] = finish.Time;
                 }
 
+                finish.BestTime = bestAtEvent[finish.Event.Id];
                 finish.TotalRuns = i + 1;
                 finish.TotalVolunteers = volunteering.Count(x => x.Date <= finish.Date);
             }

@@ -1,6 +1,6 @@
 // The servers' stand-in: the results of a run, computed from the runners' runs when the store
 // loads: positions by time, gender positions, age grades, first-timer and PB flags, and each
-// finisher's totals up to that run.
+// finisher's best time and totals up to that run.
 
 namespace Valsano.Server.Store;
 
@@ -26,6 +26,8 @@ public class Finish
     /// <summary>Faster than each of the runner's earlier runs at this event.</summary>
     public bool IsPB { get; set; }
     public bool IsAssisted { get; set; }
+    /// <summary>The runner's best time at this event, up to and including this run.</summary>
+    public TimeSpan BestTime { get; set; }
     /// <summary>The runner's runs up to and including this one.</summary>
     public int TotalRuns { get; set; }
     /// <summary>The runner's volunteering up to this run's date.</summary>

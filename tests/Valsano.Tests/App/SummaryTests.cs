@@ -26,7 +26,8 @@ public class SummaryTests(AppFixture app)
         Assert.Equal("Jane Smith", summary.AtheleteName);
         Assert.Equal("Bushy Park #79", summary.EventNameAndRunNumber);
         Assert.Equal("Time 24m 25s", summary.Time);
-        Assert.Null(summary.GapToPB);
+        // Her best at Bushy Park before #79 is 23:15.
+        Assert.Equal("Gap to pb +1m 10s", summary.GapToPB);
         Assert.Equal("Overall position 2 of 2", summary.Position);
     }
 

@@ -213,7 +213,7 @@ public class WebsiteParserTests
             <h1>Bushy Park junior</h1>
             <h3><span class="format-date">03/03/2024</span> | #52</h3>
             <table>
-            <tr class="Results-table-row" data-name="Bob O&#39;Brien" data-position="2" data-genderposition="2" data-agegrade="61.5" data-runs="10" data-achievement="First Timer!"><td><a href="https://x/?athleteNumber=22">Bob</a></td><td class="Results-table-td--time">12:30</td></tr>
+            <tr class="Results-table-row" data-name="Bob O&#39;Brien" data-position="2" data-genderposition="2" data-agegrade="61.5" data-runs="10" data-achievement="First Timer!" data-pb="1:02:05"><td><a href="https://x/?athleteNumber=22">Bob</a></td><td class="Results-table-td--time">12:30</td></tr>
             <tr class="Results-table-row" data-name="Unknown" data-position="3"><td>Unknown</td><td class="Results-table-td--time"></td></tr>
             <tr class="Results-table-row" data-name="Ann" data-position="1" data-achievement="New PB!"><td><a href="https://x/?athleteNumber=11">Ann</a></td><td class="Results-table-td--time">11:00</td></tr>
             </table>
@@ -232,6 +232,7 @@ public class WebsiteParserTests
         Assert.True(results[0].IsPB);
         Assert.True(results[1].IsFirstTimer);
         Assert.False(results[1].IsPB);
+        Assert.Equal((new TimeSpan(1, 2, 5), TimeSpan.MaxValue), (results[1].PB, results[2].PB));
         Assert.Equal(61.5f, results[1].AgeGrade);
         Assert.Equal(ValsanoResultType.Unknown, results[2].ResultType);
         Assert.Equal(TimeSpan.MaxValue, results[2].Time);
