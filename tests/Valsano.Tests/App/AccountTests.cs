@@ -111,6 +111,12 @@ public class AccountTests(AppFixture app)
         signIn.Email = "sam@example.com";
         signIn.Password = "valsano-sam";
         await signIn.SignIn();
+        // Sam plays in no league; Priya, Jane, Tom and Emily play in Bushy Winter League.
+        await Navigator.NavigateToLeague("BUSHYWINTER1", "Bushy Winter League");
+        var league = Assert.IsType<LeagueViewModel>(app.TopPage.BindingContext);
+        await AppFixture.Until(() => !league.IsLoading && league.League != null);
+        await Navigator.GoBack();
+        Assert.Equal((false, true), (league.CanLeaveLeague, league.CanJoinLeague));
         var manage = await Open<ManageAccountViewModel>(() => Navigator.NavigateToManageAccount());
         Assert.Equal("Sam", manage.FirstName);
 
