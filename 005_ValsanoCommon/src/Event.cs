@@ -19,6 +19,7 @@ namespace Valsano.Common
         public string AgeGrade { get; set; }
         public string Pace { get; set; }
         public string GenderPosition { get; set; }
+        public string GenderLabelText { get; set; }
         public string EventTypeName { get; set; }
         public EventType EventType { get; set; }
         public List<Achievement> Achievements { get; set; }
@@ -64,6 +65,7 @@ namespace Valsano.Common
                 TotalRunsToDate = summary.TotalRunsToDate.ToString(),
                 Pace = summary.FormattedAverageSpeed,
                 GenderPosition = summary.FormattedGenderPosition,
+                GenderLabelText = "Gender Position: ",
                 EventTypeName = summary.EventTypeName,
                 EventType = summary.EventType,
                 Achievements = summary.Achievements,
@@ -96,6 +98,7 @@ namespace Valsano.Common
                 AgeGrade = "-",
                 Pace = summary.FormattedAverageSpeed,
                 GenderPosition = "-",
+                GenderLabelText = "Gender Position: ",
                 TotalRunsToDate = "-",
                 EventTypeName = summary.EventTypeName,
                 EventType = summary.EventType,
@@ -122,6 +125,7 @@ namespace Valsano.Common
                 AgeGrade = "-",
                 Pace = summary.FormattedBestAverageSpeed,
                 GenderPosition = "-",
+                GenderLabelText = "Gender Position: ",
                 TotalRunsToDate = "-",
                 Week = summary.Week,
                 RunCount = summary.RunCount,

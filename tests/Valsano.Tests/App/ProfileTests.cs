@@ -38,6 +38,9 @@ public class ProfileTests(AppFixture app)
         await Choose("A100002");
         await Choose("100001");
         Assert.Equal("Jane Smith", users.ActiveUser.Name);
+        // Pulled down, Me shows her newest run, Bushy Park #79: second overall and first of the women.
+        await Assert.IsType<MeViewModel>(app.TopPage.BindingContext).LoadRecentResults();
+        Assert.Contains("Position:\n    2\n    Gender Position:\n    /1\n", Display.Draw(app.Window).Text.Replace("\r", ""));
         Assert.Contains(users.Users, x => x.Name == "Tom Brown" && !x.IsActive);
 
         await navigator.NavigateByType(typeof(SettingsViewModel));
