@@ -25,7 +25,8 @@ public class ServerTests(AppFixture app)
 
         var results = await website.GetValsanoResultsByRunNumber("bushy", 50, "https://www.valsano.org.uk");
         Assert.True(results.Success);
-        Assert.Equal(Enumerable.Range(1, results.Data.Results.Count()), results.Data.Results.Select(x => x.Position));
+        var finishers = results.Data.Results.Where(x => x.ResultType != ValsanoResultType.Volunteer).ToList();
+        Assert.Equal(Enumerable.Range(1, finishers.Count), finishers.Select(x => x.Position));
 
         var created = await userManager.CreateOrUpdateAuthenticatedUser(() => api.CreateUser(new CreateUserRequest { Username = "tester" }), "tester");
         Assert.True(created.Success);
