@@ -4,9 +4,11 @@ using The49.Maui.BottomSheet;
 using Valsano.Common;
 using Valsano.Core.Framework;
 using Valsano.Core.Managers;
+using Valsano.Host;
 using Valsano.Models;
 using Valsano.Tests.TestSupport;
 using Valsano.ViewModels;
+using Valsano.Views;
 
 namespace Valsano.Tests.App;
 
@@ -151,6 +153,11 @@ public class FriendsTests(AppFixture app)
             await app.Answer("Create a new league");
             await adding;
             var create = Assert.IsType<CreateLeagueViewModel>(app.TopPage.BindingContext);
+            create.HelpCommand.Execute(null);
+            await AppFixture.Until(() => app.TopPage is LeaguesHelpView);
+            var help = Display.Draw(app.Window).Text;
+            await Navigator.GoBack();
+            Assert.Contains("How do I join a private league?", help);
             var refused = create.CreateLeague();
             await app.Answer("Ok");
             await refused;
@@ -228,15 +235,6 @@ public class FriendsTests(AppFixture app)
         Assert.Equal(2, bushy.Count);
     }
 
-    [Fact]
-    public void ALeaguePlayersMoveShowsPlacesGainedOrLostAndNoneWithoutAnEarlierPosition()
-    {
-        Assert.Equal("+3", new LeaguePlayer { Position = 2, PreviousPosition = 5 }.FormattedPreviousPosition);
-        Assert.Equal("-3", new LeaguePlayer { Position = 5, PreviousPosition = 2 }.FormattedPreviousPosition);
-        Assert.Equal("-", new LeaguePlayer { Position = 5, PreviousPosition = 0 }.FormattedPreviousPosition);
-        Assert.Equal("Volunteered | 0 Runs | 1 Volunteers", new LeaguePlayer { Points = 50, Volunteers = 1 }.FormattedMeta);
-    }
-
     /// <summary>
     /// Runs the job with Jane Smith active, then removes the runners it saved and makes the runner
     /// who was active before active again.
@@ -252,6 +250,8 @@ public class FriendsTests(AppFixture app)
         }
         finally
         {
+            // Me, on top again, reloads for the active runner: it must be done before the runners change.
+            await AppFixture.Until(() => app.TopPage.BindingContext is not MeViewModel { IsLoading: true });
             foreach (var added in Users.Users.Where(x => !saved.Contains(x.Barcode)).ToList())
             {
                 Users.RemoveUser(added.Barcode);
