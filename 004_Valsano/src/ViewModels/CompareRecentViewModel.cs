@@ -176,7 +176,7 @@ public class CompareRecentViewModel : TabViewModel, IHandle<CompareUpdateMessage
                     if (compareValsano != null)
                     {
                         // A group may hold both a run and an EventType.Volunteer entry. The run takes
-                        // priority for display, and the second argument records whether an Other
+                        // priority for display, and the second argument records whether a volunteer
                         // entry was also present.
                         var yourValsano = teamEvents.FirstOrDefault(x => x.EventType == EventType.Valsano || x.EventType == EventType.JuniorValsano);
                         var yourEvent = teamEvents.FirstOrDefault(x => x.EventType == EventType.Volunteer);

@@ -185,8 +185,8 @@ public class CustomChallengeItemsViewModel : Screen
             Name = ChallengeToEdit.Name;
             Description = ChallengeToEdit.Description;
             Items = new ObservableCollection<CustomChallengeItem>(ChallengeToEdit.Items);
-            // Volunteering is stored as a Juniors entry in LimitToEventTypes. The save methods
-            // write it back the same way, so the flag and the list stay equivalent.
+            // Volunteering is stored as an EventType.Volunteer entry in LimitToEventTypes. The save
+            // methods write it back the same way, so the flag and the list stay equivalent.
             _limitToVolunteering = ChallengeToEdit.LimitToEventTypes.Any(x => x == EventType.Volunteer);
             _isPublic = ChallengeToEdit.Privacy == PrivacyMode.Public;
             ParseCountryFilter();
