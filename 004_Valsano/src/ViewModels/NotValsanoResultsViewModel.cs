@@ -105,15 +105,17 @@ namespace Valsano.ViewModels
         readonly IDialogProvider _dialogProvider;
         readonly IValsanoWebsite _valsanoWebsite;
         readonly IValsanoUserManager _valsanoUserManager;
+        readonly IValsanoLocationManager _valsanoLocationManager;
 
         bool _useCache;
 
-        public NotValsanoResultsViewModel(INavigator navigationService, IDialogProvider dialogProvider, IToastProvider toastProvider, IValsanoWebsite valsanoWebsite, IValsanoUserManager valsanoUserManager)
+        public NotValsanoResultsViewModel(INavigator navigationService, IDialogProvider dialogProvider, IToastProvider toastProvider, IValsanoWebsite valsanoWebsite, IValsanoUserManager valsanoUserManager, IValsanoLocationManager valsanoLocationManager)
         {
             _navigationService = navigationService;
             _dialogProvider = dialogProvider;
             _valsanoWebsite = valsanoWebsite;
             _valsanoUserManager = valsanoUserManager;
+            _valsanoLocationManager = valsanoLocationManager;
             ToastProvider = toastProvider;
             DisplayName = string.Empty;
 
@@ -167,7 +169,7 @@ namespace Valsano.ViewModels
             else if (selection == "Compare")
                 await _navigationService.NavigateToCompare(selected.Barcode);
             else if (selection == "Result Analysis")
-                await _navigationService.NavigateToResultSummary(ShortName, 0, selected.FormattedDate, selected.Barcode);
+                await _navigationService.NavigateToResultSummary(_valsanoLocationManager.GetLocation(Name), 0, selected.FormattedDate, selected.Barcode, ValsanoResults.Items.ToList());
         }
 
         public async Task LoadResults()
