@@ -117,8 +117,9 @@ namespace Valsano.Website
 			{
 				var body = GetTableBody(tables[index]);
 				var tableRows = GetTableRows(body.Groups[1].Value);
-				// A table with no body rows makes tableRows[0] throw, which is not caught here and
-				// ends the whole parse.
+				// A table with no body rows has no shape to read, so it is skipped.
+				if (tableRows.Count == 0)
+					continue;
 				var firstTableRow = Regex.Matches(tableRows[0].Groups[1].Value, "<td>(.*?)</td>", RegexOptions.Singleline);
 				switch (firstTableRow.Count)
 				{
@@ -267,12 +268,11 @@ namespace Valsano.Website
 
 		private string RemoveHoursFromTime(string time)
 		{
-			// TimeSpan.Parse reads "mm:ss" as hours and minutes, so a page time of "21:30" arrives
-			// here as 21h30m; unparseable text throws into the row's catch.
-			var timeSpan = TimeSpan.Parse(time);
+			// TimeSpan.Parse reads "mm:ss" as hours and minutes, so a page time of "21:30" gets a
+			// zero hours part first; unparseable text throws into the row's catch.
+			var timeSpan = TimeSpan.Parse(time.Count(c => c == ':') == 1 ? "0:" + time : time);
 
-			// TotalMinutes of that value, e.g. 1290, is not the runner's minutes, so callers rely
-			// on the page's format.
+			// Hours are folded into the minutes, e.g. 1:02:03 becomes 62:03.
 			return $"{(int)timeSpan.TotalMinutes:00}:{timeSpan.Seconds:00}";
 		}
 
