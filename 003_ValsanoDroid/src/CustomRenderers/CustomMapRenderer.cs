@@ -51,7 +51,8 @@ namespace Valsano.Droid.CustomRenderers
             // Filtering is off, so scaling uses nearest-neighbour sampling.
             var scaledBitmap = Bitmap.CreateScaledBitmap(originalBitmap, _iconSize, _iconSize, false);
             // The full-size bitmap is no longer needed once the scaled copy exists.
-            originalBitmap.Recycle();
+            if (!originalBitmap.Equals(scaledBitmap))
+                originalBitmap.Recycle();
             return BitmapDescriptorFactory.FromBitmap(scaledBitmap);
         }
 
