@@ -20,6 +20,8 @@ public class PickerService : IPickerService
         });
         // Streams are opened one after another and are not disposed here, so the caller owns each
         // returned stream.
+        if (results == null)
+            return images;
         foreach (var result in results)
             images.Add(
                 new PickerResult
