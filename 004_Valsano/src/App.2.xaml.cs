@@ -197,7 +197,7 @@ namespace Valsano
 
         /// <summary>
         /// The static OnAppAction event can outlive an App instance. A handler on an instance that
-        /// is no longer Current unhooks the current instance's handler and returns without
+        /// is no longer Current unhooks its own handler and returns without
         /// navigating.
         /// </summary>
         private void AppActions_OnAppAction(object? sender, AppActionEventArgs e)
@@ -206,7 +206,7 @@ namespace Valsano
             {
                 if (Current is App appInstance)
                 {
-                    AppActions.OnAppAction -= appInstance.AppActions_OnAppAction;
+                    AppActions.OnAppAction -= AppActions_OnAppAction;
                     return;
                 }
             }
