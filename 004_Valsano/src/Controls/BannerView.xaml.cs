@@ -20,8 +20,8 @@ public partial class BannerView : ContentView
 		BindableProperty.Create(nameof(Variant), typeof(BannerViewVariant), typeof(BannerView), null, BindingMode.OneWay, null, VariantChanged);
 
 	/// <summary>
-	/// Each new Icon is added to BannerBackground in column 2; the previous icon is never removed,
-	/// so changing Icon more than once stacks views.
+	/// Each new Icon is added to BannerBackground in column 2; the previous icon is removed first,
+	/// so changing Icon more than once replaces the view.
 	/// </summary>
 	public static readonly BindableProperty IconProperty =
 		BindableProperty.Create(nameof(Icon), typeof(View), typeof(BannerView), default(View), BindingMode.OneWay, null, IconChanged);
@@ -75,6 +75,10 @@ public partial class BannerView : ContentView
 		BannerView me = bindable as BannerView;
 		// Column 2 of the BannerBackground grid is where the icon sits; the view must not already
 		// have a parent when it is added.
+		if (oldValue is View oldIcon)
+			me.BannerBackground.Remove(oldIcon);
+		if (me.Icon == null)
+			return;
 		Grid.SetColumn(me.Icon, 2);
 		me.BannerBackground.Add(me.Icon);
 	}
