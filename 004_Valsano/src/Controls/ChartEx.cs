@@ -1,5 +1,6 @@
 using Microcharts;
 using Microcharts.Forms;
+using Entry = Microcharts.Entry;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
