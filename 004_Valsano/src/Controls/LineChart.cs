@@ -38,8 +38,9 @@ public class LineChart : LiveChartsCore.SkiaSharpView.Maui.CartesianChart
             var paint = new SolidColorPaint(SKColor.Parse(AppInfo.RequestedTheme == AppTheme.Light ? Colors.Black.ToHex() : Colors.White.ToHex()));
 
             // The Y step is a third of the value range, e.g. values 20 to 32 give a step of 4;
-            // with no items it falls back to 1.
+            // with no items, or when all values are equal, it falls back to 1.
             var xMovement = config.Items.Any() ? (config.Items.Max(x => x.Value) - config.Items.Min(x => x.Value)) / 3 : 1;
+            if (xMovement == 0) xMovement = 1;
 
             self.XAxes = new List<Axis>
             {
