@@ -93,7 +93,7 @@ public class MapEx : Microsoft.Maui.Controls.Maps.Map
     /// </summary>
     private static void Map_MapClicked(object sender, MapClickedEventArgs e)
     {
-        (sender as MapEx).TappedCommand.Execute(e.Location);
+        (sender as MapEx).TappedCommand?.Execute(e.Location);
     }
 
     #endregion
