@@ -99,8 +99,8 @@ public partial class MainPage : ContentPage
         else if (e.StatusType == GestureStatus.Running)
         {
             // Calculate the delta.
-            var deltaX = lastX - e.TotalX;
-            var deltaY = lastY - e.TotalY;
+            var deltaX = e.TotalX - lastX;
+            var deltaY = e.TotalY - lastY;
 
             // Get controls actual X,Y on the screen
             var x = InlineResultsMap.TranslationX;
