@@ -131,7 +131,7 @@ namespace Valsano.ViewModels
         {
             // The flag is cleared before rebuilding so a later activation does not rebuild again
             // unless it is set anew.
-            if (_valsanoChallengeManager.RecalculationRequired)
+            if (_valsanoChallengeManager.RecalculationRequired && _message != null)
             {
                 _valsanoChallengeManager.RecalculationRequired = false;
                 // Relies on _message having been set by an earlier HandleAsync with both profiles
