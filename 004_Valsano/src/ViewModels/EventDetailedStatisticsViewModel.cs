@@ -54,12 +54,12 @@ namespace Valsano.ViewModels
 
         public Task NavigateToClubResults()
         {
-            // With no clubs saved, an alert is shown instead; First throws if clubs exist but none
-            // is marked active.
+            // With no clubs saved, an alert is shown instead; if clubs exist but none is marked
+            // active, the first saved club is used.
             if (_settingsManager.Settings.ValsanoClubs.Any())
             {
                 return _navigator.NavigateToEventClubFastestAthletes(Location.Id,
-                    _settingsManager.Settings.ValsanoClubs.First(x => x.IsActive).Id);
+                    _settingsManager.Settings.ValsanoClubs.OrderByDescending(x => x.IsActive).First().Id);
             }
 
             return _dialogProvider.ShowAlert("Alert", "Add a club on the clubs page to see results", "Ok");
