@@ -135,6 +135,7 @@ public class EventScheduleViewModel : Screen
         }
         else
         {
+            NoData = false;
             _eventEmail = result.Data.EmailAddress;
             var items = new List<EventScheduleItem>();
 
