@@ -354,7 +354,7 @@ public class EventSummaryViewModel : TabViewModel
             return 1;
         }).ToString();
         
-        VolunteerCredits = $"Volunteer credits {Volunteers.Count()}";
+        VolunteerCredits = $"Volunteer credits {VolunteerCredits}";
         DistinctVolunteerRoles = $"Distinct volunteer roles {Volunteers.DistinctBy(x => x.RoleId).Count()}";
         VolunteerRatio = $"Volunteer ratio {(int)volunteeringRatio}%";
 
