@@ -188,8 +188,8 @@ public class FindChallengeViewModel : Screen
 
     private async Task<List<CustomChallenge>> FetchItems(string? cursor = null)
     {
-        // AuthenticatedUser is dereferenced without a check.
-        var response = await _valsanoApi.GetChallenges(_userManager.AuthenticatedUser!.Id, cursor, 10, _orderBy, _searchQuery);
+        // Signed out, the public challenges are fetched without a user id.
+        var response = await _valsanoApi.GetChallenges(_userManager.AuthenticatedUser?.Id, cursor, 10, _orderBy, _searchQuery);
 
         if (!response.Success)
         {
