@@ -237,9 +237,13 @@ namespace Valsano.ViewModels
             var apiRespone = await _valsanoApi.LeaveLeague(Code, _valsanoUserManager.AuthenticatedUser.Id);
             if (apiRespone.Success)
             {
-                // First throws if the league is missing from the local list, so the server leave
-                // would succeed but the local removal would fail.
-                _leagueManager.RemoveLeague(_leagueManager.Leagues.First(x => x.Id == Code));
+                // The league may be missing from the local list, for example when it was joined
+                // on another device, so the local removal only runs when it is found.
+                var localLeague = _leagueManager.Leagues.FirstOrDefault(x => x.Id == Code);
+                if (localLeague != null)
+                {
+                    _leagueManager.RemoveLeague(localLeague);
+                }
                 this.IsLoading = true;
             }
             else

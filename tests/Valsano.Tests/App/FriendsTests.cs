@@ -200,6 +200,21 @@ public class FriendsTests(AppFixture app)
                 await Navigator.GoBack();
             }
             Assert.DoesNotContain(leagues.Leagues, x => x.Id == created.Id || x.Id == "NEWYEARKICK7");
+
+            // Jane's account joined Bushy Winter League on another phone, so this phone's list does not hold it.
+            await Navigator.NavigateToSignIn();
+            var signIn = Assert.IsType<SignInViewModel>(app.TopPage.BindingContext);
+            signIn.Email = "jane@example.com";
+            signIn.Password = "valsano-jane";
+            await signIn.SignIn();
+            var bushy = await League("BUSHYWINTER1");
+            var leavingBushy = bushy.LeaveLeague();
+            await app.Answer("Yes");
+            await leavingBushy;
+            await AppFixture.Until(() => !bushy.IsLoading);
+            Assert.True(bushy.CanJoinLeague);
+            await Navigator.GoBack();
+            await Users.SignUserOut();
             await Navigator.GoBack();
         });
     }
