@@ -66,6 +66,10 @@ public class ReportViewModel : Screen
         {
             await _dialogProvider.ShowAlert("Please Correct", "Message must be between 1 and 1500 characters long", "Ok");
         }
+        else if (_userManager.AuthenticatedUser == null)
+        {
+            await _dialogProvider.ShowAlert("Please Sign In", "You must be signed in to report an item", "Ok");
+        }
         else
         {
             IsLoading = true;
