@@ -342,10 +342,11 @@ namespace Valsano.ViewModels
             var response = await _valsanoWebsite.GetValsanoResultsByRunNumber(Name, RunNumber, Location.ValsanoCountry.Url);
             if (response.Success)
             {
-                // Results replace the held list only when the fetched event contains the barcode.
+                // Results replace the held list only when the fetched event contains the barcode
+                // as a finisher.
                 // Otherwise the old list stays, no stats are set, and NoData stays true if nothing
                 // was held before.
-                if (response.Data.Results.Any(x => x.Barcode == Barcode))
+                if (response.Data.Results.Any(x => x.Barcode == Barcode && x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer))
                 {
                     // Unknown runners and volunteers are dropped before any count or position is worked
                     // out, so every "of N" total counts finishers only.
