@@ -203,13 +203,13 @@ public class RunCongratsViewModel : Screen {
 
 			// Compares times only, so another run this year with the same time also makes this
 			// true. The filter always keeps the most recent run when it was run this year. If it
-			// was run in an earlier year, First() finds no match when no run of that type exists
-			// this year.
+			// was run in an earlier year and no run of that type exists this year, the result is
+			// false.
 			bool isFastestThisYear = valsanoner.AllValsanos
 				.Where (x => x.Date.Year == DateTime.Now.Year && x.EventType == _mostRecentRun.EventType)
 				.OrderBy (x => x.Time)
-				.First ()
-				.Time == _mostRecentRun.Time;
+				.FirstOrDefault ()
+				?.Time == _mostRecentRun.Time;
 
 			RunSummary = $"Great work on completing your {GetOrdinal (valsanoner.AllValsanos.Count)} valsano and your {GetOrdinal (valsanoner.AllValsanos.Where (x => x.ShortName == _mostRecentRun.ShortName).Count ())} at {_mostRecentRun.ShortName} today";
 			Time = "• Your time was " + _mostRecentRun.FormattedTime;
