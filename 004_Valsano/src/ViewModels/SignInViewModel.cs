@@ -95,14 +95,15 @@ namespace Valsano.ViewModels
 
             // If the challenge sync fails, the user is signed out again, so a half-finished
             // sign-in is never left behind.
-            if ((await _challengeManager.SyncChallenges(_userManager.AuthenticatedUser.Id, true)).Success)
+            var syncResponse = await _challengeManager.SyncChallenges(_userManager.AuthenticatedUser.Id, true);
+            if (syncResponse.Success)
             {
                 await _navigator.GoBack(true);
             }
             else
             {
-                // The toast shows the sign-in response's error text, not the sync result's.
-                _toastProvider.Show(signInResponse.Error, true);
+                // The toast shows the sync result's error text.
+                _toastProvider.Show(syncResponse.Error, true);
                 await _userManager.SignUserOut();
             }
 
