@@ -309,7 +309,7 @@ namespace Valsano.ViewModels
                             // Resizing runs off the UI thread; the result is assumed to be a
                             // MemoryStream, and any failure, including a failed cast, skips that
                             // image only.
-                            await Task.Run(async () =>
+                            var processedImage = await Task.Run(async () =>
                             {
                                 var resizedStream = await _imageManager.ResizeImage(image.Stream, image.FileExtension);
 
@@ -321,8 +321,10 @@ namespace Valsano.ViewModels
                                     Id = Guid.NewGuid().ToString()
                                 };
 
-                                Images.Add(reviewImage);
+                                return reviewImage;
                             });
+
+                            Images.Add(processedImage);
                         }
                         catch
                         {
