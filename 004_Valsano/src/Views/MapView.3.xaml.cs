@@ -18,7 +18,7 @@ namespace Valsano.Views
             BindingContext = new MapViewModel();
 
             // Restores the saved map type, falling back to Hybrid when none is stored.
-            map.MapType = Preferences.Default.Get<MapType>(MapViewModel.PREF_MAP_TYPE, MapType.Hybrid);
+            map.MapType = (MapType)Preferences.Default.Get(MapViewModel.PREF_MAP_TYPE, (int)MapType.Hybrid);
         }
 
         private void ContentPage_SizeChanged(object sender, EventArgs e)
