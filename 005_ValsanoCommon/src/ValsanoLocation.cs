@@ -85,9 +85,8 @@ namespace Valsano.Common
                         current = current.AddDays(1);
                     }
 
-                    // Uses the first special event dated before that Saturday, which can be a date
-                    // already in the past.
-                    SpecialEvent specialEvent = Stats.SpecialEvents.FirstOrDefault(x => x.Date.Date < current.Date);
+                    // Uses the first special event dated from today up to before that Saturday.
+                    SpecialEvent specialEvent = Stats.SpecialEvents.FirstOrDefault(x => x.Date.Date >= now && x.Date.Date < current.Date);
                     return specialEvent == null ? current.Date : specialEvent.Date.Date;
                 default:
                     while (current.DayOfWeek != DayOfWeek.Sunday)
