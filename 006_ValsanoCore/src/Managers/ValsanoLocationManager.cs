@@ -132,7 +132,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_dnk.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(5, 29, "Ascension Day"),
+                    GetSpecialDate(y => GetEasterDate(y).AddDays(39), "Ascension Day"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             },
@@ -145,7 +145,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_fin.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(5, 29, "Ascension Day"),
+                    GetSpecialDate(y => GetEasterDate(y).AddDays(39), "Ascension Day"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             },
@@ -260,7 +260,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_nld.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(6, 9, "Whit Monday"),
+                    GetSpecialDate(y => GetEasterDate(y).AddDays(50), "Whit Monday"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             },
@@ -286,7 +286,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_nor.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(5, 29, "Ascension Day"),
+                    GetSpecialDate(y => GetEasterDate(y).AddDays(39), "Ascension Day"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             },
@@ -350,7 +350,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_swe.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(5, 29, "Ascension Day"),
+                    GetSpecialDate(y => GetEasterDate(y).AddDays(39), "Ascension Day"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             },
@@ -376,7 +376,7 @@ namespace Valsano.Core.Managers
                 FlagSrc = "flag_usa.png",
                 SpecialEvents = new List<SpecialEvent>
                 {
-                    GetSpecialDate(11, 28, "Thanksgiving"),
+                    GetSpecialDate(GetThanksgivingDate, "Thanksgiving"),
                     GetSpecialDate(1, 1, "New Years Day")
                 }
             }
@@ -729,6 +729,52 @@ namespace Valsano.Core.Managers
                 Name = name,
                 Date = new DateTimeOffset(year, month, day, 0, 0, 0, (new DateTimeOffset()).Offset), // Just get zero because we don't need to correct for time of day.
             };
+        }
+
+        /// <summary>
+        /// Create the next date for a holiday whose date depends on the year. If our current date is past
+        /// this year's date, we'll use next years date.
+        /// </summary>
+        private static SpecialEvent GetSpecialDate(Func<int, DateTime> dateForYear, string name)
+        {
+            var now = DateTime.Now;
+            var date = dateForYear(now.Year);
+            if (now.Date > date.Date)
+            {
+                date = dateForYear(now.Year + 1);
+            }
+
+            return new SpecialEvent()
+            {
+                Name = name,
+                Date = new DateTimeOffset(date.Year, date.Month, date.Day, 0, 0, 0, (new DateTimeOffset()).Offset),
+            };
+        }
+
+        /// <summary>
+        /// Gregorian Easter Sunday for the given year.
+        /// </summary>
+        private static DateTime GetEasterDate(int year)
+        {
+            int a = year % 19, b = year / 100, c = year % 100, d = b / 4, e = b % 4;
+            int f = (b + 8) / 25, g = (b - f + 1) / 3;
+            int h = (19 * a + b - d - g + 15) % 30;
+            int i = c / 4, k = c % 4;
+            int l = (32 + 2 * e + 2 * i - h - k) % 7;
+            int m = (a + 11 * h + 22 * l) / 451;
+            int month = (h + l - 7 * m + 114) / 31;
+            int day = ((h + l - 7 * m + 114) % 31) + 1;
+            return new DateTime(year, month, day);
+        }
+
+        /// <summary>
+        /// Fourth Thursday of November for the given year.
+        /// </summary>
+        private static DateTime GetThanksgivingDate(int year)
+        {
+            var first = new DateTime(year, 11, 1);
+            var offset = ((int)DayOfWeek.Thursday - (int)first.DayOfWeek + 7) % 7;
+            return first.AddDays(offset + 21);
         }
 
         #endregion Private Methods
