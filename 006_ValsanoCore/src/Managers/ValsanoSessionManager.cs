@@ -12,6 +12,7 @@ namespace Valsano.Core.Managers
 
         private readonly IValsanoUserManager _userManager;
         private readonly ICacheManager _cacheManager;
+        private bool _hasSession;
 
         #endregion Fields
 
@@ -21,8 +22,8 @@ namespace Valsano.Core.Managers
         {
             _userManager = userManager;
             _cacheManager = cacheManager;
-            // Starts with an empty runner rather than null, so ResumeSession's null check is false
-            // until the session is cleared to null elsewhere.
+            // Starts with an empty runner rather than null; ResumeSession treats it as no session
+            // until NewSession is called.
             ClearSession();
         }
 
@@ -44,7 +45,7 @@ namespace Valsano.Core.Managers
 
         public void ResumeSession()
         {
-            if (SignedInValsanoner == null && _userManager.ActiveUser != null)
+            if ((SignedInValsanoner == null || !_hasSession) && _userManager.ActiveUser != null)
             {
                 var valsanoner = _cacheManager.GetItem<CachedValsanoner>(_userManager.ActiveUser.Barcode);
                 if (valsanoner != null)
@@ -59,6 +60,7 @@ namespace Valsano.Core.Managers
         public void NewSession(ValsanonerDetailed valsanonerDetailed)
         {
             SignedInValsanoner = valsanonerDetailed;
+            _hasSession = true;
 
             // Update the user name if it was first or last name blank before, so we always have some sort of a name within the session for the current user
             _userManager.UpdateUserNameIfChanged(_userManager.ActiveUser.Name, SignedInValsanoner.Name, _userManager.ActiveUser.Barcode);
@@ -68,6 +70,7 @@ namespace Valsano.Core.Managers
         {
             // Resets to empty objects so readers need not handle null.
             SignedInValsanoner = new ValsanonerDetailed();
+            _hasSession = false;
             SelectedEventNumber = 0;
             MapTags = new List<LocationTag>();
         }
