@@ -215,7 +215,10 @@ namespace Valsano.Core.Managers
             {
                 // The sign-out call is not awaited, so the fields below are cleared whether or not
                 // it completes.
-                _ciApi.SignOut(AuthenticatedUser.Id, AuthenticatedUser.Tokens.RefreshToken);
+                if (AuthenticatedUser.Tokens != null)
+                {
+                    _ciApi.SignOut(AuthenticatedUser.Id, AuthenticatedUser.Tokens.RefreshToken);
+                }
                 AuthenticatedUser.Id = string.Empty;
                 AuthenticatedUser.Tokens = null;
                 AuthenticatedUser.AccountType = AccountType.Guest;
