@@ -95,7 +95,7 @@ namespace Valsano.Core.Util
 
             // Reversing makes the list run oldest first, so index 24 is the 25th run, and its date
             // is the date that club was reached.
-            var valsanos = allRuns.Reverse().ToList();
+            var valsanos = allRuns.Reverse().Where(x => x.EventType != EventType.JuniorValsano).ToList();
             var volunteers = volunteerSummaries.Reverse().ToList();
 
             var numRuns = valsanos.Count(x => x.EventType != EventType.JuniorValsano);
