@@ -204,7 +204,7 @@ namespace Valsano
         {
             if (Current != this)
             {
-                if (Current is App appInstance)
+                if (Current is App)
                 {
                     AppActions.OnAppAction -= AppActions_OnAppAction;
                     return;
