@@ -9,7 +9,7 @@ namespace Valsano.Views;
 
 public partial class CourseView : ContentPage
 {
-    private sealed partial class et
+    private sealed partial class ReviewTemplate
     {
         internal object LoadDataTemplate()
         {
@@ -70,7 +70,7 @@ public partial class CourseView : ContentPage
             imagesView.SetValue(Caliburn.Micro.Maui.Message.AttachProperty, "[Event SelectionChanged] = [Action ReviewImageSelected($dataContext)]");
             // Each image cell gets its own template instance that shares this root, so its
             // resource lookups resolve against the same page.
-            imagesView.ItemTemplate = new DataTemplate(new eu { root = root }.LoadDataTemplate);
+            imagesView.ItemTemplate = new DataTemplate(new ReviewImageTemplate { root = root }.LoadDataTemplate);
 
             var imagesLayout = new VerticalStackLayout
             {

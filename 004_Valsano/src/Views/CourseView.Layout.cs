@@ -157,7 +157,7 @@ namespace Valsano.Views
 			page.Add(writeReview);
 
 			var reviews = new VerticalStackLayout();
-			BindableLayout.SetItemTemplate(reviews, new DataTemplate(new et { root = this }.LoadDataTemplate));
+			BindableLayout.SetItemTemplate(reviews, new DataTemplate(new ReviewTemplate { root = this }.LoadDataTemplate));
 			reviews.SetBinding(BindableLayout.ItemsSourceProperty, "Reviews");
 			reviews.SetBinding(VisualElement.IsVisibleProperty, "AnyReviews");
 			page.Add(reviews);
@@ -208,7 +208,7 @@ namespace Valsano.Views
 		/// <summary>
 		/// The review template (CourseView.3.xaml.cs) resolves its resources against the page
 		/// </summary>
-		private sealed partial class et
+		private sealed partial class ReviewTemplate
 		{
 			internal CourseView root;
 		}
@@ -216,7 +216,7 @@ namespace Valsano.Views
 		/// <summary>
 		/// One image of a review's image strip
 		/// </summary>
-		private sealed class eu
+		private sealed class ReviewImageTemplate
 		{
 			internal CourseView root;
 
