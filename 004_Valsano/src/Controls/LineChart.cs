@@ -39,8 +39,8 @@ public class LineChart : LiveChartsCore.SkiaSharpView.Maui.CartesianChart
 
             // The Y step is a third of the value range, e.g. values 20 to 32 give a step of 4;
             // with no items, or when all values are equal, it falls back to 1.
-            var xMovement = config.Items.Any() ? (config.Items.Max(x => x.Value) - config.Items.Min(x => x.Value)) / 3 : 1;
-            if (xMovement == 0) xMovement = 1;
+            var yStep = config.Items.Any() ? (config.Items.Max(x => x.Value) - config.Items.Min(x => x.Value)) / 3 : 1;
+            if (yStep == 0) yStep = 1;
 
             self.XAxes = new List<Axis>
             {
@@ -58,7 +58,7 @@ public class LineChart : LiveChartsCore.SkiaSharpView.Maui.CartesianChart
                 new Axis
                 {
                     Labeler = config.YAxisLabeler,
-                    MinStep = xMovement,
+                    MinStep = yStep,
                     LabelsPaint = paint,
                     TextSize = 8,
                     ForceStepToMin = config.Items.Count() > 1
