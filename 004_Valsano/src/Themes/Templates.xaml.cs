@@ -9,7 +9,7 @@ public partial class Templates : ResourceDictionary
 {
     /// <summary>
     /// Loads the templates written in Templates.xaml, then adds the one built in code
-    /// (FriendValsanoTemplate, Templates.4.xaml.cs).
+    /// (FriendValsanoTemplate, Templates.FriendResultTemplate.cs).
     /// </summary>
     public Templates()
     {

@@ -21,7 +21,7 @@ public partial class ClubsView : ContentPage
 		// Must run first; named elements from markup are null until it returns.
 		InitializeComponent();
 
-		// Member result rows are built by ClubMemberResultTemplate (ClubsView.4.xaml.cs).
+		// Member result rows are built by ClubMemberResultTemplate (ClubsView.ClubMemberResultTemplate.cs).
 		ClubsList.ItemTemplate = new DataTemplate(new ClubMemberResultTemplate().LoadDataTemplate);
 	}
 }

@@ -206,7 +206,7 @@ namespace Valsano.Views
 		}
 
 		/// <summary>
-		/// The review template (CourseView.3.xaml.cs) resolves its resources against the page
+		/// The review template (CourseView.ReviewTemplate.cs) resolves its resources against the page
 		/// </summary>
 		private sealed partial class ReviewTemplate
 		{
