@@ -1,5 +1,5 @@
 // The servers' stand-in: the JSON shapes it sends and reads, with the property names of the app's
-// models (005_ValsanoCommon/src, 006_ValsanoCore/src/Models), so the app's Newtonsoft.Json reads
+// models (Valsano.Common/src, Valsano.Core/src/Models), so the app's Newtonsoft.Json reads
 // them back. Enums travel as numbers, dates as ISO 8601 and times as hh:mm:ss.
 
 namespace Valsano.Server.Api;

@@ -2,7 +2,7 @@
 // https://www.valsano.org.uk) is answered under /{its host}/ with an event's results by run number,
 // its event history, its future roster and its weekly not-valsano results; the global site
 // https://www.valsano.com under /www.valsano.com/ with a club's weekly results and the weekly
-// statistics. The pages are HTML in the shape the parsers in 001_ValsanoWebsite/src read, built
+// statistics. The pages are HTML in the shape the parsers in Valsano.Website/src read, built
 // from the store.
 
 using System.Globalization;

@@ -45,7 +45,7 @@ public sealed class CoreHarness
 
     public static string RawAsset(string name)
     {
-        return File.ReadAllText(Path.Combine(RepositoryRoot(), "004_Valsano", "Resources", "Raw", name));
+        return File.ReadAllText(Path.Combine(RepositoryRoot(), "Valsano", "Resources", "Raw", name));
     }
 
     public static string RepositoryRoot()
