@@ -222,8 +222,8 @@ namespace Valsano.ViewModels
             }
             else if (result == "Find events for all missing items of the same type")
             {
-                // Completed items are not excluded here: CanFindEvents is the only per-item test
-                // besides the type match.
+                // CanFindEvents is the only per-item test besides the type match, and it already
+                // leaves out completed items.
                 var selectedChallengeItems = _valsanoChallengeManager.SelectedChallenge.Items.Where(x =>
                     x.CanFindEvents &&
                     selected.ItemType == x.ItemType);
