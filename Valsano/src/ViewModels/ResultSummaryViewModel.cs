@@ -342,15 +342,15 @@ namespace Valsano.ViewModels
             var response = await _valsanoWebsite.GetValsanoResultsByRunNumber(Name, RunNumber, Location.ValsanoCountry.Url);
             if (response.Success)
             {
-                // Results replace the held list only when the fetched event contains the barcode
-                // as a finisher.
+                // Unknown runners and volunteers are dropped before any count or position is worked
+                // out, so every "of N" total counts finishers only.
+                var finishers = response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer).ToList();
+                // Results replace the held list only when the barcode is among the finishers.
                 // Otherwise the old list stays, no stats are set, and NoData stays true if nothing
                 // was held before.
-                if (response.Data.Results.Any(x => x.Barcode == Barcode && x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer))
+                if (finishers.Any(x => x.Barcode == Barcode))
                 {
-                    // Unknown runners and volunteers are dropped before any count or position is worked
-                    // out, so every "of N" total counts finishers only.
-                    Results = new List<ValsanoResult>(response.Data.Results.Where(x => x.ResultType != ValsanoResultType.Unknown && x.ResultType != ValsanoResultType.Volunteer));
+                    Results = finishers;
                     CalculateStats();
                 }
             }
