@@ -547,7 +547,7 @@ public class CourseViewModel : Screen
         }
 
         var future = _eventPlannerManager.Items.Values
-            .Where(x => x.Date.Date >= DateTime.Today && x.EventNumber == Location.Id)
+            .Where(x => x.Date.Date >= DateTime.Now.Date && x.EventNumber == Location.Id)
             .OrderBy(x => x.Date)
             .ToList();
 
