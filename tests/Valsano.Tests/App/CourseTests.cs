@@ -148,7 +148,7 @@ public class CourseTests(AppFixture app)
         survey.Dogs = EventSurveyDogs.Yes;
         survey.Laps = EventSurveyLaps.Two;
         await survey.Submit();
-        var course = await app.OnTop<CourseViewModel>(x => true);
+        var course = await app.OnTop<CourseViewModel>(x => !x.IsLoading && !string.IsNullOrEmpty(x.Summary));
         await Navigator.GoBack();
 
         using var http = new HttpClient();
