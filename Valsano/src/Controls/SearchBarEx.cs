@@ -7,11 +7,12 @@ namespace Valsano.Controls
     public class SearchBarEx : SearchBar
     {
         /// <summary>
-        /// This is async void, so the base call runs only after the delay when the bar becomes
-        /// visible. Other properties go straight through.
+        /// The base call runs first, so the bar is shown before the delay and the focus request.
         /// </summary>
         protected override async void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
+
             if (propertyName == nameof(IsVisible) && IsVisible)
             {
                 // The short delay lets the bar finish showing before focus is requested, which
@@ -19,8 +20,6 @@ namespace Valsano.Controls
                 await Task.Delay(10);
                 Focus();
             }
-
-            base.OnPropertyChanged(propertyName);
         }
     }
 }
